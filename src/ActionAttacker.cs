@@ -1,0 +1,9 @@
+/// <summary>
+/// Names which player an action applies to: local, remote or both.
+/// </summary>
+public enum ActionAttacker
+{
+	LOCAL,
+	REMOTE,
+	BOTH,
+}

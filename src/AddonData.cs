@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class AddonData : BundlableData
+{
+	// -------------------------------------------------------------------------
+
+	public GameObject[] m_prefabs = null;
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Result codes under Analytics: succeeded, restored, failed or cancelled.
+/// </summary>
+public enum AnalyticsResult
+{
+	SUCCEEDED,
+	RESTORED,
+	FAILED,
+	CANCELLED,
+}

@@ -1,0 +1,26 @@
+/*
+ * Options for playing tweens: direction, whether to disable after playing, and whether to enable
+ * first.
+ */
+namespace AnimationOrTween
+{
+	public enum Direction
+	{
+		Reverse		= -1,
+		Toggle		= 0,
+		Forward		= 1,
+	}
+
+	public enum DisableCondition
+	{
+		DisableAfterReverse	= -1,
+		DoNotDisable		= 0,
+		DisableAfterForward	= 1,
+	}
+
+	public enum EnableCondition
+	{
+		DoNothing		= 0,
+		EnableThenPlay	= 1,
+	}
+}

@@ -1,0 +1,10 @@
+/*
+ * Phases of the dynamite animation: drop and explode.
+ */
+using UnityEngine;
+
+public enum DynamiteAnimationState
+{
+	DROP,
+	EXPLODE,
+}

@@ -1,0 +1,23 @@
+/// <summary>
+/// MATCH_POINTS is 0 and MAX is 11, so DEAD_MANS_HAND, at 12, falls outside the 0 to 10 range that
+/// MAX bounds.
+/// </summary>
+public enum GameResultIndex
+{
+	NONE = -1,
+	MATCH_POINTS = 0,
+	SECONDARY_USED,
+	PRIMARY_USED,
+	SECONDARY_BEAT_PRIMARY,
+	PRIMARY_BEAT_PRIMARY,
+	SECONDARY_BEAT_SECONDARY,
+	PRIMARY_BEAT_SECONDARY,
+	SINGLE_WAR_WINS,
+	DOUBLE_WAR_WINS,
+	TRIPLE_WAR_WINS,
+	TOTAL_POINTS,
+	
+	MAX,
+	
+	DEAD_MANS_HAND,
+}

@@ -1,0 +1,15 @@
+/*
+ * XML declaration node exposing version, encoding and standalone values; only version is
+ * read-only.
+ */
+namespace Newtonsoft.Json.Converters
+{
+  internal interface IXmlDeclaration : IXmlNode
+  {
+    string Version { get; }
+
+    string Encoding { get; set; }
+
+    string Standalone { get; set; }
+  }
+}

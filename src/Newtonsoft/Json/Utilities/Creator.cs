@@ -1,0 +1,7 @@
+/*
+ * Parameterless delegate that returns a T.
+ */
+namespace Newtonsoft.Json.Utilities
+{
+  internal delegate T Creator<T>();
+}

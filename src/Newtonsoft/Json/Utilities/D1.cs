@@ -1,0 +1,7 @@
+/*
+ * Parameterless delegate returning an object.
+ */
+namespace Newtonsoft.Json.Utilities
+{
+  public delegate object D1();
+}

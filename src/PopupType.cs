@@ -1,0 +1,10 @@
+/*
+ * Kinds of popup: generic or waiting.
+ */
+using UnityEngine;
+
+public enum PopupType
+{
+	GENERIC,
+	WAITING,
+}
