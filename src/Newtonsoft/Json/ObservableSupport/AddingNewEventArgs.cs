@@ -4,4 +4,8 @@
 namespace Newtonsoft.Json.ObservableSupport
 {
   public delegate void AddingNewEventHandler(object sender, AddingNewEventArgs e);
+
+  public class AddingNewEventArgs : System.EventArgs
+  {
+  }
 }

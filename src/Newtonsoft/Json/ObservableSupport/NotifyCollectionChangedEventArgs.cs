@@ -1,0 +1,9 @@
+/*
+ * Details of a collection change.
+ */
+namespace Newtonsoft.Json.ObservableSupport
+{
+  public class NotifyCollectionChangedEventArgs : System.EventArgs
+  {
+  }
+}
