@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 using Pelsatia;
 using System.Linq;
-using AISTest;
 using BellesWar;
 using Holoville.HOTween;
 using WebSocketSharp;

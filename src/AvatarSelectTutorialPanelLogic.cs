@@ -1,5 +1,4 @@
 using UnityEngine;
-using AISTest;
 using Pelsatia;
 
 public class AvatarSelectTutorialPanelLogic : PanelLogicBase

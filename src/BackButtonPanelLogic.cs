@@ -2,7 +2,6 @@ using System;
 using BellesWar;
 using Pelsatia;
 using UnityEngine;
-using AISTest;
 
 public class BackButtonPanelLogic : PanelLogicBase
 {

@@ -1,7 +1,6 @@
 using BellesWar;
 using Pelsatia;
 using UnityEngine;
-using AISTest;
 
 /// <summary>
 /// The purpose of this panel is to give the player instructions upon launching the title scene.

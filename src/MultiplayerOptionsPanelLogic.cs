@@ -1,7 +1,6 @@
 using UnityEngine;
 using Pelsatia;
 using BellesWar;
-using Maya;
 
 /// This panel logic controls the user interface located at:
 /// Resources/Scene/TitleScene/MultiplayerOptionsPanel

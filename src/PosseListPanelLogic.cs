@@ -1,6 +1,5 @@
 using UnityEngine;
 using Pelsatia;
-using UnityLABuddy.Loading;
 using BellesWar;
 using System.Collections.Generic;
 

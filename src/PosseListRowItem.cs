@@ -1,6 +1,5 @@
 using UnityEngine;
 using Pelsatia;
-using UnityLABuddy.Loading;
 using BellesWar;
 
 public class PosseListRowItem : MonoBehaviour

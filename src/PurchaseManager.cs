@@ -7,11 +7,8 @@ using System.Text;
 using UnityEngine;
 using Holoville.HOTween;
 
-using ProfileSave;
 using Pelsatia;
 using BellesWar;
-using KGFUtils;
-using KGFUtils.Settings;
 
 public class PurchaseManager : AppManagerBase<PurchaseManager>
 {

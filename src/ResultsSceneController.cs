@@ -7,10 +7,8 @@
  * driven by SceneControllerBase's Start and OnDestroy.
  */
 using UnityEngine;
-using KGFlibLoader;
 using Pelsatia;
 using BellesWar;
-using Leaderboards;
 
 public class ResultsSceneController : SceneControllerBase<ResultsSceneState> 
 {

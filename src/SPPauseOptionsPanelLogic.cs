@@ -1,6 +1,4 @@
 using UnityEngine;
-using LibUniSWF;
-using Gemini.Services;
 using Pelsatia;
 
 public class SPPauseOptionsPanelLogic : Pelsatia.PanelLogicBase

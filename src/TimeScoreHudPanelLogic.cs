@@ -1,10 +1,8 @@
 using UnityEngine;
 using Holoville.HOTween;
-using LibUniSWF;
 using BellesWar;
 using Pelsatia;
 
-using Gemini.Services;
 
 public class TimeScoreHudPanelLogic : Pelsatia.PanelLogicBase 
 {

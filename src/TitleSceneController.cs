@@ -1,7 +1,6 @@
 using UnityEngine;
 using Pelsatia;
 using BellesWar;
-using Marketplace;
 
 public class TitleSceneController : SceneControllerBase<TitleSceneState>
 {

@@ -1,6 +1,5 @@
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
-using Holoville.HOTween.Plugins;
 using System;
 using UnityEngine;
 
