@@ -10,7 +10,7 @@ public static class NGUITools
 	public static float soundVolume
 	{
 		get { return s_soundVolume; }
-		set { s_soundVolume = Mathf.Clamp01(value); }
+		set { s_soundVolume = Mathf.Clamp(value, 0f, 1f); }
 	}
 
 	/// <summary>Copies the prefab under the parent, at the parent's origin with no rotation and unit scale.</summary>
@@ -24,7 +24,6 @@ public static class NGUITools
 			t.localPosition = Vector3.zero;
 			t.localRotation = Quaternion.identity;
 			t.localScale = Vector3.one;
-			go.layer = parent.layer;
 		}
 		return go;
 	}
@@ -116,7 +115,8 @@ public static class NGUITools
 			s_soundSource = go.AddComponent<AudioSource>();
 		}
 		s_soundSource.pitch = pitch;
-		s_soundSource.PlayOneShot(clip, volume);
+		s_soundSource.volume = volume;
+		s_soundSource.PlayOneShot(clip);
 		return s_soundSource;
 	}
 }

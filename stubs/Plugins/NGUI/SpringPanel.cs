@@ -29,14 +29,12 @@ public class SpringPanel : MonoBehaviour
 	{
 		Vector3 position = transform.localPosition;
 		// Each frame closes the same share of the remaining distance, whatever the frame length.
-		float share = 1f - Mathf.Exp(-strength * Time.deltaTime);
+		float share = 1f - (float)System.Math.Exp(-strength * Time.deltaTime);
 		Vector3 next = position + (target - position) * share;
-		if ((target - next).magnitude < 0.01f)
-		{
-			next = target;
-		}
-		transform.localPosition = next;
-		if (next == target)
+		Vector3 left = target - next;
+		bool arrived = left.x * left.x + left.y * left.y + left.z * left.z < 0.0001f;
+		transform.localPosition = arrived ? target : next;
+		if (arrived)
 		{
 			enabled = false;
 			if (onFinished != null)

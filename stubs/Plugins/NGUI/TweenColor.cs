@@ -52,6 +52,7 @@ public class TweenColor : UITweener
 
 	protected override void OnUpdate(float f, bool finished)
 	{
-		current = Color.Lerp(from, to, f);
+		current = new Color(from.r + (to.r - from.r) * f, from.g + (to.g - from.g) * f,
+			from.b + (to.b - from.b) * f, from.a + (to.a - from.a) * f);
 	}
 }

@@ -20,5 +20,5 @@ public class UIAnchor : MonoBehaviour
 	public Camera uiCamera;
 	public UIPanel panelContainer;
 	public Side side = Side.Center;
-	public Vector2 relativeOffset = Vector2.zero;
+	public Vector2 relativeOffset;
 }

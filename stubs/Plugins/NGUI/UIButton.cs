@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class UIButton : UIButtonColor
 {
-	public Color disabledColor = Color.grey;
+	public Color disabledColor = Color.gray;
 
 	private bool m_isEnabled = true;
 

@@ -13,7 +13,7 @@ public class UICamera : MonoBehaviour
 	/// <summary>The object under the last tap.</summary>
 	public static GameObject hoveredObject;
 	/// <summary>Screen position of the last tap.</summary>
-	public static Vector2 lastTouchPosition = Vector2.zero;
+	public static Vector2 lastTouchPosition;
 
 	/// <summary>The camera of the first enabled UICamera.</summary>
 	public static Camera mainCamera

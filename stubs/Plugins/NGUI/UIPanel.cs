@@ -8,6 +8,6 @@ public class UIPanel : MonoBehaviour
 	public float alpha
 	{
 		get { return m_alpha; }
-		set { m_alpha = Mathf.Clamp01(value); }
+		set { m_alpha = Mathf.Clamp(value, 0f, 1f); }
 	}
 }

@@ -14,7 +14,7 @@ public class UISlider : MonoBehaviour
 	public float sliderValue
 	{
 		get { return m_value; }
-		set { m_value = Mathf.Clamp01(value); }
+		set { m_value = Mathf.Clamp(value, 0f, 1f); }
 	}
 
 	private void Start()

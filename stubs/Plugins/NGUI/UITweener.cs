@@ -26,7 +26,7 @@ public abstract class UITweener : MonoBehaviour
 	private void Update()
 	{
 		m_time += Time.deltaTime;
-		Sample(duration > 0f ? Mathf.Clamp01(m_time / duration) : 1f, m_time >= duration);
+		Sample(duration > 0f ? Mathf.Clamp(m_time / duration, 0f, 1f) : 1f, m_time >= duration);
 	}
 
 	private void Sample(float f, bool finished)

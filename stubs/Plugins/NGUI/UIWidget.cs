@@ -32,7 +32,7 @@ public abstract class UIWidget : MonoBehaviour
 	public float alpha
 	{
 		get { return m_color.a; }
-		set { Color c = m_color; c.a = Mathf.Clamp01(value); color = c; }
+		set { Color c = m_color; c.a = Mathf.Clamp(value, 0f, 1f); color = c; }
 	}
 
 	public Pivot pivot

@@ -14,10 +14,10 @@ public static class TextureScale
 		float yRatio = (float)height / newHeight;
 		for (int y = 0; y < newHeight; y++)
 		{
-			int sourceRow = Mathf.Min(height - 1, (int)(y * yRatio)) * width;
+			int sourceRow = System.Math.Min(height - 1, (int)(y * yRatio)) * width;
 			for (int x = 0; x < newWidth; x++)
 			{
-				result[y * newWidth + x] = source[sourceRow + Mathf.Min(width - 1, (int)(x * xRatio))];
+				result[y * newWidth + x] = source[sourceRow + System.Math.Min(width - 1, (int)(x * xRatio))];
 			}
 		}
 		tex.Resize(newWidth, newHeight);

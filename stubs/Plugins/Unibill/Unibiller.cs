@@ -140,7 +140,14 @@ public static class Unibiller
 		int count = s_pending.Count;
 		for (int i = 0; i < count; i++)
 		{
-			s_pending.Dequeue()();
+			try
+			{
+				s_pending.Dequeue()();
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
 		}
 	}
 
