@@ -26,9 +26,9 @@ public class AchievementHelper : MonoBehaviour
 		
 		achievements = new List<CheaterPanelAchievement>();
 		
-		Dictionary<string, Achievement> allAchievements = AgoraGames.Hydra.Client.Instance.AllAchievements;
+		Dictionary<string, AgoraGames.Hydra.Models.Achievement> allAchievements = AgoraGames.Hydra.Client.Instance.AllAchievements;
 	
-		foreach( Achievement it in allAchievements.Values )
+		foreach( AgoraGames.Hydra.Models.Achievement it in allAchievements.Values )
 		{
 			achievements.Add( new CheaterPanelAchievement(it.Slug, Pelsatia.AppManagerBase<BellesWar.AchievementManager>.instance.GetAchievementByID( it.Slug ) ) );
 		}

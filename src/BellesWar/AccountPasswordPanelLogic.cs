@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Pelsatia;
-using HydraAuth;
 
 namespace BellesWar
 {
