@@ -104,7 +104,7 @@ namespace UnityEngine
 
 		public void Apply() { }
 
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true) { }
 	}
 
 	public class AudioClip : Object
