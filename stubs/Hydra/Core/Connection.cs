@@ -37,7 +37,7 @@ namespace AgoraGames.Hydra.Core
 				}
 				catch (Exception e)
 				{
-					Console.Error.WriteLine("Hydra callback failed: " + e);
+					UnityEngine.Debug.LogException(e);
 				}
 			}
 		}
