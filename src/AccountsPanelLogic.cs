@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using Pelsatia;
+using BellesWar;
 using HydraAuth;
 
 ///*****************************///

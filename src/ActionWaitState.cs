@@ -105,7 +105,7 @@ public class ActionWaitState : StateBase<GameSceneState>
             case Player.Action.PASS:
             default:
                 // Bypass playing the weapon animation.
-                if (owner.whoAmI == Player.Playing.LOCAL)
+                if (owner.whoAmI == Player.Who.PLAYER)
                 {
                     m_playerWeaponAnimDone = true;
                 }
@@ -153,7 +153,7 @@ public class ActionWaitState : StateBase<GameSceneState>
     {
         WeaponAnimation anim = (WeaponAnimation)sender;
 
-        if (anim.weaponOwner == Player.Playing.LOCAL)
+        if (anim.weaponOwner == Player.Who.PLAYER)
         {
             m_playerWeaponAnimDone = true;
         }

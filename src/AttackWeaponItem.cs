@@ -21,7 +21,7 @@ public class AttackWeaponItem : WeaponItem
 		WeaponLoadOut playerLoadOut = coreInterface.playerLoadOut;
 		if(playerLoadOut != null && playerLoadOut.primaryUsedProfileId == m_unlockProfileId)
 		{
-			GameData gameData = AppMonoManagerBase<GlobalManager>.instance.player;
+			Player gameData = AppMonoManagerBase<GlobalManager>.instance.player;
 			int timesUsedThisGame = gameData.primaryUsed;
 			if(timesUsedThisGame > 0 && m_unlockProfileId != ProfileEnum.NONE)
 			{

@@ -122,7 +122,7 @@ public class AutomatchPanelLogic : PanelLogicBase
       NGUITools.SetActive(m_mpLobbyObjective, false);
     }
 
-    CurrencyManager.instance.gameBetType = (RematchManager.invitationState == InvitationState.INVITE) ? CurrencyManager.GameBetType.ONE_VS_ONE : CurrencyManager.GameBetType.TWO_VS_TWO;
+    CurrencyManager.instance.gameBetType = (RematchManager.invitationState == InvitationState.INVITE) ? CurrencyManager.GameBetType.MIN_BET : CurrencyManager.GameBetType.AUTO;
   }
 
   void Update()

@@ -1,6 +1,6 @@
 using UnityEngine;
 using BellesWar;
-using BellesWar.DeckManager;
+using Deck = BellesWar.DeckManager.Deck;
 using Pelsatia;
 
 public class CardUI : MonoBehaviour {
@@ -127,7 +127,7 @@ public class CardUI : MonoBehaviour {
 
 	}
 
-	public void SlideCard(Vector3 finalPosition, int depth, float finalAngle, float animationDelay, float animationTime, CardSounds soundType, CardUIAnimationDone callback, bool warCard)
+	public void SlideCard(Vector3 finalPosition, int depth, float finalAngle, float animationDelay, float animationTime, CardSounds soundType, CardUIAnimationDone callback = null, bool warCard = false)
 	{
 		m_initialPosition = m_transform.position;
 		m_initialAngle = m_transform.rotation.eulerAngles;
@@ -160,7 +160,7 @@ public class CardUI : MonoBehaviour {
 
 	}
 
-	public void FlipCard(View view, float animationDelay, CardSounds soundType, CardUIAnimationDone callback, bool offsetZ = true){
+	public void FlipCard(View view, float animationDelay, CardSounds soundType, CardUIAnimationDone callback = null, bool offsetZ = true){
 		
 		m_initialPosition = m_transform.position;
 		m_initialAngle = m_transform.rotation.eulerAngles;
@@ -232,7 +232,7 @@ public class CardUI : MonoBehaviour {
 		
 		if(aspect.GetOrientation() == AspectRatio.LANDSCAPE){
 			m_transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
-			m_aspectRatioYOffset = m_owner == Player.Who.YOU ? -20 : 20;
+			m_aspectRatioYOffset = m_owner == Player.Who.PLAYER ? -20 : 20;
 			m_warRoundOffsetX = 40;
 			m_warRoundOffsetY = -25;
 		}else{

@@ -2,7 +2,6 @@ using UnityEngine;
 using Holoville.HOTween;
 using Pelsatia;
 using BellesWar;
-using Pelsatia.Animation;
 
 public class DeadManIntroPanelLogic : PanelLogicBase
 {

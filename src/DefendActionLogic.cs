@@ -65,7 +65,7 @@ public class DefendActionLogic : WeaponActionLogic
 		//the opposite of the remote players, so we will just lottery based on this
 		if( Pelsatia.AppMonoManagerBase<GlobalManager>.instance.networkBase.disabled )
 		{
-			return m_owner.whoAmI == Player.WhoAmI.SELF ? WeaponResult.SUCCESS : WeaponResult.FAILURE;
+			return m_owner.whoAmI == Player.Who.PLAYER ? WeaponResult.SUCCESS : WeaponResult.FAILURE;
 		}
 		else
 		{ 			

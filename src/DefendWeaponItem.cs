@@ -25,7 +25,7 @@ public class DefendWeaponItem : WeaponItem
 		// crossed its threshold this game.
 		if(playerLoadOut != null && playerLoadOut.secondaryUsedProfileId == m_unlockProfileId)
 		{
-			GameData gameData = AppMonoManagerBase<GlobalManager>.instance.player;
+			Player gameData = AppMonoManagerBase<GlobalManager>.instance.player;
 			int timesUsedThisGame = gameData.secondaryUsed;
 			if(timesUsedThisGame > 0 && m_unlockProfileId != ProfileEnum.NONE)
 			{

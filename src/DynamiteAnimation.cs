@@ -91,7 +91,7 @@ public class DynamiteAnimation : WeaponAnimation
 		Transform animTF = GetAnimation();
 		m_animator = animTF.GetComponent<Animator>();
 
-		if( ownerPlayer.whoAmI == Player.WhoAmI.SELF )
+		if( ownerPlayer.whoAmI == Player.Who.PLAYER )
 		{
 			transform.localPosition += new Vector3(m_playerOffsetX, m_playerOffsetY, m_zIndex);
 		}

@@ -338,7 +338,7 @@ public class GameSceneController : SceneControllerBase<GameSceneState> {
 	//Sample Update Logic
 	public override void RunUpdate(float deltaTime) {
 		// Start Game!
-		if (state.CurrentState() == GameSceneState.INIT && !interfaces.load.isLoading && !m_gameStarted) {
+		if (state.CurrentState() == GameSceneState.NONE && !interfaces.load.isLoading && !m_gameStarted) {
 			WeaponLoadOut localLoadOut = new WeaponLoadOut(WeaponLoadOut.InitMethod.PROFILE);
 			localLoadOut.DecrementPowerup();
 
@@ -525,7 +525,7 @@ public class GameSceneController : SceneControllerBase<GameSceneState> {
 
 			GameResultState.Result aiState;
 
-			if ( result == GameResultState.Result.WIN || result == GameResultState.Result.WIN_TIME ) {
+			if ( result == GameResultState.Result.WIN_CARDS || result == GameResultState.Result.WIN_TIME ) {
 				aiState = GameResultState.Result.LOSE_TIME;
 			} else if ( result == GameResultState.Result.DRAW ) {
 				aiState = GameResultState.Result.DRAW;

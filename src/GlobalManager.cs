@@ -278,14 +278,14 @@ public class GlobalManager : Pelsatia.AppMonoManagerBase<GlobalManager>, CoreInt
 				m_aiOpponents = new GameOpponent[m_opponentAi.Length];
 				for( int i = 0; i < m_opponentAi.Length; ++i ) {
 					AI ai = m_opponentAi[i];
-					m_debug.LogVerbose( "Creating AI: " + ai.m_characterName, (int)kDebugFilterDetail.AI );
+					m_debug.LogVerbose( "Creating AI: " + ai.m_characterName );
 					m_aiOpponents[i] = new GameOpponent( GameOpponent.Style.AI, ai.m_characterName, ai.m_avatarId, ai );
 				}
 			}
 			else {
 				// With no AI assets, a single placeholder with an empty avatar and a fresh AI
 				// instance is made, so m_aiOpponents[0] always exists for the default opponent.
-				m_debug.LogError( "No AI defined and creating default!", (int)kDebugFilterDetail.AI );
+				m_debug.LogError( "No AI defined and creating default!" );
 				m_aiOpponents = new GameOpponent[1];
 				m_aiOpponents[0] = new GameOpponent( GameOpponent.Style.AI, "<Anonymous>", string.Empty, ScriptableObject.CreateInstance( typeof(AI) ) as AI );
 			}

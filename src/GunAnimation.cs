@@ -42,7 +42,7 @@ public class GunAnimation : WeaponAnimation
 			m_transform.Translate(-250.0f, peerPlayer.GetPlayCard().cardUI.transform.position.y, 0);
 		}
 
-		if ( ownerPlayer.whoAmI != Player.WhoAmI.SELF )
+		if ( ownerPlayer.whoAmI != Player.Who.PLAYER )
 		{
 			m_transform.Rotate(0, 0, 180);
 		}
@@ -52,7 +52,7 @@ public class GunAnimation : WeaponAnimation
 		int cardValue = peerPlayCard.cardValue;
 		ownerPlayer.AddPrimaryActionCard( cardType, cardValue );
 
-		if (ownerPlayer.whoAmI == Player.WhoAmI.SELF && cardType == Card.CardType.ACE) 
+		if (ownerPlayer.whoAmI == Player.Who.PLAYER && cardType == Card.CardType.ACE) 
 		{
 			ProfileManager.instance.IncrementInt( ProfileEnum.ACES_SHOT );
 			ProfileManager.instance.Save();
@@ -170,7 +170,7 @@ public class GunAnimation : WeaponAnimation
 		{
 			m_animator.SetTrigger(m_successTriggerHash);
 
-			if (ownerPlayer.whoAmI == Player.WhoAmI.SELF)
+			if (ownerPlayer.whoAmI == Player.Who.PLAYER)
 			{
 				Pelsatia.AppMonoManagerBase<BellesWar.AudioManager>.instance.Play(BellesWar.AudioClipGroupName.SFX_GUN_SUCCESS);
 			}
@@ -183,7 +183,7 @@ public class GunAnimation : WeaponAnimation
 		{
 			m_animator.SetTrigger(m_failTriggerHash);
 
-			if (ownerPlayer.whoAmI == Player.WhoAmI.SELF)
+			if (ownerPlayer.whoAmI == Player.Who.PLAYER)
 			{
 				Pelsatia.AppMonoManagerBase<BellesWar.AudioManager>.instance.Play(BellesWar.AudioClipGroupName.SFX_GUN_FAIL);
 			}

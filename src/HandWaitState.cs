@@ -19,7 +19,7 @@ public class HandWaitState : StateBase<GameSceneState>
 
     private GameSceneController m_sceneController       = null;
 
-    private CardDeck.Result     m_result                = CardDeck.Result.LOCAL_PLAYER;
+    private CardDeck.Result     m_result                = CardDeck.Result.PLAYER;
     /// <summary>
     /// Cards owned by each side this hand. SLIDE removes cards from these lists as they finish, so
     /// they shrink over the hand.
@@ -92,7 +92,7 @@ public class HandWaitState : StateBase<GameSceneState>
 
         m_result = CardDeck.GetDrawResult(localPoints, remotePoints);
         // Any result other than LOCAL_PLAYER, including WAR, makes the remote player the winner.
-        if (m_result == CardDeck.Result.LOCAL_PLAYER)
+        if (m_result == CardDeck.Result.PLAYER)
         {
             m_winner = localPlayer;
             m_loser  = remotePlayer;
@@ -432,7 +432,7 @@ public class HandWaitState : StateBase<GameSceneState>
 
         // The offset puts the points on the winner's side. Any other result is logged and uses
         // +50.
-        if (m_result == CardDeck.Result.LOCAL_PLAYER)
+        if (m_result == CardDeck.Result.PLAYER)
         {
             offset = 50.0f;
         }

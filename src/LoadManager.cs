@@ -123,7 +123,7 @@ public class LoadManager : LoadInterface, NetworkLoadObserver
     // Starts a network-through synchronization of loaded scene
     private void StartNetSync()
     {
-        if( m_mode == LoadSyncMode.Synchronized )
+        if( m_mode == LoadSyncMode.NET_SYNC )
         {
             if (!m_loadAck || !m_loadPeerAck)
             {

@@ -340,7 +340,7 @@ public class NetworkHydra : NetworkBase, NetworkConnectInterface, NetworkStateIn
 		UnityEngine.Debug.Log("Joining Match!");
 		m_debug.Log("Connection: " + m_connection, 0);
 
-		if (m_connection == Connection.DISCONNECTED)
+		if (m_connection == Connection.NONE)
 		{
 			m_peerConnected = false;
 			m_peerDisconnected = false;
@@ -377,7 +377,7 @@ public class NetworkHydra : NetworkBase, NetworkConnectInterface, NetworkStateIn
 	{
 		m_debug.Log("Connection: " + m_connection, 0);
 
-		if (m_connection == Connection.DISCONNECTED)
+		if (m_connection == Connection.NONE)
 		{
 			ConfigManager config = AppManagerBase<ConfigManager>.instance;
 			m_peerConnected = false;

@@ -74,7 +74,7 @@ public class NetworkNone : NetworkBase, NetworkConnectInterface, NetworkStateInt
 	
 	protected override void			Startup()
 	{
-		m_debug.Log("Starting NetworkNone", Debugging.INIT);
+		m_debug.Log("Starting NetworkNone");
 		m_connection = Connection.SERVER;
 		m_initialized = true;
 	}
@@ -109,7 +109,7 @@ public class NetworkNone : NetworkBase, NetworkConnectInterface, NetworkStateInt
 	
 	protected override void				RunShutdown()
 	{
-		m_debug.Log("Shutting down NetworkNone", Debugging.INIT);
+		m_debug.Log("Shutting down NetworkNone");
 	}
 	
 	public override bool				disabled 	{get{return true;}}

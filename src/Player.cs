@@ -685,7 +685,7 @@ public class Player
 		get { return m_takePosition; }
 	}
 
-	public void AddCardToPile(Pile pile, Card card, int offset)
+	public void AddCardToPile(Pile pile, Card card, int offset = 0)
 	{
 		ArrayList list = GetPile(pile);
 		list.Add(card);
@@ -1036,22 +1036,22 @@ public class Player
 
 	private void InitAnimPaths()
 	{
-		int nPlayers = (int)AnimPathTypes.MAX_SIZE;
+		int nPlayers = (int)AnimPathTypes.MAX;
 		m_animPaths = new string[nPlayers];
 		if(m_who==Who.PLAYER)
 		{
-			m_animPaths[(int)AnimPathTypes.PLAYER_CARD] = "playerknifecard";
+			m_animPaths[(int)AnimPathTypes.WAR_KNIFE_CARD] = "playerknifecard";
 		}
 		else
 		{
-			m_animPaths[(int)AnimPathTypes.PLAYER_CARD] = "opponentknifecard";
+			m_animPaths[(int)AnimPathTypes.WAR_KNIFE_CARD] = "opponentknifecard";
 		}
 	}
 
 	public string GetAnimPathString(AnimPathTypes pathType)
 	{
 		int nPathType = (int)pathType;
-		if(nPathType>-1 && nPathType<(int)AnimPathTypes.MAX_SIZE)
+		if(nPathType>-1 && nPathType<(int)AnimPathTypes.MAX)
 		{
 			return m_animPaths[nPathType];
 		}

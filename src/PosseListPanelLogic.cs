@@ -1,5 +1,6 @@
 using UnityEngine;
 using Pelsatia;
+using AppMonoManager = Pelsatia.PanelManager;
 using UnityLABuddy.Loading;
 using BellesWar;
 using System.Collections.Generic;

@@ -268,7 +268,7 @@ public class ProfileManager : ProfileGetInterface, ProfileSetInterface, ProfileI
 
 	void ProfileInterface.Save(System.Action<bool> callback)
 	{
-		m_debug.Log("Saving PlayerPrefs.", DebugFilter.DebugDetail.FUNCTION);
+		m_debug.Log("Saving PlayerPrefs.");
 
 		UnityEngine.PlayerPrefs.Save();
 

@@ -83,7 +83,7 @@ public class PurchaseManager : AppManagerBase<PurchaseManager>
 	}
 
     
-    public void Initialize(CoroutineTracker tracker, System.Object parameter, CoroutineManager.Callback callback)
+    public void Initialize(CoroutineTracker tracker, System.Object parameter = null, CoroutineManager.Callback callback = null)
     {
 		AppMonoManagerBase<CoroutineManager>.instance.AddCoroutineCallback(tracker, parameter, UNIBILL_TIMEOUT, WaitForInitialization, callback);
 	}

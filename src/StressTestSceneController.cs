@@ -147,7 +147,7 @@ public class StressTestSceneController : MonoBehaviour
 	{
 		Player owner = m_listOwner.selection == "Player" ? m_player : m_opponent;
 		Player enemy = m_listOwner.selection == "Player" ? m_opponent : m_player;
-		WeaponResult result = m_listResult.selection == "Success" ? WeaponResult.SUCCESS : WeaponResult.FAIL;
+		WeaponResult result = m_listResult.selection == "Success" ? WeaponResult.SUCCESS : WeaponResult.FAILURE;
 		WeaponActionLogic action = WeaponActionLogic.CreateFakeAction(owner, result, GameResultIndex.NONE);
 		if(m_listAnimation.selection.Contains("Firework"))
 		{

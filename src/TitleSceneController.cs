@@ -62,7 +62,7 @@ public class TitleSceneController : SceneControllerBase<TitleSceneState>
         interfaces.audio.InitializeTimerParameters();
 
         int badgeCount = ProfileManager.instance.GetBadgeCount();
-        if (RematchManager.invitationState != InvitationState.NO_INVITATION)
+        if (RematchManager.invitationState != InvitationState.NONE)
         {
             if (badgeCount > 0)
             {

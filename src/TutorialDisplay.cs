@@ -74,7 +74,7 @@ public class TutorialDisplay : MonoBehaviour
 
 	void Update()
 	{
-		bool showTutorial = BellesWar.ProfileManager.instance.GetBool(BellesWar.ProfileEnum.FIRST_RUN) || Pelsatia.AppManager.instance.cheats.forceGameplayTutorial;
+		bool showTutorial = ProfileManager.instance.GetBool(ProfileEnum.FIRST_RUN) || Pelsatia.AppManager.instance.cheats.forceGameplayTutorial;
 		bool singlePlayer = !m_gameSceneController.interfaces.core.opponent.isMultiplayer;
 		if (showTutorial && singlePlayer)
 		{

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Holoville.HOTween;
+using Pelsatia;
 
 public class TutorialDisplayPanel : MonoBehaviour
 {

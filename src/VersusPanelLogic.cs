@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Holoville.HOTween;
 using LibUniSWF;
 using BellesWar;
+using Pelsatia;
 
 public class VersusPanelLogic : Pelsatia.PanelLogicBase 
 {

@@ -288,12 +288,12 @@ public class WeaponInputPanelLogic : PanelLogicBase
 	{
 		StateManager<GameSceneState> stateManager = m_sceneController.state;
 		
-		// These comparisons rely on the order of the GameSceneState enum. Any state strictly
-		// between CENTER_POINT and MOVE_TO_CENTER, and also below RESULTS_01, except ACTION_INPUT,
+		// These comparisons rely on the order of the GameSceneState enum. Any combat state, strictly
+		// between READY and GAME_RESULT, except ACTION_INPUT,
 		// forces both buttons off every frame.
-		if( stateManager.CurrentState() > GameSceneState.CENTER_POINT &&
-			stateManager.CurrentState() < GameSceneState.MOVE_TO_CENTER &&
-			stateManager.CurrentState() < GameSceneState.RESULTS_01 &&
+		if( stateManager.CurrentState() > GameSceneState.READY &&
+			stateManager.CurrentState() < GameSceneState.GAME_RESULT &&
+			stateManager.CurrentState() < GameSceneState.GAME_RESULT &&
 		   	stateManager.CurrentState() != GameSceneState.ACTION_INPUT )
 		{
 			if(m_primaryWeaponButton != null)

@@ -30,9 +30,9 @@ public abstract class WeaponItem
                     return ProfileManager.instance.GetInt(m_unlockProfileId);
                 }
                 return 0;
-            case WeaponUnlockState.LOCKED:
+            case WeaponUnlockState.FORCE_LOCKED:
                 return 0;
-            case WeaponUnlockState.UNLOCKED:
+            case WeaponUnlockState.FORCE_UNLOCKED:
             default:
                 return m_unlockThreshold;
         }
@@ -47,9 +47,9 @@ public abstract class WeaponItem
                 // With no unlock counter, progress is 0, so such an item counts as unlocked only
                 // when its threshold is 0 or less.
                 return GetUnlockProgress() >= m_unlockThreshold;
-            case WeaponUnlockState.LOCKED:
+            case WeaponUnlockState.FORCE_LOCKED:
                 return false;
-            case WeaponUnlockState.UNLOCKED:
+            case WeaponUnlockState.FORCE_UNLOCKED:
             default:
                 return true;
         }

@@ -79,7 +79,7 @@ namespace BellesWar
             return new AppAssetInfo(feature, GetMetaName(feature, variant), AppManager.Format.BUNDLE, AppManager.Variant.TARGET_VERSION);
         }
 
-        public void Initialize(CoroutineTracker tracker, object parameter, CoroutineManager.Callback callback)
+        public void Initialize(CoroutineTracker tracker, object parameter = null, CoroutineManager.Callback callback = null)
         {
             AddBundleMeta(MUSIC_FEATURE, DEFAULT_VARIANT);
             AddBundleMeta(SFX_FEATURE, DEFAULT_VARIANT);
@@ -253,7 +253,7 @@ namespace BellesWar
             }
         }
 
-        public long PlaySound(AudioClip audioClip, float volume, float pitch, bool isVO, AudioClipPolyphonyType polyphonyType)
+        public long PlaySound(AudioClip audioClip, float volume = -1f, float pitch = -1f, bool isVO = false, AudioClipPolyphonyType polyphonyType = AudioClipPolyphonyType.DEFAULT)
         {
             if (audioClip != null)
             {

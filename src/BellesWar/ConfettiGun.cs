@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Pelsatia;
 
 namespace BellesWar
 {
@@ -54,7 +55,7 @@ namespace BellesWar
         {
             this.transform.localPosition = m_startPosition.localPosition;
             m_timesFired = 0;
-            m_resultType = warResult == CardDeck.Result.PlayerWinsRound ? ConfettiResultType.WINNER : ConfettiResultType.LOSER;
+            m_resultType = warResult == CardDeck.Result.PLAYER ? ConfettiResultType.WINNER : ConfettiResultType.LOSER;
 
             if(onComplete != null)
             {
@@ -127,7 +128,7 @@ namespace BellesWar
             }
         }
 
-        public void SlideGun(SlideDirection slideDirection, Action callback)
+        public void SlideGun(SlideDirection slideDirection, Action callback = null)
         {
             Vector3 endPos = slideDirection == SlideDirection.IN ? m_endPosition.localPosition : 
                                                            m_startPosition.localPosition;

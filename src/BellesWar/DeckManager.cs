@@ -558,7 +558,7 @@ public class DeckManager :
 			AppManager.LoadBundleParameters parameters = routine.parameter as AppManager.LoadBundleParameters;
 			DeckConfig.Deck deck = parameters.data as DeckConfig.Deck;
 
-			if( AppManager.LoadResult.FAIL_NONE == parameters.result )
+			if( AppManager.LoadResult.LOADED == parameters.result )
 			{
 				DeckData deckData = AppManager.instance.GetBundleMainComponent< DeckData >( parameters.bundle );
 				if( null != deckData )

@@ -64,7 +64,7 @@ namespace BellesWar
 			m_leftGun.Initialize(m_winner, OnFinishFiringGuns);
 			m_rightGun.Initialize(m_winner, OnFinishFiringGuns);
 
-			if (m_winner == CardDeck.Result.WIN) {
+			if (m_winner == CardDeck.Result.PLAYER) {
 				AudioManager.instance.Play(AudioClipGroupName.VO_GUN_SUCCESS);
 			} else {
 				AudioManager.instance.Play(AudioClipGroupName.VO_WEAPON_FAIL);
@@ -102,7 +102,7 @@ namespace BellesWar
 		private void OnFinishGunSlide()
 		{
 			m_leftGun.FireGun();
-			if( m_winner == CardDeck.Result.WIN ) {
+			if( m_winner == CardDeck.Result.PLAYER ) {
 				CoroutineManager.instance.AddCoroutineCallback(m_routines, null, 0, DelayedOpponentFireGun, null);
 			} else {
 				m_rightGun.FireGun();

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Diagnostics;
 using System.Reflection;
+using Debug = UnityEngine.Debug;
 
 namespace Pelsatia {
 public class DebugFilter
@@ -14,6 +15,7 @@ public class DebugFilter
 		WARNINGS,
 		NORMAL,
 		VERBOSE,
+		INFO = NORMAL, REPORT = NORMAL, CERT = WARNINGS, ALL = VERBOSE,
 	}
 
 	public enum Detail
@@ -21,6 +23,7 @@ public class DebugFilter
 		NONE = 0,
 		CLASS,
 		FUNCTION,
+		LOW = CLASS, DETAIL = FUNCTION,
 	}
 
 	public enum Output
@@ -32,9 +35,11 @@ public class DebugFilter
 		FILE_LOG = (FILE|LOG),
 		FILE_UI = (FILE|UI),
 		FILE_UI_LOG = (FILE|UI|LOG),
+		CONSOLE = LOG, BREADCRUMBS = FILE,
 	}
 
 	public const string DEFAULT_SPACER = "|";
+	public const int FILE_INFO = 0;	// stack depth of the caller itself
 
 	private object m_owner;
 	private Level m_level;

@@ -23,6 +23,8 @@ namespace Pelsatia
 		PORTRAIT_2_3	= 194,
 		PORTRAIT_10_16	= 210,
 		PORTRAIT_9_16	= 226,
+
+		ORIENTATION		= 3,	// mask of the low two bits: LANDSCAPE or PORTRAIT
 	}
 
 	public enum DynamicUiControllerProperty
@@ -59,13 +61,15 @@ namespace Pelsatia
 	public enum PanelActivation
 	{
 		ACTIVATE,
-		REACTIVATE
+		REACTIVATE,
+		PUSH = ACTIVATE, FORWARD = ACTIVATE, INITIAL = ACTIVATE,	// the first activation, as the panel is pushed
 	}
 
 	public enum PanelDeactivation
 	{
 		DEACTIVATE,
-		DESTROY
+		DESTROY,
+		SHUTDOWN = DESTROY,	// the panel closes for good
 	}
 
 	public enum PanelDisabling

@@ -169,7 +169,7 @@ namespace Pelsatia
         /// <param name="tracker">Optional tracker to use for the operation.</param>
         /// <param name="parameter">Parameters that are returned to the callback via the coroutine interface.</param>
         /// <param name="callback">Callback to be executed after the operation is complete.</param>
-        public void Initialize(CoroutineTracker tracker, System.Object parameter, CoroutineManager.Callback callback)
+        public void Initialize(CoroutineTracker tracker, System.Object parameter = null, CoroutineManager.Callback callback = null)
         {
             CoroutineManager.instance.AddCoroutineCallback(tracker, parameter, DOWNLOAD_TIMEOUT,
                 new CoroutineManager.Iterator(CheckCachedBundles), callback);
@@ -562,7 +562,7 @@ namespace Pelsatia
         /// </summary>
         /// <param name="prefabPath">The prefab path to a panel to go back to.</param>
         /// <param name="anchor">The desired anchor location of the target panel.</param>
-        public void BackTo(string prefabPath, UIAnchor.Side anchor)
+        public void BackTo(string prefabPath, UIAnchor.Side anchor = UIAnchor.Side.Center)
         {
             BackTo(prefabPath: prefabPath, anchor: anchor, callback: null);
         }
@@ -603,7 +603,7 @@ namespace Pelsatia
         /// </summary>
         /// <param name="prefabPath">The panel prefab's path.</param>
         /// <param name="deactivateMe">Whether or not to deactivate the active panel prior to pushing the new panel onto the stack.</param>
-        public void Push(string prefabPath, bool deactivateMe)
+        public void Push(string prefabPath, bool deactivateMe = false)
         {
             Push(prefabPath: prefabPath, anchor: UIAnchor.Side.Center, deactivateMe: deactivateMe, senderParams: null);
         }
@@ -1052,7 +1052,7 @@ namespace Pelsatia
         /// <summary>
         /// Show normal popup.
         /// </summary>
-        public PopupNormal ShowNormalPopup(string title, string message, PopupButtonType button, DialogueAction action)
+        public PopupNormal ShowNormalPopup(string title, string message, PopupButtonType button, DialogueAction action = null)
         {
             // destroy current popup (if any)
             DestroyCurrentPopup();
