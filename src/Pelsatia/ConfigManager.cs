@@ -128,7 +128,7 @@ namespace Pelsatia
 
 		private TimeSpan livesRefillInterval
 		{
-			get { return TimeSpan.FromMinutes((m_gameConfig != null) ? m_gameConfig.m_livesRefillMinutes : 0f); }
+			get { return TimeSpan.FromSeconds((m_gameConfig != null) ? m_gameConfig.m_livesRefillTime : 0f); }
 		}
 
 		// gives back the lives whose refill interval has passed; true while lives are still missing
