@@ -1,7 +1,8 @@
 /*
- * When an AI uses a primary (attack) weapon: a percent chance for each outcome of the draw, plus
- * m_cardChance when the player's card is m_cardValue and lower or higher (m_cardRange).
- * GetChance adds a roll of 0 to 99 to a chance above zero, so the result reaches 100 (the mark at
+ * When an AI uses a primary (attack) weapon: a percent chance for each outcome of the draw; a
+ * chance above zero gains m_cardChance when the player's card is m_cardValue and lower or higher
+ * (m_cardRange).
+ * GetChance adds a roll of 0 to 99 to that chance, so the result reaches 100 (the mark at
  * which the AI acts) with the given percent; a chance of zero gives 0.
  */
 using System;
@@ -32,7 +33,7 @@ public class PrimaryWeaponAI
 		}
 
 		bool inRange = (m_cardRange == CardRangeAI.AND_HIGHER) ? playerPoints >= m_cardValue : playerPoints <= m_cardValue;
-		if (inRange)
+		if (chance > 0 && inRange)
 		{
 			chance += m_cardChance;
 		}

@@ -82,6 +82,7 @@ public enum ProfileEnum
 	OLD_OFFENSE_BOOSTS = 109,
 	OLD_DEFENSE_BOOSTS = 110,
 	LAW_MANS_HAND = 111,
+	ELVIRA_DECK = 112,		// owns the Elvira deck (bought with coins)
 
 	// weapon load out
 	PRIMARY_WEAPON = 120,

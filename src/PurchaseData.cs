@@ -1,5 +1,5 @@
 /*
- * How an item is bought: free or through the store, its place in the store's order, and its
+ * How an item is bought: free or for gold coins, its place in the store's order, and its
  * store id on each platform.
  */
 using System;
@@ -12,7 +12,7 @@ public class PurchaseData
 	public enum Payment
 	{
 		FREE,
-		STORE,
+		COINS,
 	}
 
 	[Serializable]
