@@ -1,7 +1,8 @@
 /*
  * The achievement definitions (prefab Config/AchievementConfig) that AchievementManager serves by
- * id: title, id (the server's slug), texts, threshold, tier, hidden flag and icon, plus the icon
- * shown while a hidden one is still locked.
+ * id: each entry holds the achievement (title, id = the server's slug, texts, threshold, tier,
+ * hidden flag, icon) and the profile stat whose saved value counts towards it. m_hiddenIcon is
+ * shown for a hidden achievement that is still locked.
  */
 using System.Collections.Generic;
 using Pelsatia;
@@ -11,7 +12,14 @@ namespace BellesWar
 {
 	public class AchievementConfig : MonoBehaviour
 	{
-		public List<Achievement> m_achievements = new List<Achievement>();
+		[System.Serializable]
+		public class Entry
+		{
+			public ProfileEnum m_stat = ProfileEnum.NONE;
+			public Achievement m_achievement = new Achievement();
+		}
+
+		public List<Entry> m_achievements = new List<Entry>();
 		public Texture2D m_hiddenIcon;
 
 		public static AppAssetInfo AssetInfo() {

@@ -1,7 +1,8 @@
 /*
  * Achievements. Initialize loads the definitions (AchievementConfig) and the times of the recent
  * wins. Progress lives on the game server, which computes it from each account's saved profile:
- * once the account has logged in, the registered user's progress is loaded, and after every
+ * once the account has logged in, the definitions are declared to the server (slug, the key path
+ * of the stat that counts, threshold) and the registered user's progress is loaded; after every
  * profile save it is loaded again; an achievement that became complete is announced on the
  * AchievementPanel given to Init, and one that unlocks an avatar is kept for the results screen.
  * Other accounts' progress is fetched on request and cached (top marshals). Wins are timed for
@@ -12,6 +13,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Pelsatia;
+using HydraClient = AgoraGames.Hydra.Models.Client;
+using HydraAchievement = AgoraGames.Hydra.Models.Achievement;
+using HydraProgress = AgoraGames.Hydra.Models.AchievementProgress;
 
 namespace BellesWar
 {
@@ -113,6 +117,7 @@ namespace BellesWar
 		#endregion
 
 		private List<Achievement> m_achievements = new List<Achievement>();
+		private Dictionary<string, ProfileEnum> m_stats = new Dictionary<string, ProfileEnum>();
 		private Dictionary<string, Achievement> m_achievementsById = new Dictionary<string, Achievement>();
 		private Texture2D m_hiddenIcon;
 
@@ -137,6 +142,7 @@ namespace BellesWar
 		{
 			m_achievements.Clear();
 			m_achievementsById.Clear();
+			m_stats.Clear();
 
 			AchievementConfig config = ConfigManager.instance.GetConfig<AchievementConfig>(AchievementConfig.AssetInfo());
 			if (config == null)
@@ -147,16 +153,18 @@ namespace BellesWar
 			}
 
 			m_hiddenIcon = config.m_hiddenIcon;
-			foreach (Achievement achievement in config.m_achievements)
+			foreach (AchievementConfig.Entry entry in config.m_achievements)
 			{
-				if (string.IsNullOrEmpty(achievement.m_ID) || m_achievementsById.ContainsKey(achievement.m_ID))
+				Achievement achievement = entry.m_achievement;
+				if (achievement == null || string.IsNullOrEmpty(achievement.m_ID) || m_achievementsById.ContainsKey(achievement.m_ID))
 				{
-					m_debug.LogError("Achievement id missing or repeated: '" + achievement.m_ID + "'");
+					m_debug.LogError("Achievement id missing or repeated: '" + (achievement == null ? null : achievement.m_ID) + "'");
 					continue;
 				}
 				Achievement copy = achievement.DeepCopy();
 				m_achievements.Add(copy);
 				m_achievementsById.Add(copy.m_ID, copy);
+				m_stats.Add(copy.m_ID, entry.m_stat);
 			}
 
 			LoadWinTimes();
@@ -350,10 +358,68 @@ namespace BellesWar
 		#endregion
 
 		#region Server
+		// declares the definitions to the server (again after each login: it keeps them by slug)
+		public void DefineOnServer(Action<bool> callback)
+		{
+			List<HydraAchievement> definitions = new List<HydraAchievement>();
+			foreach (Achievement achievement in m_achievements)
+			{
+				ProfileEnum stat = m_stats[achievement.m_ID];
+				string keyPath = (stat == ProfileEnum.NONE) ? string.Empty : ProfileManager.instance.GetKeyString(stat);
+				if (string.IsNullOrEmpty(keyPath))
+				{
+					m_debug.LogError("Achievement stat missing: " + achievement.m_ID);
+					continue;
+				}
+				definitions.Add(new HydraAchievement(achievement.m_ID, achievement.m_title, keyPath, achievement.m_threshold));
+			}
+
+			HydraClient.Instance.Achievements.Define(definitions, (AgoraGames.Hydra.Request request) =>
+			{
+				if (request.HasError())
+				{
+					m_debug.LogWarning("Achievement definitions not accepted: " + request.ErrorMessage);
+				}
+				if (callback != null) { callback(!request.HasError()); }
+			});
+		}
+
 		// asks the server for the account's progress; answers null on error
 		private void LoadUser(string accountId, Action<User> done)
 		{
-			done(null);
+			HydraClient.Instance.Achievements.Progress(accountId, (List<HydraProgress> progress, AgoraGames.Hydra.Request request) =>
+			{
+				if (request.HasError())
+				{
+					m_debug.LogWarning("Achievement progress of " + accountId + " failed: " + request.ErrorMessage);
+					done(null);
+					return;
+				}
+
+				Dictionary<string, HydraProgress> bySlug = new Dictionary<string, HydraProgress>();
+				foreach (HydraProgress item in progress)
+				{
+					bySlug[item.Slug] = item;
+				}
+
+				// an achievement's time is when this client first saw it complete
+				User previous = (m_registeredUser != null && m_registeredUser.accountId == accountId) ? m_registeredUser : null;
+				User user = new User(accountId);
+				foreach (Achievement achievement in m_achievements)
+				{
+					HydraProgress item;
+					bool known = bySlug.TryGetValue(achievement.m_ID, out item);
+					bool complete = known && item.Complete;
+					DateTime updated = DateTime.UtcNow;
+					AchievementItem before = (previous != null) ? previous.GetItemId(achievement.m_ID) : null;
+					if (before != null && before.complete == complete)
+					{
+						updated = before.updated;
+					}
+					user.Add(new UserItem(achievement, m_hiddenIcon, known ? item.Progress : 0f, complete, updated));
+				}
+				done(user);
+			});
 		}
 		#endregion
 
