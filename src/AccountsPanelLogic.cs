@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Pelsatia;
 using BellesWar;
-using HydraAuth;
 
 ///*****************************///
 ///AccountsPanelLogic class
