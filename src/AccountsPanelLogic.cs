@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using Pelsatia;
-using HydraAuth;
+using BellesWar;
 
 ///*****************************///
 ///AccountsPanelLogic class
