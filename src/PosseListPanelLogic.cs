@@ -1,6 +1,6 @@
 using UnityEngine;
 using Pelsatia;
-using UnityLABuddy.Loading;
+using AppMonoManager = Pelsatia.PanelManager;
 using BellesWar;
 using System.Collections.Generic;
 

@@ -7,11 +7,8 @@ using System.Text;
 using UnityEngine;
 using Holoville.HOTween;
 
-using ProfileSave;
 using Pelsatia;
 using BellesWar;
-using KGFUtils;
-using KGFUtils.Settings;
 
 public class PurchaseManager : AppManagerBase<PurchaseManager>
 {
@@ -83,7 +80,7 @@ public class PurchaseManager : AppManagerBase<PurchaseManager>
 	}
 
     
-    public void Initialize(CoroutineTracker tracker, System.Object parameter, CoroutineManager.Callback callback)
+    public void Initialize(CoroutineTracker tracker, System.Object parameter = null, CoroutineManager.Callback callback = null)
     {
 		AppMonoManagerBase<CoroutineManager>.instance.AddCoroutineCallback(tracker, parameter, UNIBILL_TIMEOUT, WaitForInitialization, callback);
 	}
