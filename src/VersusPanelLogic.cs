@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Holoville.HOTween;
 using BellesWar;
+using Pelsatia;
 
 public class VersusPanelLogic : Pelsatia.PanelLogicBase 
 {
