@@ -1,8 +1,51 @@
-// The start: does the engine host's part (scenes, player loop, typed commands).
+// The start: does the engine host's part. Registers a builder per scene, loads the first scene, runs the
+// player loop at 30 frames a second (--fast: without waiting) and takes typed commands from standard input:
+// click <object>, type <object> <text>, key <KeyCode>, wait <seconds>, screen, quit.
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.Threading;
+using UnityEngine;
+
 public static class Program
 {
+	public const float FRAME_TIME = 1f / 30f;
+
 	public static int Main(string[] args)
 	{
+		string scene = "0";
+		bool fast = false;
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--fast") fast = true;
+			else if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
+		}
+
+		SceneBuilders.RegisterAll();
+		int index;
+		if (int.TryParse(scene, out index)) Application.LoadLevel(index);
+		else Application.LoadLevel(scene);
+
+		BlockingCollection<string> lines = new BlockingCollection<string>();
+		Thread reader = new Thread(() =>
+		{
+			string line;
+			while ((line = Console.In.ReadLine()) != null) lines.Add(line);
+			lines.CompleteAdding();
+		});
+		reader.IsBackground = true;
+		reader.Start();
+
+		Commands commands = new Commands(Console.Out);
+		while (!EngineHost.quitRequested && !commands.quit)
+		{
+			string line;
+			while (!commands.waiting && lines.TryTake(out line)) commands.Run(line);
+			if (!commands.waiting && lines.IsCompleted) break;
+			EngineHost.Step(FRAME_TIME);
+			commands.FramePassed();
+			if (!fast) Thread.Sleep((int)(FRAME_TIME * 1000));
+		}
 		return 0;
 	}
 }

@@ -1,0 +1,117 @@
+// The typed commands of the start: what a player does with the pointer and the keyboard, and a look at the screen.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+public class Commands
+{
+	private readonly TextWriter m_out;
+	private int m_framesToWait;
+
+	public bool quit { get; private set; }
+	public bool waiting { get { return m_framesToWait > 0; } }
+
+	public Commands(TextWriter output)
+	{
+		m_out = output;
+	}
+
+	public void FramePassed()
+	{
+		if (m_framesToWait > 0) m_framesToWait--;
+	}
+
+	public void Run(string line)
+	{
+		List<string> words = Split(line);
+		if (words.Count == 0) return;
+		string verb = words[0];
+		switch (verb)
+		{
+			case "click":
+				GameObject target = words.Count > 1 ? Find(words[1]) : null;
+				m_out.WriteLine(target != null && UICamera.Click(target) ? "clicked " + words[1] : "cannot click " + (words.Count > 1 ? words[1] : ""));
+				break;
+			case "type":
+				GameObject field = words.Count > 2 ? Find(words[1]) : null;
+				m_out.WriteLine(field != null && UICamera.Type(field, words[2]) ? "typed into " + words[1] : "cannot type into " + (words.Count > 1 ? words[1] : ""));
+				break;
+			case "key":
+				KeyCode key;
+				if (words.Count > 1 && Enum.TryParse(words[1], out key)) EngineHost.PressKey(key);
+				else m_out.WriteLine("no key " + (words.Count > 1 ? words[1] : ""));
+				break;
+			case "wait":
+				float seconds;
+				if (words.Count > 1 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+					m_framesToWait = Math.Max(1, (int)Math.Ceiling(seconds / Program.FRAME_TIME));
+				break;
+			case "screen":
+				m_out.Write(ScreenText.Render());
+				m_out.WriteLine("--");
+				break;
+			case "quit":
+				quit = true;
+				break;
+			default:
+				m_out.WriteLine("unknown command " + verb);
+				break;
+		}
+		m_out.Flush();
+	}
+
+	// An active object by name or path, as GameObject.Find takes it; else the first active object of that name
+	// or path end anywhere in the scene.
+	private static GameObject Find(string nameOrPath)
+	{
+		GameObject found = GameObject.Find(nameOrPath);
+		if (found != null) return found;
+		foreach (GameObject root in EngineHost.Roots())
+		{
+			found = FindBelow(root.transform, nameOrPath);
+			if (found != null) return found;
+		}
+		return null;
+	}
+
+	private static GameObject FindBelow(Transform t, string nameOrPath)
+	{
+		if (!t.gameObject.activeInHierarchy) return null;
+		Transform hit = t.Find(nameOrPath);
+		if (hit != null && hit.gameObject.activeInHierarchy) return hit.gameObject;
+		foreach (Transform child in t)
+		{
+			GameObject found = FindBelow(child, nameOrPath);
+			if (found != null) return found;
+		}
+		return null;
+	}
+
+	// Words split at spaces; "double quotes" keep a name or text with spaces together.
+	private static List<string> Split(string line)
+	{
+		List<string> words = new List<string>();
+		int i = 0;
+		while (i < line.Length)
+		{
+			if (char.IsWhiteSpace(line[i])) { i++; continue; }
+			if (line[i] == '"')
+			{
+				int end = line.IndexOf('"', i + 1);
+				if (end < 0) end = line.Length;
+				words.Add(line.Substring(i + 1, end - i - 1));
+				i = end + 1;
+			}
+			else
+			{
+				int end = i;
+				while (end < line.Length && !char.IsWhiteSpace(line[end])) end++;
+				words.Add(line.Substring(i, end - i));
+				i = end;
+			}
+		}
+		return words;
+	}
+}
