@@ -41,14 +41,11 @@ namespace UnityEngine
 		public int tagHash { get; internal set; }
 		public float normalizedTime { get; internal set; }
 		public float length { get; internal set; }
-		public bool IsName(string name) { return Animator.StringToHash(name) == nameHash; }
-		public bool IsTag(string tag) { return Animator.StringToHash(tag) == tagHash; }
 	}
 
 	public class Animator : Behaviour
 	{
 		[SerializeField] internal RuntimeAnimatorController m_Controller;
-		[SerializeField] internal float m_Speed = 1f;
 		int m_stateHash;
 		int m_tagHash;
 		float m_length = 1f;
@@ -61,8 +58,6 @@ namespace UnityEngine
 			get { return m_Controller; }
 			set { m_Controller = value; m_stateSet = false; }
 		}
-
-		public float speed { get { return m_Speed; } set { m_Speed = value; } }
 
 		// Unity's hash of a state or parameter name (CRC-32 of its UTF-8 bytes).
 		public static int StringToHash(string name)
@@ -116,7 +111,7 @@ namespace UnityEngine
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			EnsureState();
-			float elapsed = (Time.time - m_startTime) * m_Speed + m_extraTime;
+			float elapsed = Time.time - m_startTime + m_extraTime;
 			return new AnimatorStateInfo { nameHash = m_stateHash, tagHash = m_tagHash, length = m_length, normalizedTime = elapsed / m_length };
 		}
 
@@ -126,11 +121,7 @@ namespace UnityEngine
 
 		public void Play(int stateNameHash, int layer, float normalizedTime) { Enter(stateNameHash, normalizedTime); }
 
-		public void Play(string stateName) { Enter(StringToHash(stateName), 0f); }
-
 		public void SetTrigger(int id) { Enter(StateFor(id), 0f); }
-
-		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 
 		public void SetBool(string name, bool value)
 		{

@@ -34,7 +34,6 @@ namespace UnityEngine
 			return so;
 		}
 
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 	}
 
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
@@ -53,8 +52,6 @@ namespace UnityEngine
 		Color[] m_pixels;
 
 		Texture2D() { }
-
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
@@ -75,8 +72,6 @@ namespace UnityEngine
 		}
 
 		public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
-
-		public Color GetPixel(int x, int y) { return Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)]; }
 
 		public void SetPixels(Color[] colors) { SetPixels(0, 0, m_Width, m_Height, colors); }
 
@@ -127,8 +122,6 @@ namespace UnityEngine
 	{
 		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
-
-	public class Mesh : Object { }
 
 	public class Font : Object { }
 

@@ -14,7 +14,6 @@ namespace UnityEngine
 		internal virtual void OnEngineActivated() { }
 		internal virtual void OnEngineDeactivated() { }
 		public Transform transform { get { return m_gameObject != null ? m_gameObject.transform : null; } }
-		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return m_gameObject.GetComponent<T>(); }
@@ -22,10 +21,8 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() where T : Component { return m_gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return m_gameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() where T : Component { return m_gameObject.GetComponentInParent<T>(); }
 
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public HingeJoint hingeJoint { get { return GetComponent<HingeJoint>(); } }
@@ -36,7 +33,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -63,24 +59,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine); }
 
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			object r = Messages.Invoke(this, methodName, value, value != null);
-			return r is IEnumerator ? StartCoroutine((IEnumerator)r) : null;
-		}
-
-		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(routine); }
-		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
-		public void StopAllCoroutines() { Coroutines.StopAll(this); }
-
 		public void Invoke(string methodName, float time) { Coroutines.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Coroutines.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Coroutines.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Coroutines.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return Coroutines.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

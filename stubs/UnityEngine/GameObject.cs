@@ -26,11 +26,6 @@ namespace UnityEngine
 			EngineCore.Register(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
-
 		public Transform transform { get { return m_transform; } }
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
@@ -78,13 +73,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component { return GetComponent(typeof(T)) as T; }
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_components)
-				if ((c.GetType().Name == type || c.GetType().FullName == type) && !c.m_destroyed) return c;
-			return null;
-		}
-
 		public T[] GetComponents<T>() where T : Component
 		{
 			List<T> list = new List<T>();
@@ -93,16 +81,8 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> list = new List<Component>();
-			foreach (Component c in m_components)
-				if (type.IsInstanceOfType(c) && !c.m_destroyed) list.Add(c);
-			return list.ToArray();
-		}
-
 		// Depth first, this object first, active objects only.
-		public Component GetComponentInChildren(Type type)
+		internal Component GetComponentInChildren(Type type)
 		{
 			if (!activeInHierarchy) return null;
 			Component c = GetComponent(type);
@@ -134,21 +114,10 @@ namespace UnityEngine
 			foreach (Transform child in m_transform.m_children)
 				child.m_gameObject.CollectInChildren(list, includeInactive);
 		}
-
-		public T GetComponentInParent<T>() where T : Component
-		{
-			for (Transform t = m_transform; t != null; t = t.m_parent)
-			{
-				T c = t.m_gameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return null;
-		}
 		#endregion
 
 		#region Shortcuts of Unity 4
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public HingeJoint hingeJoint { get { return GetComponent<HingeJoint>(); } }
@@ -160,29 +129,12 @@ namespace UnityEngine
 		#region Messages
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = Messages.Send(this, methodName, value, value != null);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = Broadcast(methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
-		bool Broadcast(string methodName, object value)
-		{
-			if (!activeInHierarchy) return false;
-			bool received = Messages.Send(this, methodName, value, value != null);
-			foreach (Transform child in m_transform.m_children.ToArray())
-				received |= child.m_gameObject.Broadcast(methodName, value);
-			return received;
 		}
 		#endregion
 

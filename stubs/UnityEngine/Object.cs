@@ -33,7 +33,7 @@ namespace UnityEngine
 			}
 		}
 
-		public int GetInstanceID() { return m_id; }
+		internal int GetInstanceID() { return m_id; }
 
 		// A memberwise copy of a plain (non-GameObject) object is a new object.
 		internal Object CloneObject()
@@ -113,11 +113,6 @@ namespace UnityEngine
 		{
 			foreach (Object o in EngineCore.SceneObjectsOfType(type)) return o;
 			return null;
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return new List<Object>(EngineCore.SceneObjectsOfType(type)).ToArray();
 		}
 	}
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
-		public int sortingOrder { get; set; }
 
 		// Like Unity, the first access makes the renderer's own copy of the shared material.
 		public Material material
@@ -28,8 +27,6 @@ namespace UnityEngine
 			}
 			set { m_Material = value; m_instanced = true; }
 		}
-
-		public Material sharedMaterial { get { return m_Material; } set { m_Material = value; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -48,13 +45,11 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		[SerializeField] internal bool m_Orthographic = true;
 		[SerializeField] internal float m_OrthographicSize = 1f;
 		[SerializeField] internal float m_FieldOfView = 60f;
 		[SerializeField] internal DepthTextureMode m_DepthTextureMode;
 		[SerializeField] internal TransparencySortMode m_TransparencySortMode;
 
-		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
 		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
 		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
 		public DepthTextureMode depthTextureMode { get { return m_DepthTextureMode; } set { m_DepthTextureMode = value; } }
@@ -101,8 +96,6 @@ namespace UnityEngine
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 	}
 
-	public class BoxCollider : Collider { }
-
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
 	public class Rigidbody : Component
@@ -111,16 +104,15 @@ namespace UnityEngine
 		public Vector3 angularVelocity { get; set; }
 		[SerializeField] internal bool m_IsKinematic;
 		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
-		public float mass { get; set; } = 1f;
 
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
-			velocity += mode == ForceMode.Impulse || mode == ForceMode.Force ? force / mass : force;
+			velocity += force;
 		}
 
 		public void AddTorque(Vector3 torque, ForceMode mode)
 		{
-			angularVelocity += mode == ForceMode.Impulse || mode == ForceMode.Force ? torque / mass : torque;
+			angularVelocity += torque;
 		}
 	}
 
@@ -130,7 +122,6 @@ namespace UnityEngine
 		[SerializeField] internal bool m_AutoConfigureConnectedAnchor = true;
 		public Vector3 anchor { get { return m_Anchor; } set { m_Anchor = value; } }
 		public bool autoConfigureConnectedAnchor { get { return m_AutoConfigureConnectedAnchor; } set { m_AutoConfigureConnectedAnchor = value; } }
-		public Rigidbody connectedBody { get; set; }
 	}
 
 	public class HingeJoint : Joint { }

@@ -142,7 +142,7 @@ namespace UnityEngine
 		{
 			return typeof(Texture).IsAssignableFrom(t) || typeof(AudioClip).IsAssignableFrom(t) || typeof(Material).IsAssignableFrom(t)
 				|| typeof(Font).IsAssignableFrom(t) || typeof(AnimationClip).IsAssignableFrom(t) || typeof(RuntimeAnimatorController).IsAssignableFrom(t)
-				|| typeof(Shader).IsAssignableFrom(t) || typeof(Mesh).IsAssignableFrom(t);
+				|| typeof(Shader).IsAssignableFrom(t);
 		}
 
 		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
@@ -203,8 +203,6 @@ namespace UnityEngine
 				if (type.IsInstanceOfType(o) && !o.m_destroyed && !list.Contains(o)) list.Add(o);
 			return list.ToArray();
 		}
-
-		public static void UnloadUnusedAssets() { }
 	}
 
 	internal static class Prefabs

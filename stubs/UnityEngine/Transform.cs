@@ -24,7 +24,7 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent(Transform newParent, bool worldPositionStays)
+		internal void SetParent(Transform newParent, bool worldPositionStays)
 		{
 			if ((object)m_parent == (object)newParent) return;
 			for (Transform t = newParent; t != null; t = t.m_parent)
@@ -54,7 +54,7 @@ namespace UnityEngine
 
 		static float Div(float a, float b) { return b != 0f ? a / b : a; }
 
-		public Transform root
+		internal Transform root
 		{
 			get
 			{
@@ -85,13 +85,6 @@ namespace UnityEngine
 		}
 
 		public Transform FindChild(string name) { return Find(name); }
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.m_parent)
-				if ((object)t == (object)parent) return true;
-			return false;
-		}
 
 		public IEnumerator GetEnumerator() { return new List<Transform>(m_children).GetEnumerator(); }
 		#endregion
@@ -131,8 +124,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{

@@ -15,29 +15,13 @@ namespace UnityEngine
 		readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
 
 		public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 
 		internal List<KeyValuePair<string, string>> fields { get { return m_fields; } }
-
-		public byte[] data
-		{
-			get
-			{
-				StringBuilder sb = new StringBuilder();
-				foreach (KeyValuePair<string, string> f in m_fields)
-				{
-					if (sb.Length > 0) sb.Append('&');
-					sb.Append(WebUtility.UrlEncode(f.Key)).Append('=').Append(WebUtility.UrlEncode(f.Value));
-				}
-				return Encoding.UTF8.GetBytes(sb.ToString());
-			}
-		}
 	}
 
 	public sealed class WWW : IDisposable
 	{
 		static readonly HttpClient s_client = new HttpClient();
-		readonly string m_url;
 		readonly Task m_task;
 		byte[] m_bytes = new byte[0];
 		string m_error;
@@ -47,13 +31,10 @@ namespace UnityEngine
 
 		public WWW(string url, WWWForm form)
 		{
-			m_url = url;
 			m_task = Run(url, form);
 		}
 
-		public string url { get { return m_url; } }
 		public bool isDone { get { return m_task.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? m_error : null; } }
 		public byte[] bytes { get { return isDone ? m_bytes : new byte[0]; } }
 		public string text { get { return isDone ? Encoding.UTF8.GetString(m_bytes) : ""; } }
@@ -78,8 +59,6 @@ namespace UnityEngine
 			WWW www = new WWW(url);
 			return www;
 		}
-
-		public static WWW LoadFromCacheOrDownload(string url, int version) { return LoadFromCacheOrDownload(url, version, 0); }
 
 		async Task Run(string url, WWWForm form)
 		{
@@ -166,14 +145,12 @@ namespace UnityEngine
 
 		public Object Load(string name) { return Load(name, typeof(Object)); }
 
-		public Object Load(string name, Type type)
+		Object Load(string name, Type type)
 		{
 			Object o;
 			if (!m_assets.TryGetValue(name, out o) && m_mainAsset != null && m_mainAsset.name == name) o = m_mainAsset;
 			return o != null && type.IsInstanceOfType(o) ? o : null;
 		}
-
-		public Object[] LoadAll() { return LoadAll(typeof(Object)); }
 
 		public Object[] LoadAll(Type type)
 		{
@@ -183,8 +160,6 @@ namespace UnityEngine
 			if (m_mainAsset != null && type.IsInstanceOfType(m_mainAsset) && !list.Contains(m_mainAsset)) list.Add(m_mainAsset);
 			return list.ToArray();
 		}
-
-		public void Unload(bool unloadAllLoadedObjects) { }
 
 		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
 		{

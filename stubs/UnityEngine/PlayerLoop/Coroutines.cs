@@ -95,13 +95,23 @@ namespace UnityEngine
 		}
 
 		// Resumes the coroutines whose wait is over (after Update, or at the end of the frame).
+		// A coroutine waiting for another goes on in the same pass once that one has finished.
 		internal static void Resume(bool endOfFrame)
 		{
-			foreach (Coroutine co in s_running.ToArray())
+			HashSet<Coroutine> resumed = new HashSet<Coroutine>();
+			bool again = true;
+			while (again)
 			{
-				if (co.m_done || co.m_endOfFrame != endOfFrame) continue;
-				if (!Object.Alive(co.m_owner)) { Finish(co); continue; }
-				if (endOfFrame || Ready(co)) Advance(co);
+				again = false;
+				foreach (Coroutine co in s_running.ToArray())
+				{
+					if (co.m_done || co.m_endOfFrame != endOfFrame || resumed.Contains(co)) continue;
+					if (!Object.Alive(co.m_owner)) { Finish(co); continue; }
+					if (!endOfFrame && !Ready(co)) continue;
+					resumed.Add(co);
+					Advance(co);
+					if (co.m_done) again = true;
+				}
 			}
 		}
 
@@ -113,7 +123,7 @@ namespace UnityEngine
 		internal static void Stop(MonoBehaviour owner, IEnumerator routine)
 		{
 			foreach (Coroutine co in s_running.ToArray())
-				if (co.m_owner == owner && co.m_routine == routine) Finish(co);
+				if ((object)co.m_owner == (object)owner && co.m_routine == routine) Finish(co);
 		}
 
 		internal static void StopAll(MonoBehaviour owner)
