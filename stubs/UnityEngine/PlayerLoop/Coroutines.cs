@@ -115,17 +115,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Stop(Coroutine co)
-		{
-			if (co != null) Finish(co);
-		}
-
-		internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine co in s_running.ToArray())
-				if ((object)co.m_owner == (object)owner && co.m_routine == routine) Finish(co);
-		}
-
 		internal static void StopAll(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in s_running.ToArray())
@@ -140,11 +129,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
 		{
 			s_invokes.RemoveAll(e => (object)e.owner == (object)owner && (method == null || e.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_invokes.Exists(e => (object)e.owner == (object)owner && e.method == method);
 		}
 
 		internal static void RunInvokes()

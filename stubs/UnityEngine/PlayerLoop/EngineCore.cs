@@ -104,7 +104,11 @@ namespace UnityEngine
 				{
 					List<Component> scope = s_created.GetRange(mark, s_created.Count - mark);
 					foreach (Component c in scope)
-						if (!c.m_destroyed) Placeholders.Fill(c, 0);
+					{
+						if (c.m_destroyed) continue;
+						try { Placeholders.Fill(c, 0); }
+						catch (Exception e) { Debug.LogException(e); }
+					}
 				}
 			}
 			finally

@@ -8,12 +8,12 @@ namespace UnityEngine
 	internal static class Messages
 	{
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-		static readonly Dictionary<string, MethodInfo[]> s_cache = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> s_cache = new Dictionary<(Type, string), MethodInfo[]>();
 
 		// The methods of that name declared on the type or its bases (an override hides its base method).
 		static MethodInfo[] Methods(Type type, string name)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name;
+			(Type, string) key = (type, name);
 			MethodInfo[] found;
 			if (s_cache.TryGetValue(key, out found)) return found;
 			List<MethodInfo> list = new List<MethodInfo>();
@@ -32,8 +32,6 @@ namespace UnityEngine
 			s_cache[key] = found;
 			return found;
 		}
-
-		internal static bool Has(Component c, string name) { return Methods(c.GetType(), name).Length > 0; }
 
 		// A message without argument (Awake, Start, Update, ...).
 		internal static void Call(Component c, string name)

@@ -79,6 +79,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject root in EngineCore.LiveRoots())
 				if (!root.m_keepOnLoad) EngineCore.DestroyNow(root);
+			bool first = s_loadedLevel < 0;
 			s_loadedLevel = scene.index;
 			s_loadedLevelName = scene.name;
 			EngineCore.BeginHold();
@@ -95,6 +96,8 @@ namespace UnityEngine
 			{
 				EngineCore.EndHold(mark, true);
 			}
+			// As in Unity, the first scene of a run gets no OnLevelWasLoaded.
+			if (first) return;
 			foreach (MonoBehaviour mb in EngineCore.LiveBehaviours())
 				if (!mb.m_destroyed) Messages.Call(mb, "OnLevelWasLoaded", scene.index);
 		}
