@@ -33,11 +33,16 @@ namespace UnityEngine
 		{
 			get
 			{
-				string dir = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA");
-				if (string.IsNullOrEmpty(dir)) dir = Path.Combine(AppContext.BaseDirectory, "PersistentData");
+				string dir = PersistentDir();
 				Directory.CreateDirectory(dir);
 				return dir;
 			}
+		}
+
+		internal static string PersistentDir()
+		{
+			string dir = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA");
+			return string.IsNullOrEmpty(dir) ? Path.Combine(AppContext.BaseDirectory, "PersistentData") : dir;
 		}
 
 		public static int loadedLevel { get { return Scenes.s_loadedLevel; } }

@@ -9,7 +9,6 @@ namespace UnityEngine
 		static int s_nextId;
 
 		internal bool m_destroyed;
-		internal bool m_destroyQueued;
 		int m_id;
 		string m_name = "";
 
@@ -40,7 +39,6 @@ namespace UnityEngine
 		{
 			Object copy = (Object)MemberwiseClone();
 			copy.m_id = ++s_nextId;
-			copy.m_destroyQueued = false;
 			return copy;
 		}
 

@@ -14,7 +14,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				string file = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+				string file = Path.Combine(Application.PersistentDir(), "PlayerPrefs.json");
 				if (s_values != null && file == s_file) return s_values;
 				s_file = file;
 				s_values = new Dictionary<string, object>();
@@ -66,6 +66,7 @@ namespace UnityEngine
 				string kind = pair.Value is int ? "int" : pair.Value is float ? "float" : "string";
 				file[pair.Key] = new Dictionary<string, object> { { kind, pair.Value } };
 			}
+			Directory.CreateDirectory(Path.GetDirectoryName(s_file));
 			string tmp = s_file + ".tmp";
 			File.WriteAllText(tmp, JsonSerializer.Serialize(file));
 			File.Move(tmp, s_file, true);

@@ -213,8 +213,6 @@ namespace UnityEngine
 		#region Destroy
 		internal static void QueueDestroy(Object obj, float delay)
 		{
-			if (obj.m_destroyQueued && delay <= 0f) return;
-			obj.m_destroyQueued = true;
 			s_destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
 		}
 
