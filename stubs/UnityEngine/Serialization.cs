@@ -113,14 +113,42 @@ namespace UnityEngine
 		{
 			Type found;
 			if (s_types.TryGetValue(fullName, out found)) return found;
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			found = Search(fullName);
+			if (found == null)
 			{
-				found = a.GetType(fullName, false);
-				if (found != null) break;
+				LoadReferencedAssemblies();
+				found = Search(fullName);
 			}
 			if (found == null) Debug.LogError("Asset type not found: " + fullName);
 			s_types[fullName] = found;
 			return found;
+		}
+
+		static Type Search(string fullName)
+		{
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type t = a.GetType(fullName, false);
+				if (t != null) return t;
+			}
+			return null;
+		}
+
+		// The program's assemblies load when first used; an asset may name a type of one not used yet.
+		static void LoadReferencedAssemblies()
+		{
+			HashSet<string> loaded = new HashSet<string>();
+			Queue<Assembly> queue = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+			foreach (Assembly a in queue) loaded.Add(a.GetName().Name);
+			while (queue.Count > 0)
+			{
+				foreach (AssemblyName name in queue.Dequeue().GetReferencedAssemblies())
+				{
+					if (!loaded.Add(name.Name) || name.Name.StartsWith("System") || name.Name.StartsWith("Microsoft")) continue;
+					try { queue.Enqueue(Assembly.Load(name)); }
+					catch (Exception) { }
+				}
+			}
 		}
 
 		// Sets the fields (or settable properties) named in a JSON object.

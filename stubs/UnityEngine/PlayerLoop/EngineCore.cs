@@ -305,6 +305,7 @@ namespace UnityEngine
 			if (go == null && comp == null)
 			{
 				Object copy = original.CloneObject();
+				Serialization.CopyFields(original, copy, new Dictionary<Object, Object>());
 				copy.name = original.name + "(Clone)";
 				s_otherObjects.Add(copy);
 				return copy;
