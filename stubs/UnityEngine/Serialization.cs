@@ -24,7 +24,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(Flags))
 				{
-					if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || f.Name.IndexOf('<') >= 0) continue;
+					if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false) || f.Name.IndexOf('<') >= 0) continue;
 					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
 					if (!IsSerializable(f.FieldType, 0)) continue;
 					list.Add(f);
@@ -44,7 +44,7 @@ namespace UnityEngine
 			if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializable(t.GetElementType(), depth + 1);
 			if (IsList(t)) return IsSerializable(t.GetGenericArguments()[0], depth + 1);
 			if (typeof(Delegate).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface || t.IsGenericType) return false;
-			return t.IsSerializable && (t.Namespace == null || !t.Namespace.StartsWith("System"));
+			return t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System"));
 		}
 
 		internal static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
