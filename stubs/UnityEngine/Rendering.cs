@@ -96,6 +96,8 @@ namespace UnityEngine
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 	}
 
+	public class BoxCollider : Collider { }
+
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
 	public class Rigidbody : Component

@@ -120,7 +120,7 @@ namespace UnityEngine
 				found = Search(fullName);
 			}
 			if (found == null) Debug.LogError("Asset type not found: " + fullName);
-			s_types[fullName] = found;
+			else s_types[fullName] = found;
 			return found;
 		}
 
