@@ -32,8 +32,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal int GetInstanceID() { return m_id; }
-
 		// A memberwise copy of a plain (non-GameObject) object is a new object.
 		internal Object CloneObject()
 		{

@@ -49,11 +49,6 @@ namespace UnityEngine
 
 		internal static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
 
-		internal static bool IsPlainClass(Type t)
-		{
-			return !t.IsValueType && !t.IsArray && t != typeof(string) && !IsList(t) && !typeof(Object).IsAssignableFrom(t);
-		}
-
 		internal static object NewInstance(Type t)
 		{
 			try
