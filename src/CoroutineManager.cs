@@ -4,7 +4,8 @@
  * it ends; CheckCancel and CheckTimeout turn it to CANCELLED or TIMEOUT when they answer true,
  * SetFailure and SetException to FAILED), the elapsed milliseconds and the timeout (0 = none).
  * The routine itself decides to stop when a check answers true; an exception thrown by it ends it
- * as FAILED. A run is counted in its tracker, and in the nested counts of that tracker's parents,
+ * as FAILED. Elapsed time is the lesser of the frame clock and the wall clock, so that a timeout
+ * neither fires early while frames run faster than real time nor late while they run slower. A run is counted in its tracker, and in the nested counts of that tracker's parents,
  * from its start until its callback has run.
  */
 using System;
@@ -89,6 +90,7 @@ public class CoroutineManager : AppMonoManagerBase<CoroutineManager>
 		private Tracker m_childTracker;
 		private int m_msTimeout;
 		private float m_startTime;
+		private System.Diagnostics.Stopwatch m_wallClock = System.Diagnostics.Stopwatch.StartNew();
 		private int m_msElapsed;
 		private bool m_ended;
 		private bool m_cancelRequested;
@@ -113,7 +115,15 @@ public class CoroutineManager : AppMonoManagerBase<CoroutineManager>
 
 		public int msElapsed
 		{
-			get { return m_ended ? m_msElapsed : (int)((Time.realtimeSinceStartup - m_startTime) * 1000f); }
+			get
+			{
+				if (m_ended)
+				{
+					return m_msElapsed;
+				}
+				int msFrames = (int)((Time.realtimeSinceStartup - m_startTime) * 1000f);
+				return Math.Min(msFrames, (int)m_wallClock.ElapsedMilliseconds);
+			}
 		}
 
 		// a tracker for the runs this one starts, nested in this one's tracker
