@@ -1,7 +1,7 @@
 // Stands in for NGUI's renderer: a text picture of the screen. Every active object under the UI roots
 // (root objects that hold NGUI components), one line each, indented two spaces per level, with what it
 // shows: label text, sprite name, texture name, input text, slider value, list selection, and whether
-// a button is disabled or a widget fully transparent.
+// a button is disabled or a widget or panel fully transparent.
 using System.Text;
 using UnityEngine;
 
@@ -70,6 +70,11 @@ public static class ScreenText
 			{
 				sb.Append(" [transparent]");
 			}
+		}
+		UIPanel panel = go.GetComponent<UIPanel>();
+		if (panel != null && panel.enabled && panel.alpha <= 0f)
+		{
+			sb.Append(" [transparent]");
 		}
 		UIInput input = go.GetComponent<UIInput>();
 		if (input != null)

@@ -1,4 +1,4 @@
-// Stand-in for UniSWF's MovieClip (pumpkin.display): a clip of Flash frames played in time. Frames are
+// Stand-in for UniSWF's MovieClip (pumpkin.display): a clip of SWF frames played in time. Frames are
 // numbered from 0; a playing clip moves on by its frame rate and at the last frame loops or stops.
 using System;
 

@@ -1,5 +1,5 @@
-// Stand-in for UniSWF's MovieClipBehaviour: the component that shows a Flash clip. The clip's length,
-// frame rate and looping come from the asset (the Flash file itself is not shipped); it starts playing
+// Stand-in for UniSWF's MovieClipBehaviour: the component that shows an SWF clip. The clip's length,
+// frame rate and looping come from the asset (the SWF file itself is not shipped); it starts playing
 // from frame 0 when the component wakes, and plays while its object is active.
 using pumpkin.display;
 using UnityEngine;
