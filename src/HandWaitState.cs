@@ -91,7 +91,7 @@ public class HandWaitState : StateBase<GameSceneState>
         int remotePoints    = remotePlayer.GetPlayCard().GetPoints();
 
         m_result = CardDeck.GetDrawResult(localPoints, remotePoints);
-        // Any result other than LOCAL_PLAYER, including WAR, makes the remote player the winner.
+        // Any result other than PLAYER, including WAR, makes the remote player the winner.
         if (m_result == CardDeck.Result.PLAYER)
         {
             m_winner = localPlayer;
