@@ -24,7 +24,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(Flags))
 				{
-					if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || f.Name.IndexOf('<') >= 0) continue;
+					if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false) || f.Name.IndexOf('<') >= 0) continue;
 					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
 					if (!IsSerializable(f.FieldType, 0)) continue;
 					list.Add(f);
@@ -44,7 +44,7 @@ namespace UnityEngine
 			if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializable(t.GetElementType(), depth + 1);
 			if (IsList(t)) return IsSerializable(t.GetGenericArguments()[0], depth + 1);
 			if (typeof(Delegate).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface || t.IsGenericType) return false;
-			return t.IsSerializable && (t.Namespace == null || !t.Namespace.StartsWith("System"));
+			return t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System"));
 		}
 
 		internal static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
@@ -113,14 +113,42 @@ namespace UnityEngine
 		{
 			Type found;
 			if (s_types.TryGetValue(fullName, out found)) return found;
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			found = Search(fullName);
+			if (found == null)
 			{
-				found = a.GetType(fullName, false);
-				if (found != null) break;
+				LoadReferencedAssemblies();
+				found = Search(fullName);
 			}
 			if (found == null) Debug.LogError("Asset type not found: " + fullName);
 			s_types[fullName] = found;
 			return found;
+		}
+
+		static Type Search(string fullName)
+		{
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type t = a.GetType(fullName, false);
+				if (t != null) return t;
+			}
+			return null;
+		}
+
+		// The program's assemblies load when first used; an asset may name a type of one not used yet.
+		static void LoadReferencedAssemblies()
+		{
+			HashSet<string> loaded = new HashSet<string>();
+			Queue<Assembly> queue = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+			foreach (Assembly a in queue) loaded.Add(a.GetName().Name);
+			while (queue.Count > 0)
+			{
+				foreach (AssemblyName name in queue.Dequeue().GetReferencedAssemblies())
+				{
+					if (!loaded.Add(name.Name) || name.Name.StartsWith("System") || name.Name.StartsWith("Microsoft")) continue;
+					try { queue.Enqueue(Assembly.Load(name)); }
+					catch (Exception) { }
+				}
+			}
 		}
 
 		// Sets the fields (or settable properties) named in a JSON object.
