@@ -1,7 +1,6 @@
 using UnityEngine;
 using Pelsatia;
 using BellesWar;
-using Marketplace;
 
 public class TitleSceneController : SceneControllerBase<TitleSceneState>
 {
@@ -62,7 +61,7 @@ public class TitleSceneController : SceneControllerBase<TitleSceneState>
         interfaces.audio.InitializeTimerParameters();
 
         int badgeCount = ProfileManager.instance.GetBadgeCount();
-        if (RematchManager.invitationState != InvitationState.NO_INVITATION)
+        if (RematchManager.invitationState != InvitationState.NONE)
         {
             if (badgeCount > 0)
             {

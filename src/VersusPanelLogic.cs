@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Holoville.HOTween;
-using LibUniSWF;
 using BellesWar;
+using Pelsatia;
 
 public class VersusPanelLogic : Pelsatia.PanelLogicBase 
 {
