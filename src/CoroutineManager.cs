@@ -22,9 +22,7 @@ public class CoroutineManager : AppMonoManagerBase<CoroutineManager>
 
 	public enum LogLevel
 	{
-		NONE,		// nothing
-		FAILURES,	// runs that end other than SUCCEEDED
-		ALL,		// every start and end
+		NONE,		// only exceptions thrown by a run are logged
 	}
 
 	// counts the runs started with it; nested counts add those of its child trackers
@@ -228,10 +226,6 @@ public class CoroutineManager : AppMonoManagerBase<CoroutineManager>
 
 		Routine routine = new Routine(owner, parameter, msTimeout);
 		owner.RoutineStarted();
-		if (owner.logLevel >= LogLevel.ALL)
-		{
-			m_debug.Log("Start " + iterator.Method.Name);
-		}
 		routine.coroutine = StartCoroutine(Run(routine, iterator, callback));
 		return routine;
 	}
@@ -277,14 +271,6 @@ public class CoroutineManager : AppMonoManagerBase<CoroutineManager>
 		if (routine.exception != null)
 		{
 			Debug.LogError("Coroutine " + name + " threw: " + routine.exception);
-		}
-		else if (routine.failed && routine.trackerLogLevel >= LogLevel.FAILURES)
-		{
-			m_debug.LogWarning("Coroutine " + name + " ended " + routine.state);
-		}
-		else if (routine.trackerLogLevel >= LogLevel.ALL)
-		{
-			m_debug.Log("Coroutine " + name + " ended " + routine.state + " in " + routine.msElapsed + " ms");
 		}
 
 		// the run counts as busy until its callback, which may start the next runs, is done

@@ -1,5 +1,6 @@
 /*
- * The columns of the results scene's per-player label table (CalculateResultsPanelLogic).
+ * The columns of the results scene's per-player label table (CalculateResultsPanelLogic) that
+ * the code names; column 2 holds the player's name.
  */
 
 
@@ -7,5 +8,4 @@ public enum ResultsSceneLabel
 {
 	POINTS_VALUE = 0,
 	TOTAL_POINTS_VALUE = 1,
-	NAME = 2,
 }

@@ -1,12 +1,9 @@
 /*
- * The build's scene indices.
+ * The build's scene indices that the code loads by name.
  */
 
 
 public enum SceneIdentifiers
 {
-	LOADING_SCENE = 0,
-	TITLE_SCENE = 1,
 	GAME_PLAY_SCENE = 2,
-	RESULTS_SCENE = 3,
 }

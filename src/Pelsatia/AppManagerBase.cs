@@ -31,12 +31,6 @@ namespace Pelsatia
 
 		protected DebugFilter m_debug;
 
-		protected AppManagerBase()
-		{
-			m_debug = new DebugFilter(this);
-			Register();
-		}
-
 		protected AppManagerBase(DebugFilter.Level level, DebugFilter.Detail detail, DebugFilter.Output output, string spacer = DebugFilter.DEFAULT_SPACER)
 		{
 			m_debug = new DebugFilter(this, level, detail, output, spacer);
