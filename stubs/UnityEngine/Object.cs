@@ -9,7 +9,6 @@ namespace UnityEngine
 		static int s_nextId;
 
 		internal bool m_destroyed;
-		internal bool m_destroyQueued;
 		int m_id;
 		string m_name = "";
 
@@ -33,14 +32,11 @@ namespace UnityEngine
 			}
 		}
 
-		public int GetInstanceID() { return m_id; }
-
 		// A memberwise copy of a plain (non-GameObject) object is a new object.
 		internal Object CloneObject()
 		{
 			Object copy = (Object)MemberwiseClone();
 			copy.m_id = ++s_nextId;
-			copy.m_destroyQueued = false;
 			return copy;
 		}
 
@@ -113,11 +109,6 @@ namespace UnityEngine
 		{
 			foreach (Object o in EngineCore.SceneObjectsOfType(type)) return o;
 			return null;
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return new List<Object>(EngineCore.SceneObjectsOfType(type)).ToArray();
 		}
 	}
 }
