@@ -44,7 +44,7 @@ public static class Program
 			if (!commands.waiting && lines.IsCompleted) break;
 			EngineHost.Step(FRAME_TIME);
 			commands.FramePassed();
-			if (!fast) Thread.Sleep((int)(FRAME_TIME * 1000));
+			Thread.Sleep(fast ? 1 : (int)(FRAME_TIME * 1000));
 		}
 		return 0;
 	}
