@@ -1,5 +1,5 @@
 // Stand-in for the game's server on loopback: the console start.
-// dotnet run --project stubs/GameServer -- --port 8765 [--cdn <folder>] [--app-version 3.0] [--contest-hours 168]
+// dotnet run --project stubs/GameServer -- --port 8765 [--cdn <folder>, default Cdn beside the server] [--app-version 3.0] [--contest-hours 168]
 using System;
 using System.Threading;
 

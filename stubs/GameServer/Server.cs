@@ -12,8 +12,8 @@ namespace GameServer
 {
 	public class ServerOptions
 	{
-		/// <summary>Folder whose files the CDN route serves (optional).</summary>
-		public string CdnFolder;
+		/// <summary>Folder whose files the CDN route serves (by default Cdn beside the server).</summary>
+		public string CdnFolder = Path.Combine(AppContext.BaseDirectory, "Cdn");
 		/// <summary>The published app version, the text of the CDN's AppVersion file.</summary>
 		public string AppVersion = "3.0";
 		/// <summary>Length of the contest that starts with the server.</summary>
