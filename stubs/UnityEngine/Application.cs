@@ -21,13 +21,11 @@ namespace UnityEngine
 		public bool isDone { get { return m_isDone; } }
 		public float progress { get { return m_progress; } }
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 
 	public static class Application
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
 		// The folder named by the setting UNITY_PERSISTENT_DATA, else PersistentData beside the program.
@@ -35,11 +33,16 @@ namespace UnityEngine
 		{
 			get
 			{
-				string dir = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA");
-				if (string.IsNullOrEmpty(dir)) dir = Path.Combine(AppContext.BaseDirectory, "PersistentData");
+				string dir = PersistentDir();
 				Directory.CreateDirectory(dir);
 				return dir;
 			}
+		}
+
+		internal static string PersistentDir()
+		{
+			string dir = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA");
+			return string.IsNullOrEmpty(dir) ? Path.Combine(AppContext.BaseDirectory, "PersistentData") : dir;
 		}
 
 		public static int loadedLevel { get { return Scenes.s_loadedLevel; } }

@@ -104,7 +104,11 @@ namespace UnityEngine
 				{
 					List<Component> scope = s_created.GetRange(mark, s_created.Count - mark);
 					foreach (Component c in scope)
-						if (!c.m_destroyed) Placeholders.Fill(c, 0);
+					{
+						if (c.m_destroyed) continue;
+						try { Placeholders.Fill(c, 0); }
+						catch (Exception e) { Debug.LogException(e); }
+					}
 				}
 			}
 			finally
@@ -209,8 +213,6 @@ namespace UnityEngine
 		#region Destroy
 		internal static void QueueDestroy(Object obj, float delay)
 		{
-			if (obj.m_destroyQueued && delay <= 0f) return;
-			obj.m_destroyQueued = true;
 			s_destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
 		}
 
@@ -303,6 +305,7 @@ namespace UnityEngine
 			if (go == null && comp == null)
 			{
 				Object copy = original.CloneObject();
+				Serialization.CopyFields(original, copy, new Dictionary<Object, Object>());
 				copy.name = original.name + "(Clone)";
 				s_otherObjects.Add(copy);
 				return copy;
