@@ -63,7 +63,8 @@ namespace BellesWar
 
 			string folder = (deck == DeckType.DEFAULT) ? WEAPON_PATH_ROOT : WEAPON_PATH_ROOT + deck.ToString() + "/";
 			GameObject prefab = Resources.Load(folder + weapon + ANIMATION_SUFFIX) as GameObject;
-			AnimatorOverrideController controller = Resources.Load<AnimatorOverrideController>(folder + weapon + OVERRIDE_SUFFIX);
+			// an untyped load answers null when the deck has no file of its own
+			AnimatorOverrideController controller = Resources.Load(folder + weapon + OVERRIDE_SUFFIX) as AnimatorOverrideController;
 
 			if (deck != DeckType.DEFAULT)
 			{
@@ -78,9 +79,16 @@ namespace BellesWar
 					controller = m_overrides[defaultKey];
 				}
 			}
-			else if (prefab == null)
+			else
 			{
-				m_debug.LogError("Weapon animation missing: " + weapon);
+				if (prefab == null)
+				{
+					m_debug.LogError("Weapon animation missing: " + weapon);
+				}
+				if (controller == null)
+				{
+					controller = Resources.Load<AnimatorOverrideController>(folder + weapon + OVERRIDE_SUFFIX);
+				}
 			}
 
 			m_weapons[key] = prefab;
