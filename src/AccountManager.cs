@@ -627,10 +627,23 @@ public class AccountManager : AccountInterface
 	public void SwitchAccount(string username, string password, AccountValueEditArgs args)
 	{
 		username = (username ?? string.Empty).Trim();
-		if (username.Length == 0 || string.IsNullOrEmpty(password))
+		if (username.Length == 0)
 		{
 			Report(args.onValueBlank, string.Empty);
 			return;
+		}
+		if (string.IsNullOrEmpty(password))
+		{
+			Report(args.onValueConfirmBlank, string.Empty);
+			return;
+		}
+		foreach (char letter in username)
+		{
+			if (!IsUsernameChar(letter))
+			{
+				Report(args.onValueInvalidChar, "Usernames may only contain letters, numbers and underscores.");
+				return;
+			}
 		}
 		HydraLogin auth = new HydraLogin(username, password);
 		auth.DeviceId = deviceId;
@@ -662,9 +675,11 @@ public class AccountManager : AccountInterface
 					m_debug.LogWarning("Login failed: " + result);
 					string error = result.ErrorMessage;
 					// back to this device's own account
+					// wrong credentials or an unknown code: the server said no; anything else failed on the way
+					bool refused = result.HydraErrorCode == HydraErrorCode.BAD_CREDENTIALS || result.HydraErrorCode == HydraErrorCode.NOT_FOUND;
 					LogInWithUUID(failContext, (CoroutineInterface routine) =>
 					{
-						Report(result.HydraErrorCode == HydraErrorCode.NETWORK ? args.onHydraError : args.onResultFailure, error);
+						Report(refused ? args.onHydraError : args.onResultFailure, error);
 					});
 					return;
 				}
