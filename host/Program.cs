@@ -1,6 +1,7 @@
 // The start: does the engine host's part. Registers a builder per scene, loads the first scene, runs the
 // player loop at 30 frames a second (--fast: without waiting) and takes typed commands from standard input:
 // click <object>, type <object> <text>, key <KeyCode>, wait <seconds>, screen, quit.
+// --resources <folder> reads the assets from that folder instead of the Resources beside the program.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -19,6 +20,7 @@ public static class Program
 		{
 			if (args[i] == "--fast") fast = true;
 			else if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
+			else if (args[i] == "--resources" && i + 1 < args.Length) EngineHost.resourcesRoot = args[++i];
 		}
 
 		SceneBuilders.RegisterAll();

@@ -5,8 +5,8 @@ using System.Text;
 
 namespace UnityEngine
 {
-	// A state of an animator controller asset: its full name ("Base Layer.Idle"), clip length, tag, and the
-	// trigger or bool parameter that enters it.
+	// A state of an animator controller asset: its full name ("Base Layer.Idle"), clip length, tag, the
+	// trigger or bool parameter that enters it, and the state it moves on to when its clip ends (exit time).
 	[Serializable]
 	public class AnimatorControllerState
 	{
@@ -14,6 +14,7 @@ namespace UnityEngine
 		public float length = 1f;
 		public string tag = "";
 		public string enter = "";
+		public string next = "";
 	}
 
 	public class RuntimeAnimatorController : Object
@@ -52,6 +53,7 @@ namespace UnityEngine
 		float m_startTime;
 		float m_extraTime;
 		bool m_stateSet;
+		string m_next;
 
 		public RuntimeAnimatorController runtimeAnimatorController
 		{
@@ -80,12 +82,25 @@ namespace UnityEngine
 			Enter(StringToHash(first ?? ""), 0f);
 		}
 
+		// A state whose clip has ended moves on to its next state, keeping the time past the end.
+		void Advance()
+		{
+			for (int i = 0; i < 8 && !string.IsNullOrEmpty(m_next); i++)
+			{
+				float over = Time.time - m_startTime + m_extraTime - m_length;
+				if (over < 0f) return;
+				Enter(StringToHash(m_next), 0f);
+				m_extraTime = over;
+			}
+		}
+
 		void Enter(int hash, float normalizedTime)
 		{
 			m_stateSet = true;
 			m_stateHash = hash;
 			m_tagHash = 0;
 			m_length = 1f;
+			m_next = null;
 			AnimatorControllerState[] states = m_Controller != null ? m_Controller.states : null;
 			if (states != null)
 				foreach (AnimatorControllerState s in states)
@@ -93,6 +108,7 @@ namespace UnityEngine
 					{
 						m_tagHash = StringToHash(s.tag ?? "");
 						if (s.length > 0f) m_length = s.length;
+						m_next = s.next;
 					}
 			m_startTime = Time.time;
 			m_extraTime = normalizedTime * m_length;
@@ -111,6 +127,7 @@ namespace UnityEngine
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			EnsureState();
+			Advance();
 			float elapsed = Time.time - m_startTime + m_extraTime;
 			return new AnimatorStateInfo { nameHash = m_stateHash, tagHash = m_tagHash, length = m_length, normalizedTime = elapsed / m_length };
 		}

@@ -84,7 +84,8 @@ namespace UnityEngine
 		{
 			GameObject go = target as GameObject;
 			if (go == null && target is Component) go = ((Component)target).gameObject;
-			if (go != null) go.transform.root.gameObject.m_keepOnLoad = true;
+			// Only a root object is kept (with its children); on a child object it does nothing.
+			if (go != null && go.transform.parent == null) go.m_keepOnLoad = true;
 		}
 
 		public static Object Instantiate(Object original)
