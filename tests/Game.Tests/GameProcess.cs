@@ -17,10 +17,11 @@ namespace Game.Tests
 
 		public string dataFolder { get; private set; }
 
-		public GameProcess(int serverPort, string dataFolder = null, string scene = null)
+		// resources: a folder of assets to read instead of the ones beside the program (see ShortMatchResources).
+		public GameProcess(int serverPort, string dataFolder = null, string scene = null, string resources = null)
 		{
 			this.dataFolder = dataFolder ?? Directory.CreateTempSubdirectory("game-").FullName;
-			ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" --fast" + (scene != null ? " --scene " + scene : ""));
+			ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" --fast" + (scene != null ? " --scene " + scene : "") + (resources != null ? " --resources \"" + resources + "\"" : ""));
 			info.RedirectStandardInput = true;
 			info.RedirectStandardOutput = true;
 			info.RedirectStandardError = true;
@@ -32,6 +33,23 @@ namespace Game.Tests
 			m_process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (m_log) m_log.Append(e.Data).Append('\n'); };
 			m_process.BeginOutputReadLine();
 			m_process.BeginErrorReadLine();
+		}
+
+		// A copy of the program's assets whose game settings give a match of the given length in seconds: the
+		// match clock runs in real time.
+		public static string ShortMatchResources(int seconds)
+		{
+			string folder = Directory.CreateTempSubdirectory("resources-").FullName;
+			string source = Path.Combine(AppContext.BaseDirectory, "Resources");
+			foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+			{
+				string target = Path.Combine(folder, Path.GetRelativePath(source, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(target));
+				File.Copy(file, target);
+			}
+			string config = Path.Combine(folder, "Config", "GameConfig.json");
+			File.WriteAllText(config, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(config), "\"m_maxTime\": *[0-9.]+", "\"m_maxTime\": " + seconds));
+			return folder;
 		}
 
 		public string log { get { lock (m_log) return m_log.ToString(); } }
