@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -8,7 +9,7 @@ namespace Game.Tests
 	public class SinglePlayerTests : IClassFixture<ServerFixture>
 	{
 		// Main menu to the single-player lobby, the avatar choice of the first play, then Solo.
-		private static void StartMatch(GameProcess game)
+		private static void StartMatch(GameProcess game, int badges = 5)
 		{
 			game.WaitFor("Gold Coins");
 			Assert.True(game.Click("ButtonLeft"));
@@ -17,8 +18,16 @@ namespace Game.Tests
 			Assert.True(game.Click("Image Button"));
 			game.WaitFor("AvatarButton1");
 			Assert.True(game.Click("AvatarButton1"));
-			Assert.Contains("BadgeLabel label \"5\"", game.WaitFor("m_soloButton"));
+			Assert.Contains("BadgeLabel label \"" + badges + "\"", game.WaitFor("m_soloButton"));
 			Assert.True(game.Click("m_soloButton"));
+		}
+
+		internal static void StartMatchWith(GameProcess game, int badges)
+		{
+			StartMatch(game, badges);
+			game.WaitFor("MaxBetButton");
+			Assert.True(game.Click("MinBetButton"));
+			Assert.True(game.Click("m_continueButton"));
 		}
 
 		[Fact]
@@ -80,6 +89,77 @@ namespace Game.Tests
 				Assert.Contains("ResumeButton", game.WaitFor("CenterPausePanel"));
 				Assert.True(game.Click("QuitButton"));
 				Assert.Contains("MarshalModeButton", game.WaitFor("MainMenuPanel"));
+			}
+		}
+	}
+
+	// Badges: a match uses one, and with none left Solo shows the out-of-badges panel with the refill time, where a
+	// refill is bought with coins. The assets are edited so that a profile starts with one badge of one.
+	public class BadgeTests : IClassFixture<ServerFixture>
+	{
+		private static string OneBadge(string refillPrice)
+		{
+			string folder = GameProcess.ShortMatchResources(180);
+			Edit(folder, "Config/GameConfig.json", "\"m_livesMaximum\": *[0-9]+", "\"m_livesMaximum\": 1");
+			Edit(folder, "Config/ProfileConfig.json", "(\"m_enum\": \"LIVES\",[^}]*\"m_strDefault\": )\"[0-9]+\"", "$1\"1\"");
+			Edit(folder, "Config/CoinPurchasablesConfig.json", "(badgerefill\",[^}]*\"m_price\": )[0-9]+", "${1}" + refillPrice);
+			return folder;
+		}
+
+		private static void Edit(string folder, string file, string pattern, string replacement)
+		{
+			string path = Path.Combine(folder, file);
+			string text = File.ReadAllText(path);
+			string edited = Regex.Replace(text, pattern, replacement);
+			Assert.NotEqual(text, edited);
+			File.WriteAllText(path, edited);
+		}
+
+		// Spends the only badge on a match left by pause and quit, then asks for another match.
+		private static string UseTheLastBadge(GameProcess game)
+		{
+			SinglePlayerTests.StartMatchWith(game, 1);
+			game.WaitFor("PauseButton");
+			Assert.True(game.Click("PauseButton"));
+			game.WaitFor("QuitButton");
+			Assert.True(game.Click("QuitButton"));
+			game.WaitFor("MainMenuPanel");
+			Assert.True(game.Click("MarshalModeButton"));
+			string lobby = game.WaitFor("m_soloButton");
+			Assert.Contains("BadgeLabel label \"0\"", lobby);
+			Assert.True(game.Click("m_soloButton"));
+			return game.WaitFor("CenterOutOfBadgesPanel");
+		}
+
+		[Fact]
+		public void WithNoBadgeLeftARefillIsBoughtWithCoins()
+		{
+			using (GameProcess game = new GameProcess(ServerFixture.PORT, resources: OneBadge("60")))
+			{
+				string panel = UseTheLastBadge(game);
+				Assert.Matches(new Regex("BadgeTimerLabel label \"(29|30):[0-5][0-9]\""), panel);
+				Assert.Contains("m_coinCost label \"60\"", panel);
+				Assert.Contains("Balance: 90", panel);
+				Assert.True(game.Click("m_buyButton"));
+				string lobby = game.WaitFor("m_soloButton");
+				Assert.DoesNotContain("BadgeLabel label \"0\"", lobby);
+				// The refill took its price from the purse of 90.
+				Assert.Contains("gold_coins\":{\"int\":30}", File.ReadAllText(Path.Combine(game.dataFolder, "PlayerPrefs.json")));
+			}
+		}
+
+		[Fact]
+		public void ARefillCostingMoreThanThePurseIsRefused()
+		{
+			using (GameProcess game = new GameProcess(ServerFixture.PORT, resources: OneBadge("500")))
+			{
+				UseTheLastBadge(game);
+				Assert.True(game.Click("m_buyButton"));
+				game.Send("wait 3");
+				string screen = game.Screen();
+				// The purse (90 after the bet of the quit match) keeps its coins and the badges stay at none.
+				Assert.Contains("BadgeLabel label \"0\"", screen);
+				Assert.Contains("Balance: 90", screen);
 			}
 		}
 	}
