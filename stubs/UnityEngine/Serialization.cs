@@ -24,7 +24,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(Flags))
 				{
-					if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || f.Name.IndexOf('<') >= 0) continue;
+					if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false) || f.Name.IndexOf('<') >= 0) continue;
 					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
 					if (!IsSerializable(f.FieldType, 0)) continue;
 					list.Add(f);
@@ -44,15 +44,10 @@ namespace UnityEngine
 			if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializable(t.GetElementType(), depth + 1);
 			if (IsList(t)) return IsSerializable(t.GetGenericArguments()[0], depth + 1);
 			if (typeof(Delegate).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface || t.IsGenericType) return false;
-			return t.IsSerializable && (t.Namespace == null || !t.Namespace.StartsWith("System"));
+			return t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System"));
 		}
 
 		internal static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
-
-		internal static bool IsPlainClass(Type t)
-		{
-			return !t.IsValueType && !t.IsArray && t != typeof(string) && !IsList(t) && !typeof(Object).IsAssignableFrom(t);
-		}
 
 		internal static object NewInstance(Type t)
 		{
@@ -120,7 +115,7 @@ namespace UnityEngine
 				found = Search(fullName);
 			}
 			if (found == null) Debug.LogError("Asset type not found: " + fullName);
-			s_types[fullName] = found;
+			else s_types[fullName] = found;
 			return found;
 		}
 
