@@ -277,7 +277,8 @@ namespace BellesWar
 				{
 					m_achievementPanel.DisplayAchievement(item.icon, UNLOCKED_TEXT + item.title);
 				}
-				if (AvatarManager.instance.GetAvatarByAchievement(item.id) != null)
+				// an avatar earned in a match (game or results scene) is offered on the results screen
+				if (Application.loadedLevel >= (int)SceneIdentifiers.GAME_PLAY_SCENE && AvatarManager.instance.GetAvatarByAchievement(item.id) != null)
 				{
 					m_avatarUnlocksThisGame.Add(item);
 				}
