@@ -20,8 +20,9 @@ public class CreditsPanelLogic : PanelLogicBase
 
 	private void Update()
 	{
-        if(m_creditsScript.isFinished)
+        if(m_creditsScript.isFinished && !m_hasReturned)
         {
+            m_hasReturned = true;
             PanelManager.instance.Back();
         }
 	}
