@@ -45,6 +45,22 @@ namespace Game.Tests
 			return m.Groups[1].Value;
 		}
 
+		// The lines of the screen under the first object of that name ("" when it is not shown).
+		public static string Block(string screen, string name)
+		{
+			string[] lines = screen.Split('\n');
+			for (int i = 0; i < lines.Length; i++)
+			{
+				string trimmed = lines[i].TrimStart();
+				if (!trimmed.StartsWith(name)) continue;
+				int indent = lines[i].Length - trimmed.Length;
+				int j = i + 1;
+				while (j < lines.Length && lines[j].Length - lines[j].TrimStart().Length > indent) j++;
+				return string.Join("\n", lines, i, j - i);
+			}
+			return "";
+		}
+
 		public static int Stat(GameProcess game, string stat)
 		{
 			JsonObject prefs = JsonNode.Parse(File.ReadAllText(Path.Combine(game.dataFolder, "PlayerPrefs.json"))) as JsonObject;
@@ -74,13 +90,13 @@ namespace Game.Tests
 				while ((versusOne == null || versusTwo == null) && DateTime.UtcNow < end)
 				{
 					string screen = one.Screen();
-					if (versusOne == null && screen.Contains("CenterVersusPanel")) versusOne = screen;
+					if (Online.Block(screen, "CenterVersusPanel").Contains("OpponentNameLabel label \"p")) versusOne = screen;
 					screen = two.Screen();
-					if (versusTwo == null && screen.Contains("CenterVersusPanel")) versusTwo = screen;
+					if (Online.Block(screen, "CenterVersusPanel").Contains("OpponentNameLabel label \"p")) versusTwo = screen;
 				}
 				Assert.True(versusOne != null && versusTwo != null, "No versus intro:\n" + one.log + "\n" + two.log);
-				Assert.Contains("OpponentNameLabel label \"playertwo\"", versusOne);
-				Assert.Contains("OpponentNameLabel label \"playerone\"", versusTwo);
+				Assert.Contains("OpponentNameLabel label \"playertwo\"", Online.Block(versusOne, "CenterVersusPanel"));
+				Assert.Contains("OpponentNameLabel label \"playerone\"", Online.Block(versusTwo, "CenterVersusPanel"));
 
 				string a = Online.ToResults(one);
 				string b = Online.ToResults(two);
