@@ -70,7 +70,7 @@ namespace Game.Tests
 				game.WaitFor("UniqueNameEditPanel");
 				Assert.True(game.Type("m_textInputField", "Taken"));
 				Assert.True(game.Click("m_okButton"));
-				Assert.DoesNotContain("Username set", game.WaitFor("PopupNormal"));
+				game.WaitFor("That username is already taken!");
 				Assert.True(game.Click("ButtonLeft"));
 				game.WaitFor("UniqueNameEditPanel");
 				Assert.True(game.Type("m_textInputField", "Rider1"));
