@@ -22,10 +22,15 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", dataFolder);
 		}
 
-		// Steps the player loop until done holds (at most frames frames).
-		public static void RunUntil(Func<bool> done, int frames = 900)
+		// Steps the player loop until done holds (for at most 20 s; the server's answers take real time).
+		public static void RunUntil(Func<bool> done)
 		{
-			for (int i = 0; i < frames && !done(); i++) EngineHost.Step(1f / 30f);
+			DateTime end = DateTime.UtcNow.AddSeconds(20);
+			while (!done() && DateTime.UtcNow < end)
+			{
+				EngineHost.Step(1f / 30f);
+				System.Threading.Thread.Sleep(1);
+			}
 			Assert.True(done(), "the loop never got there");
 		}
 
@@ -263,6 +268,44 @@ namespace Game.Tests
 			Assert.Contains(AvatarManager.instance.GetRandomAvatarId(), unlocked);
 			Assert.Equal("elvira", AvatarManager.instance.GetAvatarByAchievement("elvira-deck").id);
 			Assert.Same(AvatarManager.instance.GetAvatarImageById("cowboy"), AvatarManager.instance.GetAvatarImageById("nobody"));
+		}
+	}
+	// The pop-down of an achievement reached in a match, through the path the code takes: the match's profile
+	// save reloads the account's progress from the server, which announces what became complete on the panel
+	// that the game and results scenes give AchievementManager.Init.
+	public class AchievementPopdownTests : IClassFixture<ServerFixture>
+	{
+		[Fact]
+		public void AnAchievementCompletedBySavedProgressPopsDown()
+		{
+			InProcess.Initialize((tracker, callback) => AchievementManager.instance.Initialize(tracker, null, callback));
+			InProcess.Initialize((tracker, callback) => AccountManager.instance.Initialize(tracker, null, callback));
+			try
+			{
+				InProcess.RunUntil(() => AchievementManager.instance.registeredUser != null);
+				GameObject popdown = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UIPanels/Common/AchievementPopdownPanel"));
+				AchievementPanel panel = popdown.GetComponent<AchievementPanel>();
+				panel.Initialize();
+				AchievementManager.instance.Init(panel);
+
+				bool saved = false;
+				ProfileManager.instance.SetInt(ProfileEnum.HANDS_PLAYED, 999);
+				ProfileManager.instance.Save(ok => saved = ok);
+				InProcess.RunUntil(() => saved);
+				InProcess.RunUntil(() => AchievementManager.instance.registeredUser.GetItemId("dedicated-flipper").progress > 0.99f);
+				Assert.Equal("", panel.m_panelMessage.text ?? "");
+
+				// the thousandth hand drawn, as DrawInputState counts it
+				ProfileManager.instance.IncrementInt(ProfileEnum.HANDS_PLAYED);
+				ProfileManager.instance.Save();
+				InProcess.RunUntil(() => (panel.m_panelMessage.text ?? "").Contains("Dedicated Flipper"));
+				Assert.True(AchievementManager.instance.IsAchievementComplete("dedicated-flipper"));
+				Assert.False(AchievementManager.instance.IsAchievementComplete("novice-strategist"));
+			}
+			finally
+			{
+				AccountManager.instance.ShutdownHydra();
+			}
 		}
 	}
 }
