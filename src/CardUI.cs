@@ -144,7 +144,7 @@ public class CardUI : MonoBehaviour {
 
 		m_finalView = m_view;
 
-		float warCount = sceneController.GetWarCount() - (warCard ? 0.5f : 0);
+		float warCount = (sceneController != null ? sceneController.GetWarCount() : 0) - (warCard ? 0.5f : 0);
 
 		m_finalPosition = new Vector3(m_finalPosition.x + (m_warRoundOffsetX) * warCount,
 										m_finalPosition.y + (m_warRoundOffsetY) * warCount + m_aspectRatioYOffset,
@@ -198,7 +198,7 @@ public class CardUI : MonoBehaviour {
 		
 		Texture frontTexture;
 		Texture backTexture;
-		
+		if(m_deck == null) return;	// no deck loaded (a scene opened on its own, as the stress test is)
 		frontTexture = m_deck.GetTexture(m_cardObject.suit,m_cardObject.cardValue);
 		backTexture = m_deck.GetReverseTexture();
 		
@@ -208,6 +208,7 @@ public class CardUI : MonoBehaviour {
 
 	private void PlaySound(){
 
+		if(sceneController == null) return;	// no game scene (the stress test): no card sounds
 		AudioManager audio = sceneController.interfaces.audio;
 
 		if((int)m_animSounds == 0)

@@ -83,10 +83,14 @@ public class StressTestSceneController : MonoBehaviour
 	 */
 	private void Start()
 	{
+		Pelsatia.ConfigManager.instance.m_cardData = Pelsatia.ConfigManager.instance.GetConfig<CardConfig>(CardConfig.AssetInfo());
 		WeaponLoadOut loadout = new WeaponLoadOut(WeaponLoadOut.InitMethod.AI);
 		m_deck = new CardDeck();
 		m_player = new Player(0, Player.Who.PLAYER, m_deck, loadout, loadout);
 		m_opponent = new Player(0, Player.Who.OPPONENT, m_deck, loadout, loadout);
+		m_deck.DealCards(0, m_player, m_opponent);
+		m_player.DrawCard();
+		m_opponent.DrawCard();
 	}
 	
 	/** Update()

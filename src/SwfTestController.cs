@@ -181,7 +181,7 @@ public class SwfTestController : MonoBehaviour {
 		{
 			m_currentSwfIndex = (GameSwfAnims)currentIndex;
 			Debug.Log("OnSelectionChange: " + m_currentSwfIndex.ToString());
-			System.IO.File.WriteAllText("Assets/Resources/Text/SwfTest.txt", item);
+			System.IO.File.WriteAllText(Application.dataPath + "/Resources/Text/SwfTest.txt", item);
 		}
 		else
 		{

@@ -88,7 +88,7 @@ public abstract class WeaponAnimation : MonoBehaviour {
 			animStartCallback(this, EventArgs.Empty);
 		}
 
-		if (!GameSceneController.gameSceneInstance.interfaces.core.opponent.isMultiplayer) {
+		if (!m_stressTestScene && !GameSceneController.gameSceneInstance.interfaces.core.opponent.isMultiplayer) {
 			GameSceneController.gameSceneInstance.BroadcastPauseGame += TogglePause;
 			GameSceneController.gameSceneInstance.BroadcastResumeGame += TogglePause;
 		}
@@ -106,7 +106,7 @@ public abstract class WeaponAnimation : MonoBehaviour {
 	}
 
 	private void Update() {
-		if(!GameSceneController.gameSceneInstance.state.isPaused) {
+		if(m_stressTestScene || !GameSceneController.gameSceneInstance.state.isPaused) {
 			RunUpdate();
 		}
 	}
@@ -194,7 +194,7 @@ public abstract class WeaponAnimation : MonoBehaviour {
 	}
 
 	protected virtual void Cleanup() {
-		if (!GameSceneController.gameSceneInstance.interfaces.core.opponent.isMultiplayer) {
+		if (!m_stressTestScene && !GameSceneController.gameSceneInstance.interfaces.core.opponent.isMultiplayer) {
 			GameSceneController.gameSceneInstance.BroadcastPauseGame -= TogglePause;
 			GameSceneController.gameSceneInstance.BroadcastResumeGame -= TogglePause;
 		}

@@ -28,6 +28,9 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
+		// The folder of the game's assets: the one that holds the Resources folder.
+		public static string dataPath { get { return Path.GetDirectoryName(Path.GetFullPath(EngineHost.resourcesRoot).TrimEnd(Path.DirectorySeparatorChar)); } }
+
 		// The folder named by the setting UNITY_PERSISTENT_DATA, else PersistentData beside the program.
 		public static string persistentDataPath
 		{
