@@ -32,11 +32,13 @@ public class Commands
 		{
 			case "click":
 				GameObject target = words.Count > 1 ? Find(words[1]) : null;
-				m_out.WriteLine(target != null && UICamera.Click(target) ? "clicked " + words[1] : "cannot click " + (words.Count > 1 ? words[1] : ""));
+				bool clicked = target != null ? UICamera.Click(target) : words.Count > 1 && EngineHost.PressGuiButton(words[1]);
+				m_out.WriteLine(clicked ? "clicked " + words[1] : "cannot click " + (words.Count > 1 ? words[1] : ""));
 				break;
 			case "type":
 				GameObject field = words.Count > 2 ? Find(words[1]) : null;
-				m_out.WriteLine(field != null && UICamera.Type(field, words[2]) ? "typed into " + words[1] : "cannot type into " + (words.Count > 1 ? words[1] : ""));
+				bool typed = field != null ? UICamera.Type(field, words[2]) : words.Count > 2 && EngineHost.TypeGuiText(words[1], words[2]);
+				m_out.WriteLine(typed ? "typed into " + words[1] : "cannot type into " + (words.Count > 1 ? words[1] : ""));
 				break;
 			case "key":
 				KeyCode key;
@@ -50,6 +52,7 @@ public class Commands
 				break;
 			case "screen":
 				m_out.Write(ScreenText.Render());
+				m_out.Write(EngineHost.GuiText());
 				m_out.WriteLine("--");
 				break;
 			case "quit":

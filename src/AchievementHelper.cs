@@ -25,6 +25,7 @@ public class AchievementHelper : MonoBehaviour
 		screenBoxRect = new Rect( 0, 0, Screen.width, Screen.height );
 		
 		achievements = new List<CheaterPanelAchievement>();
+		if( profileInterface == null ) profileInterface = ProfileManager.instance;	// an interface field: no scene can set it
 		
 		Dictionary<string, AgoraGames.Hydra.Models.Achievement> allAchievements = AgoraGames.Hydra.Client.Instance.AllAchievements;
 	

@@ -5,8 +5,9 @@ namespace UnityEngine
 {
 	public static class Debug
 	{
-		// The program stands for a release build for Android.
-		public static bool isDebugBuild { get { return false; } }
+		// The program stands for a release build for Android; the setting UNITY_DEVELOPMENT_BUILD=1 (an environment
+		// variable) makes it a development build, as Unity's build setting of that name does.
+		public static bool isDebugBuild { get { return Environment.GetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD") == "1"; } }
 
 		static void Write(string level, object message)
 		{

@@ -32,6 +32,13 @@ namespace UnityEngine
 
 		public static void PressKey(KeyCode key) { Input.Press(key); }
 
+		// The immediate-mode GUI (debug overlays): the controls of the last frame, one "[gui] ..." line each; a
+		// press of the button with that text (or first line) and typing into the text area after a label, both
+		// taken by the next frame. They answer whether the last frame showed that button or label.
+		public static string GuiText() { return GUI.Text(); }
+		public static bool PressGuiButton(string text) { return GUI.Press(text); }
+		public static bool TypeGuiText(string label, string text) { return GUI.Type(label, text); }
+
 		// One frame: frameStarted, Start, Update, coroutines, Invoke, LateUpdate, OnGUI, end-of-frame coroutines,
 		// deferred Destroy, scene loads that were asked for.
 		public static void Step(float deltaTime)
@@ -65,8 +72,10 @@ namespace UnityEngine
 				Scenes.Advance(false);
 				foreach (MonoBehaviour mb in EngineCore.LiveBehaviours())
 					if (mb.m_started && Runs(mb)) Messages.Call(mb, "LateUpdate");
+				GUI.BeginFrame();
 				foreach (MonoBehaviour mb in EngineCore.LiveBehaviours())
 					if (mb.m_started && Runs(mb)) Messages.Call(mb, "OnGUI");
+				GUI.EndFrame();
 				Coroutines.Resume(true);
 				EngineCore.ProcessDestroys();
 				Scenes.Advance(true);
