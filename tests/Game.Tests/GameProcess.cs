@@ -17,7 +17,8 @@ namespace Game.Tests
 
 		public string dataFolder { get; private set; }
 
-		public GameProcess(int serverPort, string dataFolder = null, string scene = null)
+		// developmentBuild: the program as a development build (the setting UNITY_DEVELOPMENT_BUILD), with its debug tools.
+		public GameProcess(int serverPort, string dataFolder = null, string scene = null, bool developmentBuild = false)
 		{
 			this.dataFolder = dataFolder ?? Directory.CreateTempSubdirectory("game-").FullName;
 			ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" --fast" + (scene != null ? " --scene " + scene : ""));
@@ -27,6 +28,7 @@ namespace Game.Tests
 			info.Environment["UNITY_PERSISTENT_DATA"] = this.dataFolder;
 			info.Environment["HYDRA_SERVER"] = "127.0.0.1:" + serverPort;
 			info.Environment["WWW_REDIRECT"] = "http://127.0.0.1:" + serverPort;
+			if (developmentBuild) info.Environment["UNITY_DEVELOPMENT_BUILD"] = "1";
 			m_process = Process.Start(info);
 			m_process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (m_output) m_output.Append(e.Data).Append('\n'); };
 			m_process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (m_log) m_log.Append(e.Data).Append('\n'); };

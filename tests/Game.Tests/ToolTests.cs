@@ -1,0 +1,110 @@
+// The developers' tools run as their users start them: the stress-test and SWF-test scenes opened on their own,
+// and the debug tools of a development build.
+using System.IO;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class StressTestSceneTests
+	{
+		[Fact]
+		public void ChoosingAnEffectPlaysItAndCountsItsParticles()
+		{
+			using (GameProcess game = new GameProcess(ServerFixture.PORT, scene: "StressTest"))
+			{
+				Assert.Contains("FPS: ", game.WaitFor("FpsLabel label \"FPS"));
+				Assert.True(game.Type("OwnerList", "Opponent"));
+				Assert.True(game.Type("AnimationList", "Lasso"));
+				Assert.Contains("LassoAnimation(Clone)", game.Screen());
+				game.Send("wait 6");
+				Assert.DoesNotContain("LassoAnimation(Clone)", game.Screen());
+				Assert.True(game.Type("AnimationList", "Dynamite"));
+				string screen = game.WaitFor(" particles\\n1 systems");
+				Assert.Contains("DynamiteAnimation(Clone)", screen);
+				Assert.True(game.Click("GenerateButton"));
+				Assert.Contains("\\n2 systems", game.WaitFor("\\n2 systems"));
+				Assert.True(game.Type("AnimationList", "Firework 0"));
+				game.WaitFor("Playing : Firework0(Clone)");
+				Assert.DoesNotContain("Exception", game.log);
+			}
+		}
+	}
+
+	public class SwfTestSceneTests
+	{
+		[Fact]
+		public void PlaysTheClipTheTextNamesThenTheOneChosen()
+		{
+			string saved = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Text", "SwfTest.txt");
+			string before = File.ReadAllText(saved);
+			try
+			{
+				using (GameProcess game = new GameProcess(ServerFixture.PORT, scene: "SwfTest"))
+				{
+					game.WaitFor("CurrentFrameLabel");
+					Assert.True(game.Click("PlayButton"));
+					game.WaitFor("Current Frame: 59");
+					Assert.Contains("OnSelectionChange: " + before.Trim(), game.log);
+					Assert.True(game.Type("PopupList", "GAMEOVER_TIMEOUT"));
+					Assert.True(game.Click("PlayButton"));
+					Assert.Contains("PopupList list \"GAMEOVER_TIMEOUT\"", game.WaitFor("Current Frame: 59"));
+					Assert.True(game.Click("StopButton"));
+					Assert.DoesNotContain("Exception", game.log);
+				}
+				Assert.Equal("GAMEOVER_TIMEOUT", File.ReadAllText(saved));
+			}
+			finally
+			{
+				File.WriteAllText(saved, before);
+			}
+		}
+	}
+
+	public class DebugToolTests : IClassFixture<ServerFixture>
+	{
+		[Fact]
+		public void DevelopmentBuildOffersTheConsoleCheaterPanelAndBotAccounts()
+		{
+			using (GameProcess game = new GameProcess(ServerFixture.PORT, developmentBuild: true))
+			{
+				game.WaitFor("MainMenuPanel");
+				Assert.True(game.Click("ButtonLeft"));
+				string screen = game.WaitFor("DebugToggle(Clone)");
+				Assert.DoesNotContain("KGF console", screen);
+				Assert.True(game.Click("DebugToggle(Clone)"));
+				screen = game.WaitFor("[gui] label KGF console");
+				Assert.Contains("[gui] label KGF log", screen);
+
+				Assert.True(game.Click("Cheater Panel"));
+				Assert.Contains("[gui] button Novice Strategist\\nWin 10 matches.\\n9/10", game.WaitFor("Novice Strategist"));
+				Assert.True(game.Click("Novice Strategist"));
+				game.WaitFor("[gui] button Cheater Panel");
+				Assert.Contains("\"OFFLINE.stats.wins\":{\"int\":9}", File.ReadAllText(Path.Combine(game.dataFolder, "PlayerPrefs.json")));
+
+				Assert.True(game.Click("Create Bot Hydra Accounts"));
+				game.Send("wait 5");
+				game.Screen();
+				Assert.Contains("Account creation complete", game.log);
+				Assert.Contains("CREATED bot_dusty", game.log);
+				Assert.Contains("New avatar: http://devnam.pelsatia.example/Dusty%2Fcowboy", game.log);
+				Assert.True(game.Type("Username", "bot_dusty"));
+				Assert.True(game.Click("Update Identity"));
+				game.Send("wait 2");
+				game.Screen();
+				Assert.Contains("Setting identity info for Dusty", game.log);
+			}
+		}
+
+		[Fact]
+		public void ReleaseBuildHasNoDebugTools()
+		{
+			using (GameProcess game = new GameProcess(ServerFixture.PORT))
+			{
+				string screen = game.WaitFor("MainMenuPanel");
+				Assert.DoesNotContain("DebugToggle", screen);
+				Assert.DoesNotContain("[gui]", screen);
+				Assert.Contains("Disabling debug display", game.log);
+			}
+		}
+	}
+}
