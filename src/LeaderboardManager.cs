@@ -43,6 +43,7 @@ public class LeaderboardManager : LeaderboardInterface {
     string userAccountID;
     Dictionary<LeaderboardType, BoardCache> m_leaderboardCache;
     Dictionary<LeaderboardType, BoardCache> m_leaderboardLoad;
+    bool m_downloading;
     DebugFilter m_debug;
     WebRequestHelper webRequesthelper = new WebRequestHelper();
 
@@ -59,8 +60,9 @@ public class LeaderboardManager : LeaderboardInterface {
     IEnumerator DownloadLeaderboards(CoroutineIterator iterator) {
         AccountStateEnum state = (AccountStateEnum)iterator.parameter;
 
-        if(m_leaderboardLoad == null) {
+        if(!m_downloading) {
             if(state == AccountStateEnum.AUTHORIZED) {
+                m_downloading = true;
                 m_leaderboardLoad = new Dictionary<LeaderboardType, BoardCache>();
 
                 CoroutineTracker childTracker = iterator.childOrNewTracker;
@@ -79,6 +81,7 @@ public class LeaderboardManager : LeaderboardInterface {
 
                 m_debug.Log("Set cache to loaded leaderboards.");
                 m_leaderboardCache = m_leaderboardLoad;
+                m_downloading = false;
             } else {
                 m_debug.LogError("Cannot request leaderboards offline.");
                 yield return null;

@@ -79,6 +79,7 @@ public class LoadingSceneController : MonoBehaviour
 						PurchaseManager.instance.Initialize(m_routines);
 					});
 					FriendManager.instance.Initialize(PosseManager.instance.Initialize);
+					LeaderboardManager.Instance.Initialize(m_routines, AccountManager.instance.state, null);
 				});
 			});
 			AnalyticsManager.instance.Initialize();
