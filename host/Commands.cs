@@ -63,9 +63,19 @@ public class Commands
 	}
 
 	// An active object by name or path, as GameObject.Find takes it; else the first active object of that name
-	// or path end anywhere in the scene.
+	// or path end anywhere in the scene. "name#N" is the N-th active object of that name (1-based, in the order
+	// of the screen picture), for rows of a list that share a name.
 	private static GameObject Find(string nameOrPath)
 	{
+		int mark = nameOrPath.LastIndexOf('#');
+		int nth;
+		if (mark > 0 && int.TryParse(nameOrPath.Substring(mark + 1), out nth))
+		{
+			List<GameObject> all = new List<GameObject>();
+			foreach (GameObject root in EngineHost.Roots())
+				FindAll(root.transform, nameOrPath.Substring(0, mark), all);
+			return nth >= 1 && nth <= all.Count ? all[nth - 1] : null;
+		}
 		GameObject found = GameObject.Find(nameOrPath);
 		if (found != null) return found;
 		foreach (GameObject root in EngineHost.Roots())
@@ -74,6 +84,14 @@ public class Commands
 			if (found != null) return found;
 		}
 		return null;
+	}
+
+	private static void FindAll(Transform t, string name, List<GameObject> found)
+	{
+		if (!t.gameObject.activeInHierarchy) return;
+		if (t.name == name) found.Add(t.gameObject);
+		foreach (Transform child in t)
+			FindAll(child, name, found);
 	}
 
 	private static GameObject FindBelow(Transform t, string nameOrPath)
