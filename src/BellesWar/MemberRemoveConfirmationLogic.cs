@@ -47,7 +47,9 @@ namespace BellesWar {
 		}
 
 		private void ReturnToPosseInfoPanel(PopupActionButton button) {
-			PanelManager.instance.BackTo(PosseInfoPanelLogic.prefabPath, UIAnchor.Side.Center);
+			// back to the panel that opened the member options (the friends list's posse rows)
+			PanelManager.instance.BackTo(PosseMemberOptionsLogic.prefabPath, UIAnchor.Side.Center);
+			PanelManager.instance.Back();
 		}
 	}
 }

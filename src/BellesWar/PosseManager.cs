@@ -539,10 +539,10 @@ namespace BellesWar
             switch (posseRequestResult)
             {
                 case PosseRequestResult.POSSE_NOT_MEMBER:
-                    this.PosseValueEditCallback(this.m_args.onMemberExists, "Member not Removed:", this.m_args.value + " is not a member!");
+                    this.PosseValueEditCallback(this.m_args.onNotPosseMember, "Member not Removed:", this.m_args.value + " is not a member!");
                     return;
                 case PosseRequestResult.POSSE_NOT_CREATOR:
-                    this.PosseValueEditCallback(this.m_args.onPosseExists, "Member not Removed:", "You are not the posse leader!");
+                    this.PosseValueEditCallback(this.m_args.onNotPosseLeader, "Member not Removed:", "You are not the posse leader!");
                     return;
                 case PosseRequestResult.TIME_OUT:
                     this.PosseValueEditCallback(this.m_args.onTimeout, "Member not Removed:", "The server has timed out, please try again!");

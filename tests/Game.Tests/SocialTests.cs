@@ -10,10 +10,34 @@ namespace Game.Tests
 {
 	public class SocialTests : IClassFixture<ServerFixture>
 	{
-		// Boots, takes the first-run coins, chooses Play Online and sets the unique name it asks for; ends in the lobby.
-		private static GameProcess OnlinePlayer(string name)
+		private static readonly HttpClient s_http = new HttpClient();
+
+		// Prepares what no short player path reaches (e.g. 25 online wins): logs in to the server as the device a
+		// new data folder names and saves the profile values there; returns that data folder.
+		private static string PreparedAccount(string values)
 		{
-			GameProcess game = new GameProcess(ServerFixture.PORT);
+			string folder = System.IO.Directory.CreateTempSubdirectory("game-").FullName;
+			string device = Guid.NewGuid().ToString("N");
+			System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "PlayerPrefs.json"), "{\"AccountManager.DeviceId\":{\"string\":\"" + device + "\"}}");
+			JsonNode login = Post("startup", "{\"auth\":{\"device\":\"" + device + "\"}}");
+			Post("profile.save", "{\"session\":\"" + (string)login["session"] + "\",\"values\":" + values + "}");
+			Post("shutdown", "{\"session\":\"" + (string)login["session"] + "\"}");
+			return folder;
+		}
+
+		private static JsonNode Post(string operation, string body)
+		{
+			string url = "http://127.0.0.1:" + ServerFixture.PORT + "/hydra/" + operation;
+			HttpResponseMessage reply = s_http.PostAsync(url, new StringContent(body, Encoding.UTF8, "application/json")).Result;
+			JsonNode json = JsonNode.Parse(reply.Content.ReadAsStringAsync().Result);
+			Assert.True((bool)json["ok"], json.ToJsonString());
+			return json;
+		}
+
+		// Boots, takes the first-run coins, chooses Play Online and sets the unique name it asks for; ends in the lobby.
+		private static GameProcess OnlinePlayer(string name, string dataFolder = null)
+		{
+			GameProcess game = new GameProcess(ServerFixture.PORT, dataFolder);
 			game.WaitFor("We just added");
 			Assert.True(game.Click("ButtonLeft"));
 			Assert.True(game.Click("PlayOnlineButton"));
@@ -72,6 +96,79 @@ namespace Game.Tests
 				buddy.WaitFor("Friend Removed!");
 				Assert.True(buddy.Click("ButtonLeft"));
 				Assert.DoesNotContain("Rider01", buddy.WaitFor("FriendListPanel"));
+			}
+		}
+
+		[Fact]
+		public void PosseCreateJoinMembersRemoveAndRanking()
+		{
+			using (GameProcess leader = OnlinePlayer("Leader01", PreparedAccount("{\"data.stats.online_wins\":25}")))
+			using (GameProcess joiner = OnlinePlayer("Joiner02", PreparedAccount("{\"data.stats.online_wins\":5}")))
+			{
+				Assert.True(leader.Click("m_posseButton"));
+				leader.WaitFor("PosseOptionsPopup");
+				Assert.True(leader.Click("m_createButton"));
+				leader.WaitFor("PosseCreateInputPopup");
+				Assert.True(leader.Type("m_textInputField", "Dusty Riders"));
+				Assert.True(leader.Click("m_okButton"));
+				leader.WaitFor("Posse Formed:");
+				Assert.True(leader.Click("ButtonLeft"));
+
+				// a friend of the leader finds the posse among the friends' posses and joins it
+				Assert.True(joiner.Click("InviteFriendButton"));
+				joiner.WaitFor("FriendListPanel");
+				Assert.True(joiner.Click("AddButton"));
+				joiner.WaitFor("FriendAddInputPopup");
+				Assert.True(joiner.Type("m_textInputField", "Leader01"));
+				Assert.True(joiner.Click("m_okButton"));
+				joiner.WaitFor("Leader01 added!");
+				Assert.True(joiner.Click("ButtonLeft"));
+				joiner.WaitFor("FriendListPanel");
+				Assert.True(joiner.Click("BackButton"));
+				joiner.WaitFor("MPLobbyPanel");
+				Assert.True(joiner.Click("m_posseButton"));
+				joiner.WaitFor("PosseOptionsPopup");
+				Assert.True(joiner.Click("m_joinButton"));
+				joiner.WaitFor("PosseRowItem(Dusty Riders)");
+				Assert.True(joiner.Click("PosseRowItem(Dusty Riders)"));
+				joiner.WaitFor("PosseJoinConfirmationPopup");
+				Assert.True(joiner.Click("m_okButton"));
+				joiner.WaitFor("Posse Joined:");
+				Assert.True(joiner.Click("ButtonLeft"));
+
+				// the leader's posse lists both members
+				Assert.True(leader.Click("m_posseButton"));
+				Assert.Contains("label \"Leader01\\nJoiner02\"", leader.WaitFor("m_membersLabel label \"Leader01"));
+				Assert.True(leader.Click("BackButton"));
+				leader.WaitFor("MPLobbyPanel");
+
+				// the leader removes the member from the posse rows of the friends list
+				Assert.True(leader.Click("InviteFriendButton"));
+				Assert.Contains("label \"Dusty Riders\"", leader.WaitFor("FriendListPanel"));
+				Assert.True(leader.Click("FriendRowItem(Clone)#4"));
+				leader.WaitFor("PosseMemberOptionsPopup");
+				Assert.True(leader.Click("m_removeButton"));
+				leader.WaitFor("MemberRemoveConfirmationPopup");
+				Assert.True(leader.Click("m_okButton"));
+				leader.WaitFor("Member Removed:");
+				Assert.True(leader.Click("ButtonLeft"));
+				Assert.DoesNotContain("label \"Dusty Riders\"", leader.WaitFor("FriendListPanel"));
+				Assert.True(leader.Click("BackButton"));
+				leader.WaitFor("MPLobbyPanel");
+				Assert.True(leader.Click("m_posseButton"));
+				leader.WaitFor("m_membersLabel label \"Leader01\"");
+				Assert.True(leader.Click("BackButton"));
+				leader.WaitFor("MPLobbyPanel");
+
+				// the posse ranking on the leaderboards
+				Assert.True(leader.Click("BackButton"));
+				leader.WaitFor("MainMenuPanel");
+				Assert.True(leader.Click("PlayOnlineButton"));
+				leader.WaitFor("MultiplayerOptionsPanel");
+				Assert.True(leader.Click("m_leaderboardsButton"));
+				leader.WaitFor("CenterLeaderboardsPanel");
+				Assert.True(leader.Click("m_posseButton"));
+				Assert.Contains("m_playerAliasLabel label \"Dusty Riders\"", leader.WaitFor("TOP POSSES"));
 			}
 		}
 	}
