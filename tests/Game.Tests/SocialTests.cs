@@ -14,13 +14,15 @@ namespace Game.Tests
 
 		// Prepares what no short player path reaches (e.g. 25 online wins): logs in to the server as the device a
 		// new data folder names and saves the profile values there; returns that data folder.
-		private static string PreparedAccount(string values)
+		private static string PreparedAccount(string values, string username = null)
 		{
 			string folder = System.IO.Directory.CreateTempSubdirectory("game-").FullName;
 			string device = Guid.NewGuid().ToString("N");
 			System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "PlayerPrefs.json"), "{\"AccountManager.DeviceId\":{\"string\":\"" + device + "\"}}");
 			JsonNode login = Post("startup", "{\"auth\":{\"device\":\"" + device + "\"}}");
 			Post("profile.save", "{\"session\":\"" + (string)login["session"] + "\",\"values\":" + values + "}");
+			if (username != null)
+				Post("account.set_username", "{\"session\":\"" + (string)login["session"] + "\",\"username\":\"" + username + "\"}");
 			Post("shutdown", "{\"session\":\"" + (string)login["session"] + "\"}");
 			return folder;
 		}
@@ -169,6 +171,40 @@ namespace Game.Tests
 				leader.WaitFor("CenterLeaderboardsPanel");
 				Assert.True(leader.Click("m_posseButton"));
 				Assert.Contains("m_playerAliasLabel label \"Dusty Riders\"", leader.WaitFor("TOP POSSES"));
+			}
+		}
+
+		[Fact]
+		public void LeaderboardsAndTop13PlaceThePlayerAmongSavedScores()
+		{
+			// two other players' saved ratings, and this player's own
+			PreparedAccount("{\"data.leaderboard.leader_marshal_rating\":200,\"data.stats.wins\":9}", "TopGun01");
+			PreparedAccount("{\"data.leaderboard.leader_marshal_rating\":100,\"data.stats.wins\":4}", "Second02");
+			using (GameProcess game = OnlinePlayer("Rider01", PreparedAccount("{\"data.leaderboard.leader_marshal_rating\":150}")))
+			{
+				// the Top 13 of the lobby: the best marshal's card, and the player's own rank among them
+				string lobby = game.Screen();
+				Assert.Contains("TopMarshallAvatarHolder_03", lobby);
+				Assert.DoesNotContain("TopMarshallAvatarHolder_04", lobby);
+				Assert.True(game.Click("TopMarshallAvatarHolder_01"));
+				Assert.Contains("Top13CardMarshRankNumber label \"1\"", game.WaitFor("Top13AvatarName label \"TopGun01\""));
+				Assert.True(game.Click("CharacterCardCloser"));
+				Assert.True(game.Click("CharacterCardOpener"));
+				string mine = game.WaitFor("Top13CardHolder");
+				Assert.Contains("Top13AvatarName label \"Rider01\"", mine);
+				Assert.Contains("Top13CardMarshRankNumber label \"2\"", mine);
+
+				// the leaderboards panel downloads the boards again: the marshals in order, and the player's rank
+				Assert.True(game.Click("BackButton"));
+				Assert.True(game.Click("BackButton"));
+				game.WaitFor("MainMenuPanel");
+				Assert.True(game.Click("PlayOnlineButton"));
+				game.WaitFor("MultiplayerOptionsPanel");
+				Assert.True(game.Click("m_leaderboardsButton"));
+				game.WaitFor("CenterLeaderboardsPanel");
+				Assert.True(game.Click("m_marshalButton"));
+				string board = game.WaitFor("Your rank: 2  Score: 150");
+				Assert.Matches("TopGun01(.|\n)*Rider01(.|\n)*Second02", board);
 			}
 		}
 	}
