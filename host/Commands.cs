@@ -32,11 +32,13 @@ public class Commands
 		{
 			case "click":
 				GameObject target = words.Count > 1 ? Find(words[1]) : null;
-				m_out.WriteLine(target != null && UICamera.Click(target) ? "clicked " + words[1] : "cannot click " + (words.Count > 1 ? words[1] : ""));
+				bool clicked = target != null ? UICamera.Click(target) : words.Count > 1 && EngineHost.PressGuiButton(words[1]);
+				m_out.WriteLine(clicked ? "clicked " + words[1] : "cannot click " + (words.Count > 1 ? words[1] : ""));
 				break;
 			case "type":
 				GameObject field = words.Count > 2 ? Find(words[1]) : null;
-				m_out.WriteLine(field != null && UICamera.Type(field, words[2]) ? "typed into " + words[1] : "cannot type into " + (words.Count > 1 ? words[1] : ""));
+				bool typed = field != null ? UICamera.Type(field, words[2]) : words.Count > 2 && EngineHost.TypeGuiText(words[1], words[2]);
+				m_out.WriteLine(typed ? "typed into " + words[1] : "cannot type into " + (words.Count > 1 ? words[1] : ""));
 				break;
 			case "key":
 				KeyCode key;
@@ -50,6 +52,7 @@ public class Commands
 				break;
 			case "screen":
 				m_out.Write(ScreenText.Render());
+				m_out.Write(EngineHost.GuiText());
 				m_out.WriteLine("--");
 				break;
 			case "quit":
@@ -63,9 +66,19 @@ public class Commands
 	}
 
 	// An active object by name or path, as GameObject.Find takes it; else the first active object of that name
-	// or path end anywhere in the scene.
+	// or path end anywhere in the scene. "name#N" is the N-th active object of that name (1-based, in the order
+	// of the screen picture), for rows of a list that share a name.
 	private static GameObject Find(string nameOrPath)
 	{
+		int mark = nameOrPath.LastIndexOf('#');
+		int nth;
+		if (mark > 0 && int.TryParse(nameOrPath.Substring(mark + 1), out nth))
+		{
+			List<GameObject> all = new List<GameObject>();
+			foreach (GameObject root in EngineHost.Roots())
+				FindAll(root.transform, nameOrPath.Substring(0, mark), all);
+			return nth >= 1 && nth <= all.Count ? all[nth - 1] : null;
+		}
 		GameObject found = GameObject.Find(nameOrPath);
 		if (found != null) return found;
 		foreach (GameObject root in EngineHost.Roots())
@@ -74,6 +87,14 @@ public class Commands
 			if (found != null) return found;
 		}
 		return null;
+	}
+
+	private static void FindAll(Transform t, string name, List<GameObject> found)
+	{
+		if (!t.gameObject.activeInHierarchy) return;
+		if (t.name == name) found.Add(t.gameObject);
+		foreach (Transform child in t)
+			FindAll(child, name, found);
 	}
 
 	private static GameObject FindBelow(Transform t, string nameOrPath)
