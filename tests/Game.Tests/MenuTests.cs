@@ -57,7 +57,7 @@ namespace Game.Tests
 		[Fact]
 		public void AccountTakesAFreeUniqueNameEmailPasswordAndSwitches()
 		{
-			ServerPlayer.Named("other-device", "Taken", "pw2");
+			ServerPlayer.Named("other-device", "TakenName", "pw2");
 			using (GameProcess game = new GameProcess(ServerFixture.PORT))
 			{
 				game.WaitFor("Enjoy!");
@@ -68,7 +68,7 @@ namespace Game.Tests
 
 				// without a unique name the accounts panel asks for one; a taken one is refused
 				game.WaitFor("UniqueNameEditPanel");
-				Assert.True(game.Type("m_textInputField", "Taken"));
+				Assert.True(game.Type("m_textInputField", "TakenName"));
 				Assert.True(game.Click("m_okButton"));
 				game.WaitFor("That username is already taken!");
 				Assert.True(game.Click("ButtonLeft"));
@@ -101,12 +101,12 @@ namespace Game.Tests
 				game.WaitFor("AccountsPanel");
 				Assert.True(game.Click("m_switchAcctButton"));
 				game.WaitFor("SwitchAccountPanel");
-				Assert.True(game.Type("m_textInputField", "Taken"));
+				Assert.True(game.Type("m_textInputField", "TakenName"));
 				Assert.True(game.Type("m_passwordInputField", "pw2"));
 				Assert.True(game.Click("m_okButton"));
-				game.WaitFor("Logged in as\\nTaken");
+				game.WaitFor("Logged in as\\nTakenName");
 				Assert.True(game.Click("ButtonLeft"));
-				game.WaitFor("m_nameInputLabel label \"Taken\"");
+				game.WaitFor("m_nameInputLabel label \"TakenName\"");
 				Assert.Contains("GA: design Accounts:Result:SwitchAccount:Success", game.log);
 			}
 		}
