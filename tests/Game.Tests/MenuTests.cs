@@ -153,6 +153,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnAchievementReachedInAMatchPopsDown()
+		{
+			string folder = ServerPlayer.Returning("flipper", "{\"data.purchases.initial_purse_awarded\":true,\"data.settings.avatar_id\":\"cowboy\",\"data.purchases.gold_coins\":100,\"data.stats.hands_played\":999}");
+			using (GameProcess game = new GameProcess(ServerFixture.PORT, folder))
+			{
+				game.WaitFor("MainMenuPanel");
+				Assert.True(game.Click("MarshalModeButton"));
+				game.WaitFor("m_soloButton");
+				Assert.True(game.Click("m_soloButton"));
+				// bet and draw: the thousandth hand played completes "Play 1000 hands"
+				DateTime end = DateTime.UtcNow.AddSeconds(90);
+				string screen = "";
+				while (!screen.Contains("Message label \"Feat Earned: Dedicated Flipper\"") && DateTime.UtcNow < end)
+				{
+					game.Click("MinBetButton");
+					game.Click("DeckButton");
+					game.Send("wait 1");
+					screen = game.Screen();
+				}
+				Assert.Contains("Message label \"Feat Earned: Dedicated Flipper\"", screen);
+				Assert.Contains("MainGamePanel", screen);
+				Assert.Equal("1000", game.Pref("OFFLINE.stats.hands_played"));
+			}
+		}
+
+		[Fact]
 		public void SettingsKeepMusicAndSoundOffAcrossARestartAndOpenTheWebsite()
 		{
 			string folder;
