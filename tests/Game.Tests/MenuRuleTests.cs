@@ -308,4 +308,53 @@ namespace Game.Tests
 			}
 		}
 	}
+	// The recovery code (no panel of the game asks for one; AccountManager offers it): issued by an account,
+	// redeemed once on a device to bring that account there.
+	public class AccountRecoveryTests : IClassFixture<ServerFixture>
+	{
+		private static string Edit(Action<AccountValueEditArgs> call, string value = null)
+		{
+			string result = null;
+			AccountValueEditArgs args = new AccountValueEditArgs();
+			args.value = value;
+			args.onResultSuccess = text => result = "ok:" + text;
+			args.onResultFailure = text => result = "fail";
+			args.onHydraError = text => result = "fail";
+			args.onHydraLoggedOut = text => result = "fail";
+			args.onValueBlank = text => result = "blank";
+			call(args);
+			InProcess.RunUntil(() => result != null);
+			return result;
+		}
+
+		[Fact]
+		public void ARecoveryCodeBringsItsAccountBackOnce()
+		{
+			InProcess.Initialize((tracker, callback) => AccountManager.instance.Initialize(tracker, null, callback));
+			try
+			{
+				string mine = AccountManager.instance.authenticationId;
+				Assert.False(string.IsNullOrEmpty(mine));
+				string issued = Edit(args => AccountManager.instance.RequestRecoveryCode(args));
+				Assert.StartsWith("ok:", issued);
+				string code = issued.Substring(3);
+
+				ServerPlayer.Named("recovery-other", "Elsewhere", "pw3");
+				Assert.StartsWith("ok:", Edit(args => AccountManager.instance.SwitchAccount("Elsewhere", "pw3", args)));
+				Assert.NotEqual(mine, AccountManager.instance.authenticationId);
+
+				Assert.Equal("blank", Edit(args => AccountManager.instance.SubmitRecoveryCode(args), " "));
+				Assert.StartsWith("ok:", Edit(args => AccountManager.instance.SubmitRecoveryCode(args), code));
+				Assert.Equal(mine, AccountManager.instance.authenticationId);
+
+				Assert.StartsWith("ok:", Edit(args => AccountManager.instance.SwitchAccount("Elsewhere", "pw3", args)));
+				Assert.Equal("fail", Edit(args => AccountManager.instance.SubmitRecoveryCode(args), code));
+				Assert.NotEqual(mine, AccountManager.instance.authenticationId);
+			}
+			finally
+			{
+				AccountManager.instance.ShutdownHydra();
+			}
+		}
+	}
 }
