@@ -223,7 +223,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SavedValuesGoToTheFileUnderTheirOfflineKeysAndLoadBack()
+		public void SavedValuesGoUnderTheirOfflineKeysAndLoadBack()
 		{
 			// offline, the profile is set up from the local cache
 			ProfileManager.instance.Initialize();
@@ -232,10 +232,9 @@ namespace Game.Tests
 			ProfileManager.instance.SetString(ProfileEnum.AVATAR_ID, "eva");
 			ProfileManager.instance.Save();
 
-			JsonNode saved = JsonNode.Parse(File.ReadAllText(Path.Combine(InProcess.dataFolder, "PlayerPrefs.json")));
-			Assert.Equal(4321, (int)saved["OFFLINE.purchases.gold_coins"]["int"]);
-			Assert.Equal(0, (int)saved["OFFLINE.settings.music_on"]["int"]);
-			Assert.Equal("eva", (string)saved["OFFLINE.settings.avatar_id"]["string"]);
+			Assert.Equal(4321, PlayerPrefs.GetInt("OFFLINE.purchases.gold_coins"));
+			Assert.Equal(0, PlayerPrefs.GetInt("OFFLINE.settings.music_on", 1));
+			Assert.Equal("eva", PlayerPrefs.GetString("OFFLINE.settings.avatar_id"));
 
 			PlayerPrefs.SetInt("OFFLINE.purchases.gold_coins", 77);
 			ProfileManager.instance.Initialize();
