@@ -103,6 +103,8 @@ namespace UnityEngine
 			Coroutines.Clear();
 			Scenes.Clear();
 			Input.Clear();
+			GUI.BeginFrame();
+			GUI.EndFrame();
 			Resources.ClearCache();
 			PlayerPrefs.Forget();
 			Time.s_frameCount = 0;
