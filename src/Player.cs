@@ -1006,8 +1006,8 @@ public class Player
 			if(!WeaponAnimation.m_stressTestScene)
 			{
 				m_pointsInitialPosOffset = config.m_pointsPlayerInitialPosOffset;
-			GameSceneController.gameSceneInstance.betState.RegisterStateEvent(SetBetAmount, StateEventType.END);
-			GameSceneController.gameSceneInstance.readyState.RegisterStateEvent(SetBetAmount, StateEventType.START);
+				GameSceneController.gameSceneInstance.betState.RegisterStateEvent(SetBetAmount, StateEventType.END);
+				GameSceneController.gameSceneInstance.readyState.RegisterStateEvent(SetBetAmount, StateEventType.START);
 			}
 		}
 		else
