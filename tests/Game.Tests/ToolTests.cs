@@ -18,6 +18,8 @@ namespace Game.Tests
 				Assert.Contains("LassoAnimation(Clone)", game.Screen());
 				game.Send("wait 6");
 				Assert.DoesNotContain("LassoAnimation(Clone)", game.Screen());
+				Assert.True(game.Type("ParticleMaxSlider", "0.85"));
+				Assert.Contains("Label label \"4x Max\"", game.Screen());
 				Assert.True(game.Type("AnimationList", "Dynamite"));
 				string screen = game.WaitFor(" particles\\n1 systems");
 				Assert.Contains("DynamiteAnimation(Clone)", screen);

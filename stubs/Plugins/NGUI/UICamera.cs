@@ -81,7 +81,8 @@ public class UICamera : MonoBehaviour
 
 	/// <summary>Typing into the object: the first active UIInput on it or under it gets the text (as if typed
 	/// into an empty field) and is submitted as on Enter; without an input, an active UIPopupList there selects
-	/// the item with that text. Returns whether a field or list took the text.</summary>
+	/// the item with that text, and an active UISlider takes the number (0 to 1) as the thumb dragged there.
+	/// Returns whether a field, list or slider took the text.</summary>
 	public static bool Type(GameObject target, string text)
 	{
 		if (target == null || !target.activeInHierarchy)
@@ -100,6 +101,14 @@ public class UICamera : MonoBehaviour
 		if (list != null && list.items.Contains(text))
 		{
 			list.selection = text;
+			return true;
+		}
+		UISlider slider = target.GetComponentInChildren<UISlider>();
+		float value;
+		if (slider != null && float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+		{
+			slider.sliderValue = value;
+			slider.ForceUpdate();
 			return true;
 		}
 		return false;
