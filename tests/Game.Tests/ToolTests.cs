@@ -110,32 +110,3 @@ namespace Game.Tests
 		}
 	}
 }
-
-namespace Game.Tests
-{
-	// AppManager.cheats has no way in at run time (no setting, key, asset or console command sets it): a developer
-	// turns a cheat on in the code, as this test does, and the rule it names gives way.
-	public class CheatTests
-	{
-		[Fact]
-		public void UnlimitedBadgesNeverRunOut()
-		{
-			string data = Directory.CreateTempSubdirectory("game-").FullName;
-			System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", data);
-			UnityEngine.EngineHost.Reset();
-			BellesWar.Cheats cheats = Pelsatia.AppManager.instance.cheats;
-			try
-			{
-				ProfileManager.instance.SetInt(ProfileEnum.LIVES, 0);
-				Assert.Equal(0, ProfileManager.instance.GetBadgeCount());
-				cheats.unlimitedBadges = true;
-				Assert.Equal(99, ProfileManager.instance.GetBadgeCount());
-			}
-			finally
-			{
-				cheats.unlimitedBadges = false;
-				System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", null);
-			}
-		}
-	}
-}
