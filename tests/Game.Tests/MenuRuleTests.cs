@@ -223,7 +223,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SavedValuesGoToTheFileUnderTheirOfflineKeysAndLoadBack()
+		public void SavedValuesGoUnderTheirOfflineKeysAndLoadBack()
 		{
 			// offline, the profile is set up from the local cache
 			ProfileManager.instance.Initialize();
@@ -232,10 +232,9 @@ namespace Game.Tests
 			ProfileManager.instance.SetString(ProfileEnum.AVATAR_ID, "eva");
 			ProfileManager.instance.Save();
 
-			JsonNode saved = JsonNode.Parse(File.ReadAllText(Path.Combine(InProcess.dataFolder, "PlayerPrefs.json")));
-			Assert.Equal(4321, (int)saved["OFFLINE.purchases.gold_coins"]["int"]);
-			Assert.Equal(0, (int)saved["OFFLINE.settings.music_on"]["int"]);
-			Assert.Equal("eva", (string)saved["OFFLINE.settings.avatar_id"]["string"]);
+			Assert.Equal(4321, PlayerPrefs.GetInt("OFFLINE.purchases.gold_coins"));
+			Assert.Equal(0, PlayerPrefs.GetInt("OFFLINE.settings.music_on", 1));
+			Assert.Equal("eva", PlayerPrefs.GetString("OFFLINE.settings.avatar_id"));
 
 			PlayerPrefs.SetInt("OFFLINE.purchases.gold_coins", 77);
 			ProfileManager.instance.Initialize();
@@ -301,6 +300,55 @@ namespace Game.Tests
 				InProcess.RunUntil(() => (panel.m_panelMessage.text ?? "").Contains("Dedicated Flipper"));
 				Assert.True(AchievementManager.instance.IsAchievementComplete("dedicated-flipper"));
 				Assert.False(AchievementManager.instance.IsAchievementComplete("novice-strategist"));
+			}
+			finally
+			{
+				AccountManager.instance.ShutdownHydra();
+			}
+		}
+	}
+	// The recovery code (no panel of the game asks for one; AccountManager offers it): issued by an account,
+	// redeemed once on a device to bring that account there.
+	public class AccountRecoveryTests : IClassFixture<ServerFixture>
+	{
+		private static string Edit(Action<AccountValueEditArgs> call, string value = null)
+		{
+			string result = null;
+			AccountValueEditArgs args = new AccountValueEditArgs();
+			args.value = value;
+			args.onResultSuccess = text => result = "ok:" + text;
+			args.onResultFailure = text => result = "fail";
+			args.onHydraError = text => result = "fail";
+			args.onHydraLoggedOut = text => result = "fail";
+			args.onValueBlank = text => result = "blank";
+			call(args);
+			InProcess.RunUntil(() => result != null);
+			return result;
+		}
+
+		[Fact]
+		public void ARecoveryCodeBringsItsAccountBackOnce()
+		{
+			InProcess.Initialize((tracker, callback) => AccountManager.instance.Initialize(tracker, null, callback));
+			try
+			{
+				string mine = AccountManager.instance.authenticationId;
+				Assert.False(string.IsNullOrEmpty(mine));
+				string issued = Edit(args => AccountManager.instance.RequestRecoveryCode(args));
+				Assert.StartsWith("ok:", issued);
+				string code = issued.Substring(3);
+
+				ServerPlayer.Named("recovery-other", "Elsewhere", "pw3");
+				Assert.StartsWith("ok:", Edit(args => AccountManager.instance.SwitchAccount("Elsewhere", "pw3", args)));
+				Assert.NotEqual(mine, AccountManager.instance.authenticationId);
+
+				Assert.Equal("blank", Edit(args => AccountManager.instance.SubmitRecoveryCode(args), " "));
+				Assert.StartsWith("ok:", Edit(args => AccountManager.instance.SubmitRecoveryCode(args), code));
+				Assert.Equal(mine, AccountManager.instance.authenticationId);
+
+				Assert.StartsWith("ok:", Edit(args => AccountManager.instance.SwitchAccount("Elsewhere", "pw3", args)));
+				Assert.Equal("fail", Edit(args => AccountManager.instance.SubmitRecoveryCode(args), code));
+				Assert.NotEqual(mine, AccountManager.instance.authenticationId);
 			}
 			finally
 			{

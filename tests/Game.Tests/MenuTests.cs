@@ -57,7 +57,7 @@ namespace Game.Tests
 		[Fact]
 		public void AccountTakesAFreeUniqueNameEmailPasswordAndSwitches()
 		{
-			ServerPlayer.Named("other-device", "Taken", "pw2");
+			ServerPlayer.Named("other-device", "TakenName", "pw2");
 			using (GameProcess game = new GameProcess(ServerFixture.PORT))
 			{
 				game.WaitFor("Enjoy!");
@@ -68,7 +68,7 @@ namespace Game.Tests
 
 				// without a unique name the accounts panel asks for one; a taken one is refused
 				game.WaitFor("UniqueNameEditPanel");
-				Assert.True(game.Type("m_textInputField", "Taken"));
+				Assert.True(game.Type("m_textInputField", "TakenName"));
 				Assert.True(game.Click("m_okButton"));
 				game.WaitFor("That username is already taken!");
 				Assert.True(game.Click("ButtonLeft"));
@@ -101,12 +101,12 @@ namespace Game.Tests
 				game.WaitFor("AccountsPanel");
 				Assert.True(game.Click("m_switchAcctButton"));
 				game.WaitFor("SwitchAccountPanel");
-				Assert.True(game.Type("m_textInputField", "Taken"));
+				Assert.True(game.Type("m_textInputField", "TakenName"));
 				Assert.True(game.Type("m_passwordInputField", "pw2"));
 				Assert.True(game.Click("m_okButton"));
-				game.WaitFor("Logged in as\\nTaken");
+				game.WaitFor("Logged in as\\nTakenName");
 				Assert.True(game.Click("ButtonLeft"));
-				game.WaitFor("m_nameInputLabel label \"Taken\"");
+				game.WaitFor("m_nameInputLabel label \"TakenName\"");
 				Assert.Contains("GA: design Accounts:Result:SwitchAccount:Success", game.log);
 			}
 		}
@@ -149,6 +149,32 @@ namespace Game.Tests
 				string screen = game.WaitFor("CenterAchievementsPanel");
 				Assert.Contains("m_achievementTitle label \"Novice Strategist\"\n              m_achievementDescription label \"Win 10 matches.\"\n              m_achievementProgressLabel label \"3/10\"", screen);
 				Assert.Contains("m_achievementTitle label \"Private\"\n              m_achievementDescription label \"You won 5 wars.\"\n              m_achievementProgressLabel label \"5/5\"", screen);
+			}
+		}
+
+		[Fact]
+		public void AnAchievementReachedInAMatchPopsDown()
+		{
+			string folder = ServerPlayer.Returning("flipper", "{\"data.purchases.initial_purse_awarded\":true,\"data.settings.avatar_id\":\"cowboy\",\"data.purchases.gold_coins\":100,\"data.stats.hands_played\":999}");
+			using (GameProcess game = new GameProcess(ServerFixture.PORT, folder))
+			{
+				game.WaitFor("MainMenuPanel");
+				Assert.True(game.Click("MarshalModeButton"));
+				game.WaitFor("m_soloButton");
+				Assert.True(game.Click("m_soloButton"));
+				// bet and draw: the thousandth hand played completes "Play 1000 hands"
+				DateTime end = DateTime.UtcNow.AddSeconds(90);
+				string screen = "";
+				while (!screen.Contains("Message label \"Feat Earned: Dedicated Flipper\"") && DateTime.UtcNow < end)
+				{
+					game.Click("MinBetButton");
+					game.Click("DeckButton");
+					game.Send("wait 1");
+					screen = game.Screen();
+				}
+				Assert.Contains("Message label \"Feat Earned: Dedicated Flipper\"", screen);
+				Assert.Contains("MainGamePanel", screen);
+				Assert.Equal("1000", game.Pref("OFFLINE.stats.hands_played"));
 			}
 		}
 
