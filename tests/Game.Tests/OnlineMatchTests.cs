@@ -138,4 +138,74 @@ namespace Game.Tests
 			}
 		}
 	}
+	// After a match the first player sends a rematch from the results; the second is invited in its results scene.
+	public class RematchTests : IClassFixture<ServerFixture>
+	{
+		// Plays one match between the two, then the first sends a rematch and waits; returns once the second sees it.
+		private static void MatchThenInvite(GameProcess one, GameProcess two, string host, string guest)
+		{
+			Online.ToLobby(one, host);
+			Online.ToLobby(two, guest);
+			Assert.True(one.Click("PlayNowButton"));
+			Assert.True(two.Click("PlayNowButton"));
+			Online.ToResults(one);
+			Online.ToResults(two);
+			Assert.True(one.Click("m_continueButton"));
+			one.WaitFor("RematchButton");
+			Assert.True(one.Click("RematchButton"));
+			one.WaitFor("Send Rematch");
+			Assert.True(one.Click("PlayNowButton"));
+			one.WaitFor("CenterConnectPanel");
+			two.WaitFor(host + " invites you to a game!");
+		}
+
+		// The invited player taps the invitation, goes to the lobby and presses Play Now: accept or decline.
+		private static void OpenInvitation(GameProcess two, string host)
+		{
+			Assert.True(two.Click("PopDownPanel(Clone)/PanelBar"));
+			two.WaitFor("PlayNowButton");
+			Assert.True(two.Click("PlayNowButton"));
+			two.WaitFor("Would you like to accept a match invitation from " + host + "?");
+		}
+
+		[Fact]
+		public void AnAcceptedRematchStartsANewMatchBetweenTheSameTwo()
+		{
+			string resources = GameProcess.ShortMatchResources(20);
+			using (GameProcess one = new GameProcess(ServerFixture.PORT, resources: resources))
+			using (GameProcess two = new GameProcess(ServerFixture.PORT, resources: resources))
+			{
+				MatchThenInvite(one, two, "hostplayer", "guestplayer");
+				OpenInvitation(two, "hostplayer");
+				Assert.True(two.Click("ButtonRight"));
+				Assert.Contains("OpponentNameLabel label \"hostplayer\"", Online.Block(two.WaitFor("CenterVersusPanel"), "CenterVersusPanel"));
+				Assert.Contains("OpponentNameLabel label \"guestplayer\"", Online.ToResults(one));
+				Assert.Equal(2, Online.Stat(one, "online_games"));
+			}
+		}
+
+		[Fact]
+		public void ADeclinedRematchTellsTheHostAndACanceledOneTellsTheInvited()
+		{
+			string resources = GameProcess.ShortMatchResources(20);
+			using (GameProcess one = new GameProcess(ServerFixture.PORT, resources: resources))
+			using (GameProcess two = new GameProcess(ServerFixture.PORT, resources: resources))
+			{
+				MatchThenInvite(one, two, "declinehost", "declineguest");
+				OpenInvitation(two, "declinehost");
+				Assert.True(two.Click("ButtonLeft"));
+				one.WaitFor("Opponent has declined the rematch!");
+			}
+			using (GameProcess one = new GameProcess(ServerFixture.PORT, resources: resources))
+			using (GameProcess two = new GameProcess(ServerFixture.PORT, resources: resources))
+			{
+				MatchThenInvite(one, two, "cancelhost", "cancelguest");
+				// the host backs out of the waiting panel and confirms
+				Assert.True(one.Click("BackButton"));
+				one.WaitFor("ButtonRight");
+				Assert.True(one.Click("ButtonRight"));
+				two.WaitFor("cancelhost has canceled the invitation.");
+			}
+		}
+	}
 }
