@@ -533,8 +533,8 @@ public class MPLobbyPanelLogic : PanelLogicBase
 					instance.
 	                ShowNormalPopup( INVITE_PENDING_TITLE, string.Format(INVITE_PENDING_MESSAGE, RematchManager.inviteSenderUsername),
 	                                                                    PopupButtonType.DECLINE, delegate(PopupActionButton button){
-	                                                                        RematchManager.invitationState = InvitationState.NONE;
-					                                                        AppMonoManagerBase<GlobalManager>.instance.networkBase.CancelInvitation();
+	                                                                        AppMonoManagerBase<GlobalManager>.instance.networkBase.CancelInvitation();
+					                                                        RematchManager.invitationState = InvitationState.NONE;
 					                                                        RematchManager.ClearInvitationData();
 					                                                        RematchManager.RetractPopDown();
                                                                             AppMonoManagerBase<PanelManager>.instance.Push("TitleScene/CenterConnectPanel", UIAnchor.Side.Center, true);//Using "true" here as a makeshift fix while on Pelsatia 7.3

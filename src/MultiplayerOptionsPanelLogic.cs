@@ -40,8 +40,8 @@ public class MultiplayerOptionsPanelLogic : PanelLogicBase {
                         PopupButtonType.DECLINE,
                         delegate(PopupActionButton button)
                         {
-                            RematchManager.invitationState = InvitationState.NONE;
                             GlobalManager.instance.networkBase.CancelInvitation();
+                            RematchManager.invitationState = InvitationState.NONE;
                             RematchManager.ClearInvitationData();
                             RematchManager.RetractPopDown();
                             PanelManager.instance.Push("TitleScene/CenterConnectPanel", UIAnchor.Side.Center, true);

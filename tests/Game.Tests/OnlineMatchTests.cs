@@ -150,6 +150,7 @@ namespace Game.Tests
 			Assert.True(two.Click("PlayNowButton"));
 			Online.ToResults(one);
 			Online.ToResults(two);
+			one.WaitFor("m_continueButton");
 			Assert.True(one.Click("m_continueButton"));
 			one.WaitFor("RematchButton");
 			Assert.True(one.Click("RematchButton"));
