@@ -1,6 +1,6 @@
 /*
- * The leaderboards: three tabs show the all-time high scores, the top marshals and the top posses
- * from LeaderboardManager's cached boards, one LeaderboardStat of the board row per entry; stats
+ * The leaderboards: four tabs show the all-time high scores, the top marshals, the top posses and
+ * the contest's leaders (under the contest page, which the contest tab opens) from LeaderboardManager's cached boards, one LeaderboardStat of the board row per entry; stats
  * with no entry are hidden. The player's own rank and score head the panel. Opening the panel asks
  * LeaderboardManager for fresh boards and shows them as they arrive. The back-button panel is
  * attached while the panel lives.
@@ -14,6 +14,7 @@ public class LeaderboardsPanelLogic : PanelLogicBase
 	[SerializeField] private UIButton m_highScoreButton;
 	[SerializeField] private UIButton m_marshalButton;
 	[SerializeField] private UIButton m_posseButton;
+	[SerializeField] private UIButton m_contestButton;
 	[SerializeField] private UILabel m_titleLabel;
 	[SerializeField] private UILabel m_myRankLabel;
 
@@ -28,6 +29,12 @@ public class LeaderboardsPanelLogic : PanelLogicBase
 		UIEventListener.Get(m_highScoreButton.gameObject).onClick = delegate(GameObject sender) { Show(LeaderboardType.HIGH_SCORE_ALL_TIME); };
 		UIEventListener.Get(m_marshalButton.gameObject).onClick = delegate(GameObject sender) { Show(LeaderboardType.TOP_13_MARSHALS); };
 		UIEventListener.Get(m_posseButton.gameObject).onClick = delegate(GameObject sender) { Show(LeaderboardType.TOP_13_POSSES); };
+		// the contest tab shows the contest's leaders under the contest page (entry and fee)
+		UIEventListener.Get(m_contestButton.gameObject).onClick = delegate(GameObject sender)
+		{
+			Show(LeaderboardType.TOP_13_CONTEST);
+			PanelManager.instance.Push(ContestInfoPanelLogic.prefabPath, UIAnchor.Side.Center, true);
+		};
 
 		LeaderboardManager.Instance.UpdateLeaderboards();
 		Show(LeaderboardType.HIGH_SCORE_ALL_TIME);
@@ -60,6 +67,9 @@ public class LeaderboardsPanelLogic : PanelLogicBase
 		case LeaderboardType.TOP_13_POSSES:
 			m_titleLabel.text = "TOP POSSES";
 			break;
+		case LeaderboardType.TOP_13_CONTEST:
+			m_titleLabel.text = "PREMIER LEAGUE";
+			break;
 		default:
 			m_titleLabel.text = "HIGH SCORES";
 			break;
@@ -90,6 +100,6 @@ public class LeaderboardsPanelLogic : PanelLogicBase
 		{
 			LeaderboardManager.Instance.GetMyOverallData(out rank, out score);
 		}
-		m_myRankLabel.text = (board == LeaderboardType.TOP_13_POSSES) ? string.Empty : string.Format("Your rank: {0}  Score: {1}", rank, score);
+		m_myRankLabel.text = (board == LeaderboardType.TOP_13_POSSES || board == LeaderboardType.TOP_13_CONTEST) ? string.Empty : string.Format("Your rank: {0}  Score: {1}", rank, score);
 	}
 }

@@ -192,6 +192,11 @@ namespace BellesWar
                     resultType = ContestEnterResult.NO_EMAIL;
                     break;
                 case ContestEnterResult.USER_ADDED:
+                    // the entry fee, once the contest took the entry
+                    CurrencyManager.CurrencyPurchaseArgs fee = new CurrencyManager.CurrencyPurchaseArgs();
+                    fee.currencyType = CurrencyManager.CurrencyTypeEnum.GOLD;
+                    fee.amount = m_gameConfig.m_premierLeagueEntryCost;
+                    AppManagerBase<CurrencyManager>.instance.SpendCoins(fee);
                     break;
             }
 

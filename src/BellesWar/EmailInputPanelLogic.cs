@@ -73,6 +73,7 @@ namespace BellesWar
             };
             args.onResultSuccess = (message) =>
             {
+                LeaderboardManager.Instance.m_contestEmail = message;
                 ShowResult("Success!", "Email updated!\n" + m_textInputField.text, FinishEmailInput);
             };
 

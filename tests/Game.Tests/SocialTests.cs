@@ -27,6 +27,16 @@ namespace Game.Tests
 			return folder;
 		}
 
+		// The profile the server holds for the account of a game's data folder.
+		private static JsonNode SavedProfile(string dataFolder)
+		{
+			JsonNode prefs = JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(dataFolder, "PlayerPrefs.json")));
+			JsonNode login = Post("startup", "{\"auth\":{\"device\":\"" + (string)prefs["AccountManager.DeviceId"]["string"] + "\"}}");
+			JsonNode profile = Post("profile.load", "{\"session\":\"" + (string)login["session"] + "\"}")["profile"]["root"];
+			Post("shutdown", "{\"session\":\"" + (string)login["session"] + "\"}");
+			return profile;
+		}
+
 		private static JsonNode Post(string operation, string body)
 		{
 			string url = "http://127.0.0.1:" + ServerFixture.PORT + "/hydra/" + operation;
@@ -205,6 +215,73 @@ namespace Game.Tests
 				Assert.True(game.Click("m_marshalButton"));
 				string board = game.WaitFor("Your rank: 2  Score: 150");
 				Assert.Matches("TopGun01(.|\n)*Rider01(.|\n)*Second02", board);
+			}
+		}
+
+		[Fact]
+		public void ContestEntryNeedsAnEmailTakesTheFeeAndListsThePlayer()
+		{
+			using (GameProcess game = OnlinePlayer("Rider01"))
+			{
+				Assert.True(game.Click("BackButton"));
+				game.WaitFor("MainMenuPanel");
+				Assert.True(game.Click("PlayOnlineButton"));
+				game.WaitFor("MultiplayerOptionsPanel");
+				Assert.True(game.Click("m_leaderboardsButton"));
+				game.WaitFor("CenterLeaderboardsPanel");
+				Assert.True(game.Click("m_contestButton"));
+				game.WaitFor("ContestInfoPanel");
+				Assert.True(game.Click("m_enterButton"));
+				game.WaitFor("Spend 50 coins");
+				Assert.True(game.Click("ButtonLeft"));
+				game.WaitFor("Email Required");
+				Assert.True(game.Click("ButtonLeft"));
+				game.WaitFor("EmailAddInputPanel");
+
+				// an empty and a malformed email are refused
+				Assert.True(game.Click("m_okButton"));
+				game.WaitFor("One of the provided e-mails is blank!");
+				Assert.True(game.Click("ButtonLeft"));
+				Assert.True(game.Type("m_textInputField", "rider.example.com"));
+				Assert.True(game.Type("m_confirmTextInputField", "rider.example.com"));
+				Assert.True(game.Click("m_okButton"));
+				game.WaitFor("That is not a valid email address.");
+				Assert.True(game.Click("ButtonLeft"));
+				Assert.True(game.Type("m_textInputField", "rider@example.com"));
+				Assert.True(game.Type("m_confirmTextInputField", "rider@example.com"));
+				Assert.True(game.Click("m_okButton"));
+				game.WaitFor("Email updated!");
+				Assert.True(game.Click("ButtonLeft"));
+				game.WaitFor("Good luck!");
+				Assert.True(game.Click("ButtonLeft"));
+				game.WaitFor("MainMenuPanel");
+				Assert.Equal(100 - 50, (int)SavedProfile(game.dataFolder)["data"]["purchases"]["gold_coins"]);
+
+				// the contest's leaderboard lists the player
+				Assert.True(game.Click("PlayOnlineButton"));
+				game.WaitFor("MultiplayerOptionsPanel");
+				Assert.True(game.Click("m_leaderboardsButton"));
+				game.WaitFor("CenterLeaderboardsPanel");
+				Assert.True(game.Click("m_contestButton"));
+				game.WaitFor("You're now competing");
+				Assert.True(game.Click("BackButton"));
+				Assert.Contains("m_playerAliasLabel label \"Rider01\"", game.WaitFor("PREMIER LEAGUE"));
+			}
+		}
+
+		[Fact]
+		public void TheLobbyShowsTheWorldwideGamesPlayed()
+		{
+			// three games reported by other players' versus screens
+			for (int i = 0; i < 3; i++)
+			{
+				HttpResponseMessage reply = s_http.PostAsync("http://127.0.0.1:" + ServerFixture.PORT + "/gqtes/gp_941_process.php",
+					new FormUrlEncodedContent(new[] { new System.Collections.Generic.KeyValuePair<string, string>("key", "YOUR_API_KEY") })).Result;
+				Assert.True(reply.IsSuccessStatusCode);
+			}
+			using (GameProcess game = OnlinePlayer("Rider01"))
+			{
+				game.WaitFor("PlayersWorldWideNumberLabel label \"3\"");
 			}
 		}
 	}
