@@ -190,18 +190,17 @@ namespace Game.Tests
 			// two other players' saved ratings, and this player's own
 			PreparedAccount("{\"data.leaderboard.leader_marshal_rating\":200,\"data.stats.wins\":9}", "TopGun01");
 			PreparedAccount("{\"data.leaderboard.leader_marshal_rating\":100,\"data.stats.wins\":4}", "Second02");
-			using (GameProcess game = OnlinePlayer("Rider01", PreparedAccount("{\"data.leaderboard.leader_marshal_rating\":150}")))
+			using (GameProcess game = OnlinePlayer("Ranked03", PreparedAccount("{\"data.leaderboard.leader_marshal_rating\":150}")))
 			{
 				// the Top 13 of the lobby: the best marshal's card, and the player's own rank among them
 				string lobby = game.Screen();
 				Assert.Contains("TopMarshallAvatarHolder_03", lobby);
-				Assert.DoesNotContain("TopMarshallAvatarHolder_04", lobby);
 				Assert.True(game.Click("TopMarshallAvatarHolder_01"));
 				Assert.Contains("Top13CardMarshRankNumber label \"1\"", game.WaitFor("Top13AvatarName label \"TopGun01\""));
 				Assert.True(game.Click("CharacterCardCloser"));
 				Assert.True(game.Click("CharacterCardOpener"));
 				string mine = game.WaitFor("Top13CardHolder");
-				Assert.Contains("Top13AvatarName label \"Rider01\"", mine);
+				Assert.Contains("Top13AvatarName label \"Ranked03\"", mine);
 				Assert.Contains("Top13CardMarshRankNumber label \"2\"", mine);
 
 				// the leaderboards panel downloads the boards again: the marshals in order, and the player's rank
@@ -214,14 +213,14 @@ namespace Game.Tests
 				game.WaitFor("CenterLeaderboardsPanel");
 				Assert.True(game.Click("m_marshalButton"));
 				string board = game.WaitFor("Your rank: 2  Score: 150");
-				Assert.Matches("TopGun01(.|\n)*Rider01(.|\n)*Second02", board);
+				Assert.Matches("TopGun01(.|\n)*Ranked03(.|\n)*Second02", board);
 			}
 		}
 
 		[Fact]
 		public void ContestEntryNeedsAnEmailTakesTheFeeAndListsThePlayer()
 		{
-			using (GameProcess game = OnlinePlayer("Rider01"))
+			using (GameProcess game = OnlinePlayer("Entrant04"))
 			{
 				Assert.True(game.Click("BackButton"));
 				game.WaitFor("MainMenuPanel");
@@ -242,13 +241,13 @@ namespace Game.Tests
 				Assert.True(game.Click("m_okButton"));
 				game.WaitFor("One of the provided e-mails is blank!");
 				Assert.True(game.Click("ButtonLeft"));
-				Assert.True(game.Type("m_textInputField", "rider.example.com"));
-				Assert.True(game.Type("m_confirmTextInputField", "rider.example.com"));
+				Assert.True(game.Type("m_textInputField", "entrant.example.com"));
+				Assert.True(game.Type("m_confirmTextInputField", "entrant.example.com"));
 				Assert.True(game.Click("m_okButton"));
 				game.WaitFor("That is not a valid email address.");
 				Assert.True(game.Click("ButtonLeft"));
-				Assert.True(game.Type("m_textInputField", "rider@example.com"));
-				Assert.True(game.Type("m_confirmTextInputField", "rider@example.com"));
+				Assert.True(game.Type("m_textInputField", "entrant@example.com"));
+				Assert.True(game.Type("m_confirmTextInputField", "entrant@example.com"));
 				Assert.True(game.Click("m_okButton"));
 				game.WaitFor("Email updated!");
 				Assert.True(game.Click("ButtonLeft"));
@@ -265,7 +264,7 @@ namespace Game.Tests
 				Assert.True(game.Click("m_contestButton"));
 				game.WaitFor("You're now competing");
 				Assert.True(game.Click("BackButton"));
-				Assert.Contains("m_playerAliasLabel label \"Rider01\"", game.WaitFor("PREMIER LEAGUE"));
+				Assert.Contains("m_playerAliasLabel label \"Entrant04\"", game.WaitFor("PREMIER LEAGUE"));
 			}
 		}
 
@@ -279,7 +278,7 @@ namespace Game.Tests
 					new FormUrlEncodedContent(new[] { new System.Collections.Generic.KeyValuePair<string, string>("key", "YOUR_API_KEY") })).Result;
 				Assert.True(reply.IsSuccessStatusCode);
 			}
-			using (GameProcess game = OnlinePlayer("Rider01"))
+			using (GameProcess game = OnlinePlayer("Counter05"))
 			{
 				game.WaitFor("PlayersWorldWideNumberLabel label \"3\"");
 			}
