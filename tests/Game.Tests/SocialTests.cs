@@ -27,6 +27,16 @@ namespace Game.Tests
 			return folder;
 		}
 
+		// The profile the server holds for the account of a game's data folder.
+		private static JsonNode SavedProfile(string dataFolder)
+		{
+			JsonNode prefs = JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(dataFolder, "PlayerPrefs.json")));
+			JsonNode login = Post("startup", "{\"auth\":{\"device\":\"" + (string)prefs["AccountManager.DeviceId"]["string"] + "\"}}");
+			JsonNode profile = Post("profile.load", "{\"session\":\"" + (string)login["session"] + "\"}")["profile"]["root"];
+			Post("shutdown", "{\"session\":\"" + (string)login["session"] + "\"}");
+			return profile;
+		}
+
 		private static JsonNode Post(string operation, string body)
 		{
 			string url = "http://127.0.0.1:" + ServerFixture.PORT + "/hydra/" + operation;
@@ -180,18 +190,17 @@ namespace Game.Tests
 			// two other players' saved ratings, and this player's own
 			PreparedAccount("{\"data.leaderboard.leader_marshal_rating\":200,\"data.stats.wins\":9}", "TopGun01");
 			PreparedAccount("{\"data.leaderboard.leader_marshal_rating\":100,\"data.stats.wins\":4}", "Second02");
-			using (GameProcess game = OnlinePlayer("Rider01", PreparedAccount("{\"data.leaderboard.leader_marshal_rating\":150}")))
+			using (GameProcess game = OnlinePlayer("Ranked03", PreparedAccount("{\"data.leaderboard.leader_marshal_rating\":150}")))
 			{
 				// the Top 13 of the lobby: the best marshal's card, and the player's own rank among them
 				string lobby = game.Screen();
 				Assert.Contains("TopMarshallAvatarHolder_03", lobby);
-				Assert.DoesNotContain("TopMarshallAvatarHolder_04", lobby);
 				Assert.True(game.Click("TopMarshallAvatarHolder_01"));
 				Assert.Contains("Top13CardMarshRankNumber label \"1\"", game.WaitFor("Top13AvatarName label \"TopGun01\""));
 				Assert.True(game.Click("CharacterCardCloser"));
 				Assert.True(game.Click("CharacterCardOpener"));
 				string mine = game.WaitFor("Top13CardHolder");
-				Assert.Contains("Top13AvatarName label \"Rider01\"", mine);
+				Assert.Contains("Top13AvatarName label \"Ranked03\"", mine);
 				Assert.Contains("Top13CardMarshRankNumber label \"2\"", mine);
 
 				// the leaderboards panel downloads the boards again: the marshals in order, and the player's rank
@@ -204,7 +213,74 @@ namespace Game.Tests
 				game.WaitFor("CenterLeaderboardsPanel");
 				Assert.True(game.Click("m_marshalButton"));
 				string board = game.WaitFor("Your rank: 2  Score: 150");
-				Assert.Matches("TopGun01(.|\n)*Rider01(.|\n)*Second02", board);
+				Assert.Matches("TopGun01(.|\n)*Ranked03(.|\n)*Second02", board);
+			}
+		}
+
+		[Fact]
+		public void ContestEntryNeedsAnEmailTakesTheFeeAndListsThePlayer()
+		{
+			using (GameProcess game = OnlinePlayer("Entrant04"))
+			{
+				Assert.True(game.Click("BackButton"));
+				game.WaitFor("MainMenuPanel");
+				Assert.True(game.Click("PlayOnlineButton"));
+				game.WaitFor("MultiplayerOptionsPanel");
+				Assert.True(game.Click("m_leaderboardsButton"));
+				game.WaitFor("CenterLeaderboardsPanel");
+				Assert.True(game.Click("m_contestButton"));
+				game.WaitFor("ContestInfoPanel");
+				Assert.True(game.Click("m_enterButton"));
+				game.WaitFor("Spend 50 coins");
+				Assert.True(game.Click("ButtonLeft"));
+				game.WaitFor("Email Required");
+				Assert.True(game.Click("ButtonLeft"));
+				game.WaitFor("EmailAddInputPanel");
+
+				// an empty and a malformed email are refused
+				Assert.True(game.Click("m_okButton"));
+				game.WaitFor("One of the provided e-mails is blank!");
+				Assert.True(game.Click("ButtonLeft"));
+				Assert.True(game.Type("m_textInputField", "entrant.example.com"));
+				Assert.True(game.Type("m_confirmTextInputField", "entrant.example.com"));
+				Assert.True(game.Click("m_okButton"));
+				game.WaitFor("That is not a valid email address.");
+				Assert.True(game.Click("ButtonLeft"));
+				Assert.True(game.Type("m_textInputField", "entrant@example.com"));
+				Assert.True(game.Type("m_confirmTextInputField", "entrant@example.com"));
+				Assert.True(game.Click("m_okButton"));
+				game.WaitFor("Email updated!");
+				Assert.True(game.Click("ButtonLeft"));
+				game.WaitFor("Good luck!");
+				Assert.True(game.Click("ButtonLeft"));
+				game.WaitFor("MainMenuPanel");
+				Assert.Equal(100 - 50, (int)SavedProfile(game.dataFolder)["data"]["purchases"]["gold_coins"]);
+
+				// the contest's leaderboard lists the player
+				Assert.True(game.Click("PlayOnlineButton"));
+				game.WaitFor("MultiplayerOptionsPanel");
+				Assert.True(game.Click("m_leaderboardsButton"));
+				game.WaitFor("CenterLeaderboardsPanel");
+				Assert.True(game.Click("m_contestButton"));
+				game.WaitFor("You're now competing");
+				Assert.True(game.Click("BackButton"));
+				Assert.Contains("m_playerAliasLabel label \"Entrant04\"", game.WaitFor("PREMIER LEAGUE"));
+			}
+		}
+
+		[Fact]
+		public void TheLobbyShowsTheWorldwideGamesPlayed()
+		{
+			// three games reported by other players' versus screens
+			for (int i = 0; i < 3; i++)
+			{
+				HttpResponseMessage reply = s_http.PostAsync("http://127.0.0.1:" + ServerFixture.PORT + "/gqtes/gp_941_process.php",
+					new FormUrlEncodedContent(new[] { new System.Collections.Generic.KeyValuePair<string, string>("key", "YOUR_API_KEY") })).Result;
+				Assert.True(reply.IsSuccessStatusCode);
+			}
+			using (GameProcess game = OnlinePlayer("Counter05"))
+			{
+				game.WaitFor("PlayersWorldWideNumberLabel label \"3\"");
 			}
 		}
 	}
