@@ -67,7 +67,11 @@ namespace Game.Tests
 				// The bet (50, or 10 placed by the timer) left the purse of 100; a win pays twice the bet back.
 				Assert.Matches(new Regex(maxBet ? "Balance: (50|150)\"" : "Balance: (90|110)\""), screen);
 
-				Assert.True(game.Click("m_continueButton"));
+				// Continue answers once the coins are counted.
+				DateTime tallied = DateTime.UtcNow.AddSeconds(30);
+				bool continued;
+				while (!(continued = game.Click("m_continueButton")) && DateTime.UtcNow < tallied) game.Send("wait 0.5");
+				Assert.True(continued, "Continue never answered");
 				game.WaitFor("NextButton");
 				Assert.True(game.Click("NextButton"));
 				// Next goes back to the single-player lobby, one badge fewer.
