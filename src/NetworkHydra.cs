@@ -663,6 +663,7 @@ public class NetworkHydra : NetworkBase, NetworkConnectInterface, NetworkStateIn
 				RematchManager.invitationState = InvitationState.NONE;
 				AppMonoManagerBase<PanelManager>.instance.BackTo("TitleScene/MPLobbyPanel", UIAnchor.Side.Center);
 			});
+			IgnoreDisconnects();
 			Disconnect(DisconnectType.DISCONNECT);
 			break;
 		case InvitationState.RESPOND:
