@@ -50,15 +50,7 @@ namespace Game.Tests
 		private static GameProcess OnlinePlayer(string name, string dataFolder = null)
 		{
 			GameProcess game = new GameProcess(ServerFixture.PORT, dataFolder);
-			game.WaitFor("We just added");
-			Assert.True(game.Click("ButtonLeft"));
-			Assert.True(game.Click("PlayOnlineButton"));
-			game.WaitFor("UniqueNameEditPanel");
-			Assert.True(game.Type("m_textInputField", name));
-			Assert.True(game.Click("m_okButton"));
-			game.WaitFor("Username set!");
-			Assert.True(game.Click("ButtonLeft"));
-			game.WaitFor("MPLobbyPanel");
+			Online.ToLobby(game, name);
 			return game;
 		}
 
