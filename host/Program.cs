@@ -2,6 +2,7 @@
 // player loop at 30 frames a second (--fast: without waiting) and takes typed commands from standard input:
 // click <object>, type <object> <text>, key <KeyCode>, wait <seconds>, screen, quit.
 // --resources <folder> reads the assets from that folder instead of the Resources beside the program.
+// --cheat <name> turns on one of the developers' switches in AppManager.cheats (BellesWar.Cheats), as they set them.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -21,6 +22,7 @@ public static class Program
 			if (args[i] == "--fast") fast = true;
 			else if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
 			else if (args[i] == "--resources" && i + 1 < args.Length) EngineHost.resourcesRoot = args[++i];
+			else if (args[i] == "--cheat" && i + 1 < args.Length) typeof(BellesWar.Cheats).GetField(args[++i]).SetValue(Pelsatia.AppManager.instance.cheats, true);
 		}
 
 		SceneBuilders.RegisterAll();

@@ -1,6 +1,6 @@
 /*
- * Debug toggles that AppManager holds (AppManager.instance.cheats); all off unless a debug build
- * turns one on.
+ * Debug toggles that AppManager holds (AppManager.instance.cheats); all off unless a developer
+ * turns one on (the start's --cheat).
  */
 
 namespace BellesWar

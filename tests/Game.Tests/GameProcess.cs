@@ -19,10 +19,11 @@ namespace Game.Tests
 
 		// resources: a folder of assets to read instead of the ones beside the program (see ShortMatchResources).
 		// developmentBuild: the program as a development build (the setting UNITY_DEVELOPMENT_BUILD), with its debug tools.
-		public GameProcess(int serverPort, string dataFolder = null, string scene = null, string resources = null, bool developmentBuild = false)
+		// cheat: one of the developers' switches (AppManager.cheats) turned on.
+		public GameProcess(int serverPort, string dataFolder = null, string scene = null, string resources = null, bool developmentBuild = false, string cheat = null)
 		{
 			this.dataFolder = dataFolder ?? Directory.CreateTempSubdirectory("game-").FullName;
-			ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" --fast" + (scene != null ? " --scene " + scene : "") + (resources != null ? " --resources \"" + resources + "\"" : ""));
+			ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" --fast" + (scene != null ? " --scene " + scene : "") + (resources != null ? " --resources \"" + resources + "\"" : "") + (cheat != null ? " --cheat " + cheat : ""));
 			info.RedirectStandardInput = true;
 			info.RedirectStandardOutput = true;
 			info.RedirectStandardError = true;

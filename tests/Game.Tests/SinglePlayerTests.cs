@@ -101,7 +101,7 @@ namespace Game.Tests
 	// refill is bought with coins. The assets are edited so that a profile starts with one badge of one.
 	public class BadgeTests : IClassFixture<ServerFixture>
 	{
-		private static string OneBadge(string refillPrice)
+		internal static string OneBadge(string refillPrice)
 		{
 			string folder = GameProcess.ShortMatchResources(180);
 			Edit(folder, "Config/GameConfig.json", "\"m_livesMaximum\": *[0-9]+", "\"m_livesMaximum\": 1");
