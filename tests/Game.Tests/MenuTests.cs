@@ -127,7 +127,11 @@ namespace Game.Tests
 				string locked = game.WaitFor("m_avatarPageTitleLabel label \"Locked\"");
 				Assert.Contains("Portrait texture \"york\"", locked);
 				Assert.True(game.Click("m_purchaseButton"));
-				game.WaitFor("m_avatarPageTitleLabel label \"Purchase\"");
+				Assert.Contains("PriceLabel label \"$0.99\"", game.WaitFor("m_avatarPageTitleLabel label \"Purchase\""));
+				// A character is sold through billing, which answers unpaid: the purchase fails and it stays for sale.
+				Assert.True(game.Click("AvatarButton1"));
+				Assert.Contains("Portrait texture \"undertaker\"", game.WaitFor("m_avatarPageTitleLabel label \"Purchase\""));
+				Assert.Contains("Purchase:Error:com.pelsatia.belleswar.avatar.undertaker", game.log);
 
 				Assert.True(game.Click("m_unlockedButton"));
 				string unlocked = game.WaitFor("m_avatarPageTitleLabel label \"Unlocked\"");
