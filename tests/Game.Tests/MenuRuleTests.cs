@@ -42,6 +42,13 @@ namespace Game.Tests
 			RunUntil(() => done);
 		}
 
+		// The weapon items of the scene (the loadouts and the shop look them up).
+		public static void WeaponItems()
+		{
+			if (WeaponItemManager.instance == null)
+				new GameObject("WeaponItemManager").AddComponent<WeaponItemManager>();
+		}
+
 		public static int coins
 		{
 			get { return ProfileManager.instance.GetInt(ProfileEnum.GOLD_COINS); }
@@ -95,8 +102,7 @@ namespace Game.Tests
 		private static void BillingReady()
 		{
 			// the shop's items come through the weapon items of the scene (power-ups by store id)
-			if (WeaponItemManager.instance == null)
-				new GameObject("WeaponItemManager").AddComponent<WeaponItemManager>();
+			InProcess.WeaponItems();
 			if (!PurchaseManager.instance.m_initializeDone)
 				InProcess.Initialize((tracker, callback) => PurchaseManager.instance.Initialize(tracker, null, callback));
 			// billing reports ready a frame later
