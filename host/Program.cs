@@ -1,6 +1,6 @@
 // The start: does the engine host's part. Registers a builder per scene, loads the first scene, runs the
 // player loop at 30 frames a second (--fast: without waiting) and takes typed commands from standard input:
-// click <object>, type <object> <text>, key <KeyCode>, wait <seconds>, screen, quit.
+// click <object>, type <object> <text>, key <KeyCode>, wait <seconds>, screen, quit (as the engine quits).
 // --resources <folder> reads the assets from that folder instead of the Resources beside the program.
 using System;
 using System.Collections.Concurrent;
@@ -11,6 +11,7 @@ using UnityEngine;
 public static class Program
 {
 	public const float FRAME_TIME = 1f / 30f;
+	private const int QUIT_FRAMES = 30;
 
 	public static int Main(string[] args)
 	{
@@ -47,6 +48,14 @@ public static class Program
 			EngineHost.Step(FRAME_TIME);
 			commands.FramePassed();
 			Thread.Sleep(fast ? 1 : (int)(FRAME_TIME * 1000));
+		}
+		// The engine's quit: OnApplicationQuit runs (the game ends its server session there), and a second of
+		// frames lets the calls it made go out before the program ends.
+		Application.Quit();
+		for (int i = 0; i < QUIT_FRAMES; i++)
+		{
+			EngineHost.Step(FRAME_TIME);
+			Thread.Sleep((int)(FRAME_TIME * 1000));
 		}
 		return 0;
 	}

@@ -210,8 +210,6 @@ namespace Game.Tests
 				try { one.WaitFor("Opponent has declined the rematch!"); }
 				catch (TimeoutException e) { throw new TimeoutException(e.Message + "\nInvited:\n" + two.log); }
 			}
-			// the invited player went on to Auto-Match after declining: let the server drop its lost session and request
-			System.Threading.Thread.Sleep(25000);
 		}
 	}
 }
