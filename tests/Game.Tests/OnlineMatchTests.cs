@@ -211,5 +211,21 @@ namespace Game.Tests
 				catch (TimeoutException e) { throw new TimeoutException(e.Message + "\nInvited:\n" + two.log); }
 			}
 		}
+
+		[Fact]
+		public void AHostCancellingTheRematchTellsTheInvited()
+		{
+			string resources = GameProcess.ShortMatchResources(20);
+			using (GameProcess one = new GameProcess(ServerFixture.PORT, resources: resources))
+			using (GameProcess two = new GameProcess(ServerFixture.PORT, resources: resources))
+			{
+				MatchThenInvite(one, two, "cancelhost", "cancelguest");
+				Assert.True(one.Click("BackButton"));
+				one.WaitFor("Going back cancels the rematch. Are you sure?");
+				Assert.True(one.Click("ButtonRight"));
+				try { two.WaitFor("cancelhost has canceled the invitation."); }
+				catch (TimeoutException e) { throw new TimeoutException(e.Message + "\nHost:\n" + one.log); }
+			}
+		}
 	}
 }
