@@ -210,8 +210,22 @@ namespace Game.Tests
 				try { one.WaitFor("Opponent has declined the rematch!"); }
 				catch (TimeoutException e) { throw new TimeoutException(e.Message + "\nInvited:\n" + two.log); }
 			}
-			// the invited player went on to Auto-Match after declining: let the server drop its lost session and request
-			System.Threading.Thread.Sleep(25000);
+		}
+
+		[Fact]
+		public void AHostCancellingTheRematchTellsTheInvited()
+		{
+			string resources = GameProcess.ShortMatchResources(20);
+			using (GameProcess one = new GameProcess(ServerFixture.PORT, resources: resources))
+			using (GameProcess two = new GameProcess(ServerFixture.PORT, resources: resources))
+			{
+				MatchThenInvite(one, two, "cancelhost", "cancelguest");
+				Assert.True(one.Click("BackButton"));
+				one.WaitFor("Going back cancels the rematch. Are you sure?");
+				Assert.True(one.Click("ButtonRight"));
+				try { two.WaitFor("cancelhost has canceled the invitation."); }
+				catch (TimeoutException e) { throw new TimeoutException(e.Message + "\nHost:\n" + one.log); }
+			}
 		}
 	}
 }
