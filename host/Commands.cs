@@ -45,6 +45,9 @@ public class Commands
 				if (words.Count > 1 && Enum.TryParse(words[1], out key)) EngineHost.PressKey(key);
 				else m_out.WriteLine("no key " + (words.Count > 1 ? words[1] : ""));
 				break;
+			case "tap":
+				EngineHost.Tap();
+				break;
 			case "wait":
 				float seconds;
 				if (words.Count > 1 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))

@@ -1,6 +1,6 @@
 // The start: does the engine host's part. Registers a builder per scene, loads the first scene, runs the
 // player loop at 30 frames a second (--fast: without waiting) and takes typed commands from standard input:
-// click <object>, type <object> <text>, key <KeyCode>, wait <seconds>, screen, quit.
+// click <object>, type <object> <text>, key <KeyCode>, tap, wait <seconds>, screen, quit.
 // --resources <folder> reads the assets from that folder instead of the Resources beside the program.
 using System;
 using System.Collections.Concurrent;

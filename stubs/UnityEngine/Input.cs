@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's Input: keys come from EngineHost.PressKey; there are no touches.
+// Stand-in for the Unity engine's Input: keys come from EngineHost.PressKey; a touch comes from EngineHost.Tap (one
+// finger in the middle of the screen, phase Began, for one frame).
 using System;
 using System.Collections.Generic;
 
@@ -18,8 +19,11 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> s_pressed = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
+		static bool s_tapped;
+		static Touch[] s_touches = new Touch[0];
 
 		internal static void Press(KeyCode key) { s_pressed.Add(key); }
+		internal static void Tap() { s_tapped = true; }
 
 		// Keys pressed since the last frame are down during this frame and up during the next.
 		internal static void NextFrame()
@@ -29,6 +33,8 @@ namespace UnityEngine
 			s_down.Clear();
 			s_down.UnionWith(s_pressed);
 			s_pressed.Clear();
+			s_touches = s_tapped ? new[] { new Touch { position = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f), phase = TouchPhase.Began } } : new Touch[0];
+			s_tapped = false;
 		}
 
 		internal static void Clear()
@@ -36,6 +42,8 @@ namespace UnityEngine
 			s_pressed.Clear();
 			s_down.Clear();
 			s_up.Clear();
+			s_tapped = false;
+			s_touches = new Touch[0];
 		}
 
 		public static bool GetKey(KeyCode key) { return s_down.Contains(key); }
@@ -43,12 +51,13 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
 		public static float GetAxis(string axisName) { return 0f; }
 
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
+		public static int touchCount { get { return s_touches.Length; } }
+		public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
 
 		public static Touch GetTouch(int index)
 		{
-			throw new ArgumentException("Index out of bounds.");
+			if (index < 0 || index >= s_touches.Length) throw new ArgumentException("Index out of bounds.");
+			return s_touches[index];
 		}
 	}
 

@@ -30,6 +30,51 @@ namespace Game.Tests
 			Assert.True(game.Click("m_continueButton"));
 		}
 
+		// Plays hands until the match is over (the coin tally or the kill screen shows) or stop answers true for a
+		// screen: draws, and if fire is set fires the gun whenever it is loaded. Returns the last screen.
+		private static string PlayHands(GameProcess game, bool fire, Func<string, bool> stop, out int shots)
+		{
+			shots = 0;
+			string screen = "";
+			DateTime end = DateTime.UtcNow.AddSeconds(90);
+			while (!screen.Contains("CoinTallyPanel") && !screen.Contains("KillScreenPanel") && DateTime.UtcNow < end)
+			{
+				game.Click("DeckButton");
+				game.Send("wait 0.5");
+				if (fire && game.Click("m_primaryWeaponButton")) shots++;
+				game.Send("wait 0.5");
+				screen = game.Screen();
+				if (stop(screen)) break;
+			}
+			return screen;
+		}
+
+		private static void AssertMatchOver(GameProcess game, string screen)
+		{
+			Assert.True(screen.Contains("CoinTallyPanel") || screen.Contains("KillScreenPanel"), "The match never ended:\n" + screen + "\nLog:\n" + game.log);
+		}
+
+		// A touch away from any button dismisses the kill screen, back to the results.
+		private static string TapAwayTheKillScreen(GameProcess game)
+		{
+			game.Send("tap");
+			game.Send("wait 0.5");
+			string screen = game.Screen();
+			Assert.DoesNotContain("KillScreenPanel", screen);
+			Assert.Contains("PlayerTotalPointsLabel", screen);
+			return screen;
+		}
+
+		// Continue answers once the coins are counted; then the results' buttons show.
+		private static string ContinueFromTheCoinTally(GameProcess game)
+		{
+			DateTime tallied = DateTime.UtcNow.AddSeconds(30);
+			bool continued;
+			while (!(continued = game.Click("m_continueButton")) && DateTime.UtcNow < tallied) game.Send("wait 0.5");
+			Assert.True(continued, "Continue never answered");
+			return game.WaitFor("NextButton");
+		}
+
 		[Fact]
 		public void AMatchGoesFromTheLobbyThroughABetToTheResultsAndBack()
 		{
@@ -44,38 +89,80 @@ namespace Game.Tests
 				bool maxBet = screen.Contains("MaxBetButton") && game.Click("MaxBetButton") && game.Click("m_continueButton");
 				if (maxBet) Assert.Contains("Balance: 100", screen);
 
-				// Each hand: draw, and fire the gun whenever it is loaded, until the match is over.
-				int shots = 0;
 				bool tutorial = false;
-				DateTime end = DateTime.UtcNow.AddSeconds(60);
-				while (!screen.Contains("CoinTallyPanel") && !screen.Contains("KillScreenPanel") && DateTime.UtcNow < end)
-				{
-					game.Click("DeckButton");
-					game.Send("wait 0.5");
-					if (game.Click("m_primaryWeaponButton")) shots++;
-					game.Send("wait 0.5");
-					screen = game.Screen();
-					tutorial |= screen.Contains("Tap your deck to draw a card");
-				}
-				Assert.True(screen.Contains("CoinTallyPanel") || screen.Contains("KillScreenPanel"), "The match never ended:\n" + screen + "\nLog:\n" + game.log);
+				int shots;
+				screen = PlayHands(game, true, s => { tutorial |= s.Contains("Tap your deck to draw a card"); return false; }, out shots);
+				AssertMatchOver(game, screen);
 				Assert.True(shots > 0, "the gun was never loaded");
 				Assert.True(tutorial, "the first-run tutorial never showed");
-				// A win that lifts the marshal rating to 1 or more ends on the kill screen, which only a touch dismisses.
-				if (screen.Contains("KillScreenPanel")) return;
+				// A marshal rating of 1 or more (hands, gun uses, wars won, a win) ends on the kill screen, pushed over the
+				// results a moment after the coin tally shows; a touch dismisses it.
+				game.Send("wait 1");
+				screen = game.Screen();
+				if (screen.Contains("KillScreenPanel")) screen = TapAwayTheKillScreen(game);
 				Assert.Contains("PlayerTotalPointsLabel", screen);
 				Assert.Contains("Coins Earned", screen);
 				// The bet (50, or 10 placed by the timer) left the purse of 100; a win pays twice the bet back.
 				Assert.Matches(new Regex(maxBet ? "Balance: (50|150)\"" : "Balance: (90|110)\""), screen);
 
-				// Continue answers once the coins are counted.
-				DateTime tallied = DateTime.UtcNow.AddSeconds(30);
-				bool continued;
-				while (!(continued = game.Click("m_continueButton")) && DateTime.UtcNow < tallied) game.Send("wait 0.5");
-				Assert.True(continued, "Continue never answered");
-				game.WaitFor("NextButton");
+				ContinueFromTheCoinTally(game);
 				Assert.True(game.Click("NextButton"));
+				// Each avatar won in the match (e.g. for 25 gun shots or five wars won) is shown first, with its own Next.
+				game.Send("wait 1");
+				for (int i = 0; i < 10 && game.Screen().Contains("CenterAchievementPopupPanel"); i++)
+				{
+					Assert.True(game.Click("NextButton"));
+					game.Send("wait 1");
+				}
 				// Next goes back to the single-player lobby, one badge fewer.
 				Assert.Contains("BadgeLabel label \"4\"", game.WaitFor("m_soloButton"));
+			}
+		}
+
+		[Fact]
+		public void AfterThreeLostHandsTheDeadMansHandIsPlayedAsAWarWhenTheTimeIsUp()
+		{
+			using (GameProcess game = new GameProcess(ServerFixture.PORT, resources: GameProcess.ShortMatchResources(12)))
+			{
+				StartMatchWith(game, 5);
+				game.WaitFor("DeckButton");
+				// Hands drawn without weapons, which the AI uses, until it has won three in a row: the placard is
+				// offered (its up arrow goes) and tapped.
+				int shots;
+				string screen = PlayHands(game, false, s => !s.Contains("m_upArrowTexture"), out shots);
+				Assert.False(screen.Contains("m_upArrowTexture"), "The placard was never offered:\n" + screen);
+				Assert.True(game.Click("m_placardObject"));
+				// Played on to the time limit, then the Dead Man's Hand: its intro, then a war that ends the match.
+				bool intro = false;
+				screen = PlayHands(game, false, s => { intro |= s.Contains("DeadManIntroPanel"); return false; }, out shots);
+				AssertMatchOver(game, screen);
+				// The status exchanged at DEAD_MAN_CHECK: ACTIVATED, then at the time limit the intro and a war, after it
+				// IN_PROGRESS on both sides (which makes it COMPLETED), and the match ended.
+				string log = game.log;
+				int activated = log.IndexOf("AckState: DEAD_MAN_CHECK [deadManStatus=ACTIVATED");
+				int introEnd = log.IndexOf("DEAD_MAN_INTRO=>WAR_START");
+				int war = log.IndexOf("=>WAR_RESULT", Math.Max(0, introEnd));
+				int inProgress = log.IndexOf("AckState: DEAD_MAN_CHECK [deadManStatus=IN_PROGRESS");
+				int result = log.IndexOf("=>GAME_RESULT");
+				Assert.True(0 <= activated && activated < introEnd && introEnd < war && war < inProgress && inProgress < result, "Log:\n" + log);
+				Assert.True(intro, "the Dead Man's Hand intro never showed");
+			}
+		}
+
+		[Fact]
+		public void AMarshalRatingOfOneOrMoreShowsTheKillScreenUntilATap()
+		{
+			using (GameProcess game = new GameProcess(ServerFixture.PORT, resources: GameProcess.ShortMatchResources(25)))
+			{
+				StartMatchWith(game, 5);
+				game.WaitFor("DeckButton");
+				// Many hands with the gun fired whenever it is loaded raise the rating (hands, gun uses, cards shot).
+				int shots;
+				string screen = PlayHands(game, true, s => false, out shots);
+				AssertMatchOver(game, screen);
+				game.WaitFor("KillScreenPanel", 5);
+				TapAwayTheKillScreen(game);
+				Assert.Contains("BottomButtonPanel", ContinueFromTheCoinTally(game));
 			}
 		}
 

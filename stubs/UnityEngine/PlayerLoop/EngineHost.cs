@@ -31,6 +31,7 @@ namespace UnityEngine
 		public static List<GameObject> Roots() { return EngineCore.LiveRoots(); }
 
 		public static void PressKey(KeyCode key) { Input.Press(key); }
+		public static void Tap() { Input.Tap(); }
 
 		// The immediate-mode GUI (debug overlays): the controls of the last frame, one "[gui] ..." line each; a
 		// press of the button with that text (or first line) and typing into the text area after a label, both
