@@ -206,10 +206,10 @@ namespace Game.Tests
 			File.WriteAllText(path, edited);
 		}
 
-		// Spends the only badge on a match left by pause and quit, then asks for another match.
-		private static string UseTheLastBadge(GameProcess game)
+		// Spends a badge on a match left by pause and quit, then asks for another match; returns the lobby it asked from.
+		internal static string PlayQuitAndSoloAgain(GameProcess game, int badges)
 		{
-			SinglePlayerTests.StartMatchWith(game, 1);
+			SinglePlayerTests.StartMatchWith(game, badges);
 			game.WaitFor("PauseButton");
 			Assert.True(game.Click("PauseButton"));
 			game.WaitFor("QuitButton");
@@ -217,8 +217,13 @@ namespace Game.Tests
 			game.WaitFor("MainMenuPanel");
 			Assert.True(game.Click("MarshalModeButton"));
 			string lobby = game.WaitFor("m_soloButton");
-			Assert.Contains("BadgeLabel label \"0\"", lobby);
 			Assert.True(game.Click("m_soloButton"));
+			return lobby;
+		}
+
+		private static string UseTheLastBadge(GameProcess game)
+		{
+			Assert.Contains("BadgeLabel label \"0\"", PlayQuitAndSoloAgain(game, 1));
 			return game.WaitFor("CenterOutOfBadgesPanel");
 		}
 

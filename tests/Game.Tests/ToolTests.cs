@@ -103,15 +103,7 @@ namespace Game.Tests
 		{
 			using (GameProcess game = new GameProcess(ServerFixture.PORT, resources: BadgeTests.OneBadge("60"), cheat: "unlimitedBadges"))
 			{
-				SinglePlayerTests.StartMatchWith(game, 99);
-				game.WaitFor("PauseButton");
-				Assert.True(game.Click("PauseButton"));
-				game.WaitFor("QuitButton");
-				Assert.True(game.Click("QuitButton"));
-				game.WaitFor("MainMenuPanel");
-				Assert.True(game.Click("MarshalModeButton"));
-				game.WaitFor("m_soloButton");
-				Assert.True(game.Click("m_soloButton"));
+				BadgeTests.PlayQuitAndSoloAgain(game, 99);
 				Assert.DoesNotContain("CenterOutOfBadgesPanel", game.WaitFor("MaxBetButton"));
 				Assert.Contains("stats.lives\":{\"int\":0}", File.ReadAllText(Path.Combine(game.dataFolder, "PlayerPrefs.json")));
 			}
