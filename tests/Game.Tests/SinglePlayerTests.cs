@@ -54,27 +54,6 @@ namespace Game.Tests
 			Assert.True(screen.Contains("CoinTallyPanel") || screen.Contains("KillScreenPanel"), "The match never ended:\n" + screen + "\nLog:\n" + game.log);
 		}
 
-		// A touch away from any button dismisses the kill screen, back to the results.
-		private static string TapAwayTheKillScreen(GameProcess game)
-		{
-			game.Send("tap");
-			game.Send("wait 0.5");
-			string screen = game.Screen();
-			Assert.DoesNotContain("KillScreenPanel", screen);
-			Assert.Contains("PlayerTotalPointsLabel", screen);
-			return screen;
-		}
-
-		// Continue answers once the coins are counted; then the results' buttons show.
-		private static string ContinueFromTheCoinTally(GameProcess game)
-		{
-			DateTime tallied = DateTime.UtcNow.AddSeconds(30);
-			bool continued;
-			while (!(continued = game.Click("m_continueButton")) && DateTime.UtcNow < tallied) game.Send("wait 0.5");
-			Assert.True(continued, "Continue never answered");
-			return game.WaitFor("NextButton");
-		}
-
 		[Fact]
 		public void AMatchGoesFromTheLobbyThroughABetToTheResultsAndBack()
 		{
@@ -95,17 +74,25 @@ namespace Game.Tests
 				AssertMatchOver(game, screen);
 				Assert.True(shots > 0, "the gun was never loaded");
 				Assert.True(tutorial, "the first-run tutorial never showed");
-				// A marshal rating of 1 or more (hands, gun uses, wars won, a win) ends on the kill screen, pushed over the
-				// results a moment after the coin tally shows; a touch dismisses it.
-				game.Send("wait 1");
+				// A marshal rating of 1 or more (hands, gun uses, wars won, a win), which a match this long with the gun
+				// fired reaches, ends on the kill screen, pushed over the results a moment after the coin tally shows; a
+				// touch away from any button dismisses it.
+				game.WaitFor("KillScreenPanel", 5);
+				game.Send("tap");
+				game.Send("wait 0.5");
 				screen = game.Screen();
-				if (screen.Contains("KillScreenPanel")) screen = TapAwayTheKillScreen(game);
+				Assert.DoesNotContain("KillScreenPanel", screen);
 				Assert.Contains("PlayerTotalPointsLabel", screen);
 				Assert.Contains("Coins Earned", screen);
 				// The bet (50, or 10 placed by the timer) left the purse of 100; a win pays twice the bet back.
 				Assert.Matches(new Regex(maxBet ? "Balance: (50|150)\"" : "Balance: (90|110)\""), screen);
 
-				ContinueFromTheCoinTally(game);
+				// Continue answers once the coins are counted.
+				DateTime tallied = DateTime.UtcNow.AddSeconds(30);
+				bool continued;
+				while (!(continued = game.Click("m_continueButton")) && DateTime.UtcNow < tallied) game.Send("wait 0.5");
+				Assert.True(continued, "Continue never answered");
+				game.WaitFor("NextButton");
 				Assert.True(game.Click("NextButton"));
 				// Each avatar won in the match (e.g. for 25 gun shots or five wars won) is shown first, with its own Next.
 				game.Send("wait 1");
@@ -146,23 +133,6 @@ namespace Game.Tests
 				int result = log.IndexOf("=>GAME_RESULT");
 				Assert.True(0 <= activated && activated < introEnd && introEnd < war && war < inProgress && inProgress < result, "Log:\n" + log);
 				Assert.True(intro, "the Dead Man's Hand intro never showed");
-			}
-		}
-
-		[Fact]
-		public void AMarshalRatingOfOneOrMoreShowsTheKillScreenUntilATap()
-		{
-			using (GameProcess game = new GameProcess(ServerFixture.PORT, resources: GameProcess.ShortMatchResources(25)))
-			{
-				StartMatchWith(game, 5);
-				game.WaitFor("DeckButton");
-				// Many hands with the gun fired whenever it is loaded raise the rating (hands, gun uses, cards shot).
-				int shots;
-				string screen = PlayHands(game, true, s => false, out shots);
-				AssertMatchOver(game, screen);
-				game.WaitFor("KillScreenPanel", 5);
-				TapAwayTheKillScreen(game);
-				Assert.Contains("BottomButtonPanel", ContinueFromTheCoinTally(game));
 			}
 		}
 
