@@ -140,58 +140,40 @@ public class AvatarManager : AppManagerBase<AvatarManager>
 
 	public List<AvatarItem> GetAllUnlockedAvatars()
 	{
-		List<AvatarItem> list = new List<AvatarItem>();
-		foreach (AvatarEntry entry in m_avatars)
-		{
-			if (entry.unlocked)
-			{
-				list.Add(entry);
-			}
-		}
-		return list;
+		return Select(entry => entry.unlocked);
 	}
 
 	public List<AvatarItem> GetLockedAvatars()
 	{
-		List<AvatarItem> list = new List<AvatarItem>();
-		foreach (AvatarEntry entry in m_avatars)
-		{
-			if (entry.locking == AvatarLocking.ACHIEVEMENT && !entry.hidden && !entry.unlocked)
-			{
-				list.Add(entry);
-			}
-		}
-		return list;
+		return Select(entry => entry.locking == AvatarLocking.ACHIEVEMENT && !entry.hidden && !entry.unlocked);
 	}
 
 	public List<AvatarItem> GetPurchaseAvatars()
 	{
-		List<AvatarItem> list = new List<AvatarItem>();
-		foreach (AvatarEntry entry in m_avatars)
-		{
-			if (entry.locking == AvatarLocking.PURCHASE && !entry.hidden && !entry.unlocked)
-			{
-				list.Add(entry);
-			}
-		}
-		return list;
+		return Select(entry => entry.locking == AvatarLocking.PURCHASE && !entry.hidden && !entry.unlocked);
 	}
 
 	public string GetRandomAvatarId()
 	{
-		List<AvatarItem> unlocked = new List<AvatarItem>();
-		foreach (AvatarEntry entry in m_avatars)
-		{
-			if (entry.locking == AvatarLocking.NONE && !entry.hidden)
-			{
-				unlocked.Add(entry);
-			}
-		}
+		List<AvatarItem> unlocked = Select(entry => entry.locking == AvatarLocking.NONE && !entry.hidden);
 		if (unlocked.Count == 0)
 		{
 			return string.Empty;
 		}
 		return unlocked[Random.Range(0, unlocked.Count)].id;
+	}
+
+	private List<AvatarItem> Select(System.Predicate<AvatarEntry> keep)
+	{
+		List<AvatarItem> list = new List<AvatarItem>();
+		foreach (AvatarEntry entry in m_avatars)
+		{
+			if (keep(entry))
+			{
+				list.Add(entry);
+			}
+		}
+		return list;
 	}
 	#endregion
 }
