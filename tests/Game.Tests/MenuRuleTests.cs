@@ -17,7 +17,9 @@ namespace Game.Tests
 	{
 		public static readonly string dataFolder = Directory.CreateTempSubdirectory("rules-").FullName;
 
-		static InProcess()
+		// Before any test: the in-process tests keep their PlayerPrefs in a folder of this run, not one left by another.
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void UseOwnDataFolder()
 		{
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", dataFolder);
 		}
