@@ -327,12 +327,22 @@ namespace Game.Tests
 			return folder;
 		}
 
-		public static void Named(string device, string username, string password)
+		public static void Named(string device, string username, string password = null)
 		{
 			string session = Session(new JsonObject { ["device"] = device });
 			Call("account.set_username", new JsonObject { ["session"] = session, ["username"] = username });
-			Call("account.set_password", new JsonObject { ["session"] = session, ["password"] = password });
+			if (password != null) Call("account.set_password", new JsonObject { ["session"] = session, ["password"] = password });
 			Call("shutdown", new JsonObject { ["session"] = session });
+		}
+
+		// The profile the server holds for the account of a game's data folder.
+		public static JsonNode SavedProfile(string dataFolder)
+		{
+			JsonNode prefs = JsonNode.Parse(File.ReadAllText(Path.Combine(dataFolder, "PlayerPrefs.json")));
+			string session = Session(new JsonObject { ["device"] = (string)prefs["AccountManager.DeviceId"]["string"] });
+			JsonNode profile = Call("profile.load", new JsonObject { ["session"] = session })["profile"]["root"];
+			Call("shutdown", new JsonObject { ["session"] = session });
+			return profile;
 		}
 
 		public static void LogIn(string username, string password)

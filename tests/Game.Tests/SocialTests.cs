@@ -2,8 +2,6 @@
 // worldwide games-played counter, each from the start against the game server stand-in.
 using System;
 using System.Net.Http;
-using System.Text;
-using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Game.Tests
@@ -12,38 +10,14 @@ namespace Game.Tests
 	{
 		private static readonly HttpClient s_http = new HttpClient();
 
-		// Prepares what no short player path reaches (e.g. 25 online wins): logs in to the server as the device a
-		// new data folder names and saves the profile values there; returns that data folder.
+		// Prepares what no short player path reaches (e.g. 25 online wins): an account of a new device with these
+		// profile values (and unique name); returns a data folder whose game logs in as that device.
 		private static string PreparedAccount(string values, string username = null)
 		{
-			string folder = System.IO.Directory.CreateTempSubdirectory("game-").FullName;
 			string device = Guid.NewGuid().ToString("N");
-			System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "PlayerPrefs.json"), "{\"AccountManager.DeviceId\":{\"string\":\"" + device + "\"}}");
-			JsonNode login = Post("startup", "{\"auth\":{\"device\":\"" + device + "\"}}");
-			Post("profile.save", "{\"session\":\"" + (string)login["session"] + "\",\"values\":" + values + "}");
-			if (username != null)
-				Post("account.set_username", "{\"session\":\"" + (string)login["session"] + "\",\"username\":\"" + username + "\"}");
-			Post("shutdown", "{\"session\":\"" + (string)login["session"] + "\"}");
+			string folder = ServerPlayer.Returning(device, values);
+			if (username != null) ServerPlayer.Named(device, username);
 			return folder;
-		}
-
-		// The profile the server holds for the account of a game's data folder.
-		private static JsonNode SavedProfile(string dataFolder)
-		{
-			JsonNode prefs = JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(dataFolder, "PlayerPrefs.json")));
-			JsonNode login = Post("startup", "{\"auth\":{\"device\":\"" + (string)prefs["AccountManager.DeviceId"]["string"] + "\"}}");
-			JsonNode profile = Post("profile.load", "{\"session\":\"" + (string)login["session"] + "\"}")["profile"]["root"];
-			Post("shutdown", "{\"session\":\"" + (string)login["session"] + "\"}");
-			return profile;
-		}
-
-		private static JsonNode Post(string operation, string body)
-		{
-			string url = "http://127.0.0.1:" + ServerFixture.PORT + "/hydra/" + operation;
-			HttpResponseMessage reply = s_http.PostAsync(url, new StringContent(body, Encoding.UTF8, "application/json")).Result;
-			JsonNode json = JsonNode.Parse(reply.Content.ReadAsStringAsync().Result);
-			Assert.True((bool)json["ok"], json.ToJsonString());
-			return json;
 		}
 
 		// Boots, takes the first-run coins, chooses Play Online and sets the unique name it asks for; ends in the lobby.
@@ -54,25 +28,37 @@ namespace Game.Tests
 			return game;
 		}
 
+		// From the lobby: the friends list's Add popup.
+		private static void OpenAddFriend(GameProcess game)
+		{
+			Assert.True(game.Click("InviteFriendButton"));
+			game.WaitFor("FriendListPanel");
+			Assert.True(game.Click("AddButton"));
+			game.WaitFor("FriendAddInputPopup");
+		}
+
+		// Types a unique name into the Add popup, waits for the answer and closes it; returns the friends list.
+		private static string AddFriend(GameProcess game, string name, string answer)
+		{
+			Assert.True(game.Type("m_textInputField", name));
+			Assert.True(game.Click("m_okButton"));
+			game.WaitFor(answer);
+			Assert.True(game.Click("ButtonLeft"));
+			return game.WaitFor("FriendListPanel");
+		}
+
 		[Fact]
 		public void FriendsAddByNameShowPresenceInviteAndRemove()
 		{
 			using (GameProcess buddy = OnlinePlayer("Buddy02"))
 			using (GameProcess game = OnlinePlayer("Rider01"))
 			{
-				Assert.True(game.Click("InviteFriendButton"));
-				game.WaitFor("FriendListPanel");
-				Assert.True(game.Click("AddButton"));
-				game.WaitFor("FriendAddInputPopup");
+				OpenAddFriend(game);
 				Assert.True(game.Type("m_textInputField", "Nobody99"));
 				Assert.True(game.Click("m_okButton"));
 				game.WaitFor("Could not add");
 				Assert.True(game.Click("ButtonLeft"));
-				Assert.True(game.Type("m_textInputField", "Buddy02"));
-				Assert.True(game.Click("m_okButton"));
-				game.WaitFor("Buddy02 added!");
-				Assert.True(game.Click("ButtonLeft"));
-				Assert.Contains("Pending Response", game.WaitFor("FriendListPanel"));
+				Assert.Contains("Pending Response", AddFriend(game, "Buddy02", "Buddy02 added!"));
 
 				// the other player sees the request and accepts it
 				Assert.True(buddy.Click("InviteFriendButton"));
@@ -119,15 +105,8 @@ namespace Game.Tests
 				Assert.True(leader.Click("ButtonLeft"));
 
 				// a friend of the leader finds the posse among the friends' posses and joins it
-				Assert.True(joiner.Click("InviteFriendButton"));
-				joiner.WaitFor("FriendListPanel");
-				Assert.True(joiner.Click("AddButton"));
-				joiner.WaitFor("FriendAddInputPopup");
-				Assert.True(joiner.Type("m_textInputField", "Leader01"));
-				Assert.True(joiner.Click("m_okButton"));
-				joiner.WaitFor("Leader01 added!");
-				Assert.True(joiner.Click("ButtonLeft"));
-				joiner.WaitFor("FriendListPanel");
+				OpenAddFriend(joiner);
+				AddFriend(joiner, "Leader01", "Leader01 added!");
 				Assert.True(joiner.Click("BackButton"));
 				joiner.WaitFor("MPLobbyPanel");
 				Assert.True(joiner.Click("m_posseButton"));
@@ -246,7 +225,7 @@ namespace Game.Tests
 				game.WaitFor("Good luck!");
 				Assert.True(game.Click("ButtonLeft"));
 				game.WaitFor("MainMenuPanel");
-				Assert.Equal(100 - 50, (int)SavedProfile(game.dataFolder)["data"]["purchases"]["gold_coins"]);
+				Assert.Equal(100 - 50, (int)ServerPlayer.SavedProfile(game.dataFolder)["data"]["purchases"]["gold_coins"]);
 
 				// the contest's leaderboard lists the player
 				Assert.True(game.Click("PlayOnlineButton"));
