@@ -79,16 +79,9 @@ namespace BellesWar
 					controller = m_overrides[defaultKey];
 				}
 			}
-			else
+			else if (prefab == null)
 			{
-				if (prefab == null)
-				{
-					m_debug.LogError("Weapon animation missing: " + weapon);
-				}
-				if (controller == null)
-				{
-					controller = Resources.Load<AnimatorOverrideController>(folder + weapon + OVERRIDE_SUFFIX);
-				}
+				m_debug.LogError("Weapon animation missing: " + weapon);
 			}
 
 			m_weapons[key] = prefab;
