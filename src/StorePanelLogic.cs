@@ -89,6 +89,12 @@ public class StorePanelLogic : PanelLogicBase
 		RefreshDecks();
 	}
 
+	public override void Enable(PanelEnabling reason)
+	{
+		// a coin purchase is recorded in the profile after its popups are gone: the marks follow on the next frame
+		Invoke("RefreshDecks", 0f);
+	}
+
 	public override void Uninitialize()
 	{
 		AppManagerBase<DeckManager>.instance.DeckEquipped -= OnDeckEquipped;
@@ -119,6 +125,7 @@ public class StorePanelLogic : PanelLogicBase
 	{
 		if (isPanelEnabled)
 		{
+			RefreshDecks();	// the items clear their state on their first frame
 			sender.GetComponent<NonConsumableShopItem>().OnSelfTap();
 		}
 	}

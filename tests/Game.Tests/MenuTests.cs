@@ -21,6 +21,10 @@ namespace Game.Tests
 				game.WaitFor("MainMenuPanel");
 				Assert.True(game.Click("StoreButton"));
 				game.WaitFor("m_balanceLabel label \"400\"");
+				// the free deck is equipped with a tap, with no question
+				Assert.True(game.Click("DefaultDeck"));
+				game.Send("wait 1");
+				Assert.DoesNotContain("Purchase Item?", game.Screen());
 
 				// a coin pack goes through billing, which answers unpaid: nothing is granted
 				Assert.True(game.Click("m_coinsButton"));
@@ -48,9 +52,16 @@ namespace Game.Tests
 				Assert.True(game.Click("ButtonLeft"));
 				game.WaitFor("m_balanceLabel label \"100\"");
 				game.Send("wait 2");
-				game.Screen();
+				Assert.DoesNotContain("BW_Gold_Coin_SD", game.Screen());
 				Assert.Equal("1", game.Pref("OFFLINE.purchases.elvira_deck"));
 				Assert.Equal("elvira", game.Pref("OFFLINE.settings.avatar_id"));
+
+				// the bought deck is equipped with a tap: no question, no second charge
+				Assert.True(game.Click("ElviraDeck"));
+				game.Send("wait 1");
+				Assert.DoesNotContain("Purchase Item?", game.Screen());
+				Assert.Contains("m_balanceLabel label \"100\"", game.Screen());
+				Assert.Equal("ElviraDeck", game.Pref("OFFLINE.settings.equipped_deck"));
 			}
 		}
 
