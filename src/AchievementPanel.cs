@@ -74,6 +74,7 @@ public class AchievementPanel : PopDownPanel
 						AchievementDisplay achievementToDisplay = m_achievementQue.Dequeue();
 						SetAttributes(achievementToDisplay.m_icon, achievementToDisplay.m_text, achievementToDisplay.m_background);
 						StartAnimation();	// set to animate in
+						m_state = State.AnimateIn;
 						m_introAnimationPlayed = false;
 						m_panelIcon.alpha = 0.0f;
 						m_panelMessage.alpha = 0.0f;

@@ -314,6 +314,19 @@ namespace Game.Tests
 				AccountManager.instance.ShutdownHydra();
 			}
 		}
+
+		[Fact]
+		public void QueuedAchievementsPopDownOneAfterAnother()
+		{
+			AchievementPanel panel = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UIPanels/Common/AchievementPopdownPanel"))).GetComponent<AchievementPanel>();
+			panel.Initialize();
+			panel.DisplayAchievement(null, "Feat Earned: Target Practice");
+			panel.DisplayAchievement(null, "Feat Earned: Veteran Shooter");
+			InProcess.RunUntil(() => panel.m_panelMessage.text == "Feat Earned: Target Practice");
+			for (int frame = 0; frame < 60; frame++) EngineHost.Step(1f / 30f);
+			Assert.Equal("Feat Earned: Target Practice", panel.m_panelMessage.text);
+			InProcess.RunUntil(() => panel.m_panelMessage.text == "Feat Earned: Veteran Shooter");
+		}
 	}
 	// The recovery code (no panel of the game asks for one; AccountManager offers it): issued by an account,
 	// redeemed once on a device to bring that account there.

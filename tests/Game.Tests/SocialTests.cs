@@ -251,7 +251,10 @@ namespace Game.Tests
 			}
 			using (GameProcess game = OnlinePlayer("Counter05"))
 			{
-				game.WaitFor("PlayersWorldWideNumberLabel label \"3\"");
+				// with no invitation pending, no envelope shows and Play Now automatches
+				string lobby = game.WaitFor("PlayersWorldWideNumberLabel label \"3\"");
+				Assert.DoesNotContain("envelope", lobby, StringComparison.OrdinalIgnoreCase);
+				Assert.Contains("Label label \"Auto-Match\"", Online.Block(lobby, "PlayNowButton"));
 			}
 		}
 	}
