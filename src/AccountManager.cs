@@ -256,8 +256,12 @@ public class AccountManager : AccountInterface
 			{
 				FriendManager.instance.AddRequest(accountId);
 			};
+			NetworkHydra.RegisterUnhandledRematchInvite();
 			m_friendRequestsHooked = true;
 		}
+		// invitations are answered out of matches (LoadingState takes this off, the way back from a match puts it on): on once
+		NetworkHydra.UnregisterHandledRematchInvite();
+		NetworkHydra.RegisterHandledRematchInvite();
 
 		DefineLeaderboards();
 		AchievementManager achievements = AchievementManager.instance;

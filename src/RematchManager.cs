@@ -102,9 +102,9 @@ public class RematchManager : MonoBehaviour
 
     public static void ShowInvitePopDown(string hostUsername)
     {
+        inviteSenderUsername = hostUsername;
 		if (m_popDownPanel != null)
         {
-            inviteSenderUsername = hostUsername;
             m_popDownPanel.SetAttributes(null, string.Format(INVITE_PENDING, hostUsername), null, HandleInvitationBanner);
             m_popDownPanel.StartAnimation();
 

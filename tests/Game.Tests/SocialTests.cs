@@ -86,6 +86,15 @@ namespace Game.Tests
 				buddy.WaitFor("Friend Removed!");
 				Assert.True(buddy.Click("ButtonLeft"));
 				Assert.DoesNotContain("Rider01", buddy.WaitFor("FriendListPanel"));
+
+				// the invitation, sent before either has played, waits for the other player's Play Now
+				Assert.True(buddy.Click("BackButton"));
+				buddy.WaitFor("MPLobbyPanel");
+				Assert.True(buddy.Click("PlayNowButton"));
+				buddy.WaitFor("Would you like to accept a match invitation from Rider01?");
+				Assert.True(buddy.Click("ButtonRight"));
+				Assert.Contains("OpponentNameLabel label \"Rider01\"", Online.Versus(buddy));
+				Assert.Contains("OpponentNameLabel label \"Buddy02\"", Online.Versus(game));
 			}
 		}
 
