@@ -14,7 +14,13 @@ namespace Game.Tests
 			{
 				Assert.Contains("FPS: ", game.WaitFor("FpsLabel label \"FPS"));
 				Assert.True(game.Type("OwnerList", "Opponent"));
+				// Each list change replays the effect; a second on, the opponent's first lasso holds the card Smoke Bomb and Dynamite read.
+				Assert.True(game.Type("ResultList", "Failure"));
+				game.Send("wait 1.2");
+				Assert.True(game.Type("AnimationList", "Smoke Bomb"));
+				Assert.True(game.Type("AnimationList", "Dynamite"));
 				Assert.True(game.Type("AnimationList", "Lasso"));
+				Assert.True(game.Type("ResultList", "Success"));
 				Assert.Contains("LassoAnimation(Clone)", game.Screen());
 				game.Send("wait 6");
 				Assert.DoesNotContain("LassoAnimation(Clone)", game.Screen());
