@@ -172,6 +172,7 @@ public class StressTestSceneController : MonoBehaviour
 			switch(m_listAnimation.selection)
 			{
 			case "Lasso":
+				if(result == WeaponResult.SUCCESS && enemy.PileCount(Player.Pile.DRAW) < CardDeck.CARD_COUNT) m_deck.DealCards(0, enemy);	// a fresh deck before the lassos still running can take the last card
 				if(result == WeaponResult.SUCCESS) enemy.DrawCard();	// a card for this lasso to steal, so the effects it overlaps still find one
 				LassoAnimation.Play(GameObject.Find("CenterAnchor"), owner, enemy, action, null, null);
 				break;

@@ -33,6 +33,17 @@ namespace Game.Tests
 				Assert.Contains("\\n2 systems", game.WaitFor("\\n2 systems"));
 				Assert.True(game.Type("AnimationList", "Firework 0"));
 				game.WaitFor("Playing : Firework0(Clone)");
+				Assert.True(game.Type("AnimationList", "Lasso"));
+				for (int i = 1; i < 30; i++)
+				{
+					game.Send("wait 0.3");
+					Assert.True(game.Click("GenerateButton"));
+				}
+				game.Send("wait 6");
+				Assert.True(game.Type("AnimationList", "Smoke Bomb"));
+				Assert.True(game.Type("AnimationList", "Dynamite"));
+				game.Send("wait 1");
+				Assert.DoesNotContain("No Cards in Draw Pile", game.log);
 				Assert.DoesNotContain("Exception", game.log);
 			}
 		}
