@@ -43,7 +43,7 @@ public class BackButtonPanelLogic : PanelLogicBase
         {
             if(Input.GetKeyDown(KeyCode.Escape))
             {
-                PanelManager.instance.Back();
+                BackClicked(gameObject);
             }
         }
     }
