@@ -56,6 +56,7 @@ namespace BellesWar
 
         private AudioClip m_currentMusicClip;
         private AudioClipGroup m_currentMusicGroup;
+        private Tweener m_musicFadeOutTween;
         private AudioInfo m_musicDefaultInfo;
         private AudioInfo m_sfxDefaultInfo;
         private AudioInfo m_sfxElviraInfo;
@@ -181,6 +182,11 @@ namespace BellesWar
         public long Play(AudioClipGroupName groupName, DeckType deckType)
         {
             AudioClipGroup group = GetGroup(groupName);
+            if (group == null)
+            {
+                m_debug.LogError("The AudioGroup: " + groupName + " is null!");
+                return -1;
+            }
             AudioClip clip = GetClip(groupName, deckType);
             switch (group.feature)
             {
@@ -205,6 +211,11 @@ namespace BellesWar
         public long Play(AudioClipGroupName groupName, float fadeInTimeOverride)
         {
             AudioClipGroup group = GetGroup(groupName);
+            if (group == null)
+            {
+                m_debug.LogError("The AudioGroup: " + groupName + " is null!");
+                return -1;
+            }
             AudioClip clip = GetClip(group);
             switch (group.feature)
             {
@@ -229,6 +240,11 @@ namespace BellesWar
         public long Play(AudioClipGroupName groupName, float volumeOverride, float pitchOverride)
         {
             AudioClipGroup group = GetGroup(groupName);
+            if (group == null)
+            {
+                m_debug.LogError("The AudioGroup: " + groupName + " is null!");
+                return -1;
+            }
             AudioClip clip = GetClip(group);
             volumeOverride = (volumeOverride < 0) ? 1f : volumeOverride;
             pitchOverride = (pitchOverride <= 0) ? 1f : pitchOverride;
@@ -868,7 +884,7 @@ namespace BellesWar
             do
             {
                 randomNumber = UnityEngine.Random.Range(0f, totalWeight);
-            } while (randomNumber == totalWeight);
+            } while (randomNumber == totalWeight && totalWeight > 0f);
             
             float bucket = 0f;
             for (int arrayIndex = 0; arrayIndex < weights.Count; ++arrayIndex)
@@ -891,6 +907,11 @@ namespace BellesWar
 
         private void PlayMusic(float fadeInTime, float volume, float pitch)
         {
+            if (m_musicFadeOutTween != null)
+            {
+                m_musicFadeOutTween.Kill();
+                m_musicFadeOutTween = null;
+            }
             m_musicSource.clip = m_currentMusicClip;
             m_musicSource.loop = (m_currentMusicGroup.m_options.m_loopType != AudioClipLoopType.NO_LOOP);
             m_musicSource.mute = !enableMusic;
@@ -914,7 +935,7 @@ namespace BellesWar
                 TweenParms parms = new TweenParms();
                 parms.Prop("volume", 0f);
                 parms.OnComplete(()=> { m_musicSource.Stop(); });
-                HOTween.To(m_musicSource, fadeOutTime, parms);
+                m_musicFadeOutTween = HOTween.To(m_musicSource, fadeOutTime, parms);
             }else{
                 m_musicSource.Stop();
             }
