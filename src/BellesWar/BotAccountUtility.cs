@@ -97,6 +97,7 @@ namespace BellesWar
 			if(request.HasError())
 			{ //if an error happens
 				Debug.LogWarning(request.ErrorMessage);
+				m_processingNewAccount = false;
 				if(request.ErrorMessage.Contains(NAME_TAKEN_MESSAGE))
 				{ //if name is taken, try next name
 					Dictionary<string, string> dict = request.Param as Dictionary<string, string>;
@@ -115,6 +116,7 @@ namespace BellesWar
 					if(req.HasError())
 					{
 						Debug.LogError("Startup error: " + req.ErrorMessage);
+						m_processingNewAccount = false;
 					} else
 					{
 						SetIdentity(ref account, bot.m_shortName, bot.m_avatarId);
