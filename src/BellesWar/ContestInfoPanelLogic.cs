@@ -182,6 +182,7 @@ namespace BellesWar
             else
             {
                 Debug.LogWarning("Response was empty!");
+                return;
             }
 
             switch (resultType)
