@@ -85,6 +85,7 @@ namespace BellesWar
                 if (!isSuccess)
                 {
                     m_debug.LogError("Error while reloading profile in GetGoldCoinBalanceCoroutine.");
+                    iterator.SetFailure();
                 }
                 reloadComplete = true;
             });
