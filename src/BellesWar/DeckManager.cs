@@ -528,7 +528,7 @@ public class DeckManager :
 
 			while( childTracker.isBusy ) { yield return null; }
 
-            if( null != m_defaultDeck && m_decks.Count > 0 && AppManager.isOnlineAvailable )
+            if( null != m_defaultDeck && m_decks.Count > 0 )
 			{
 				string deckName = ProfileManager.instance.GetString( ProfileEnum.EQUIPPED_DECK );
 
