@@ -493,6 +493,11 @@ namespace BellesWar
 			} else
 			{
 				Debug.LogWarning(request.HydraErrorCode.ToString());
+				if(m_initCallback != null)
+				{
+					m_initCallback();
+					m_initCallback = null;
+				}
 			}
 		}
 
