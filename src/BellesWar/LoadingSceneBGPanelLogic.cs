@@ -71,7 +71,7 @@ namespace BellesWar
         {
             // Adding deltaTime each frame fades both logos from 0 to 1 in about one second,
             // matching ANIMATION_TIME.
-            if (m_logoSprite.alpha < 1f)
+            if (!m_loadLevelCoroutineStarted && m_logoSprite.alpha < 1f)
             {
                 m_logoSprite.alpha = Mathf.Min(m_logoSprite.alpha + Time.deltaTime, 1f);
                 m_unitySprite.alpha = Mathf.Min(m_unitySprite.alpha + Time.deltaTime, 1f);
@@ -82,7 +82,7 @@ namespace BellesWar
             var t = Mathf.PingPong(Time.time, 0.5f);
 
             var alphaLoading = Mathf.Lerp(1.0f, BUTTON_ANCHOR_X_LEFT_LANDSCAPE, t);
-            m_loadingLabel.alpha = alphaLoading;
+            if (!m_loadLevelCoroutineStarted) m_loadingLabel.alpha = alphaLoading;
 
             m_loadingLabel.text = m_sceneController.loadingText;
             m_slowConnectionText.SetActive(m_sceneController.isSlowConnectionTextShown);
