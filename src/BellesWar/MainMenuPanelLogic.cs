@@ -97,6 +97,7 @@ namespace BellesWar
                         else
                         {
                             Debug.LogWarning("Unable to save profile:AwardInitialPurse()");
+                            ProfileManager.instance.SetBool(ProfileEnum.INITIAL_PURSE_AWARDED, false);
                             EnableMainMenuPanel();
                         }
                     });
@@ -124,11 +125,14 @@ namespace BellesWar
 
                 if (!ProfileManager.instance.GetBool(ProfileEnum.SLOT_CONVERTED))
                 {
-                    refundValue = AppManagerBase<ConfigManager>.instance.gameConfig.m_powerupRefundValue;
+                    refundValue = AppManagerBase<ConfigManager>.instance.gameConfig != null ? AppManagerBase<ConfigManager>.instance.gameConfig.m_powerupRefundValue : 0;
 
                     ProfileManager.instance.SetBool(ProfileEnum.SLOT_CONVERTED, true);
 
-                    int totalPowerupCount = ProfileManager.instance.GetInt(ProfileEnum.OLD_POWER_UPS) + ProfileManager.instance.GetInt(ProfileEnum.PRIMARY_POWER_UPS) + ProfileManager.instance.GetInt(ProfileEnum.SECONDARY_POWER_UPS);
+                    int oldCount = ProfileManager.instance.GetInt(ProfileEnum.OLD_POWER_UPS);
+                    int primaryCount = ProfileManager.instance.GetInt(ProfileEnum.PRIMARY_POWER_UPS);
+                    int secondaryCount = ProfileManager.instance.GetInt(ProfileEnum.SECONDARY_POWER_UPS);
+                    int totalPowerupCount = oldCount + primaryCount + secondaryCount;
                     if (totalPowerupCount > 0 && AppManagerBase<ConfigManager>.instance.gameConfig != null)
                     {
                         refundValue = totalPowerupCount * AppManagerBase<ConfigManager>.instance.gameConfig.m_powerupRefundValue;
@@ -153,6 +157,11 @@ namespace BellesWar
                         else
                         {
                             Debug.LogWarning("Unable to save profile:GoldCoinPowerupConversion()");
+                            ProfileManager.instance.SetInt(ProfileEnum.POWER_UP_ITEM, originalSlotValue);
+                            ProfileManager.instance.SetBool(ProfileEnum.SLOT_CONVERTED, false);
+                            ProfileManager.instance.SetInt(ProfileEnum.OLD_POWER_UPS, oldCount);
+                            ProfileManager.instance.SetInt(ProfileEnum.PRIMARY_POWER_UPS, primaryCount);
+                            ProfileManager.instance.SetInt(ProfileEnum.SECONDARY_POWER_UPS, secondaryCount);
                         }
                     });
                 }
