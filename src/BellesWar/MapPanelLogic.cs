@@ -44,10 +44,10 @@ namespace BellesWar
             m_sceneController = GameObject.Find("SceneController").GetComponent<TitleSceneController>();
 
             m_levelsCleared = ProfileManager.instance.GetInt(ProfileEnum.SP_LEVELS_CLEARED);
-            // Marks pins 1 through m_levelsCleared - 2: with 4 levels cleared, pins 1 and 2 are
-            // beaten; with 2 or fewer, none are. Pin 0 is never marked here, and the list must
-            // hold at least m_levelsCleared - 1 pins.
-            for (int i = 1; i < m_levelsCleared - 1; i++)
+            // Marks pins 0 through m_levelsCleared - 1: with 4 levels cleared, pins 0 to 3 are
+            // beaten; with none cleared, none are. The list must
+            // hold at least m_levelsCleared pins.
+            for (int i = 0; i < m_levelsCleared; i++)
             {
                 m_pins[i].Beat();
             }
