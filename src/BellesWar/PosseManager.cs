@@ -633,6 +633,11 @@ namespace BellesWar
                 if (result == PosseRequestResult.FAILED_ACCESS.ToString())
                 {
                     UnityEngine.Debug.LogError("SetupFriendPosseResponse: FAILED_ACCESS");
+                    if (this.m_getUserPossesFinished != null)
+                    {
+                        this.m_getUserPossesFinished(this.m_currentPosse, PosseRequestResult.FAILED_ACCESS);
+                        this.m_getUserPossesFinished = null;
+                    }
                 }
                 else
                 {
@@ -693,6 +698,8 @@ namespace BellesWar
             if (result == PosseRequestResult.FAILED_ACCESS.ToString())
             {
                 Debug.LogError("SetupFriendPosseResponse: FAILED_ACCESS");
+                m_currentIndex++;
+                GeneratePossesFromFriends();
                 return;
             }
             if (string.IsNullOrEmpty(result))
@@ -729,6 +736,8 @@ namespace BellesWar
         {
             if (string.IsNullOrEmpty(result))
                 return PosseRequestResult.PLAYER_NOT_CONNECTED;
+            if (!Enum.IsDefined(typeof(PosseRequestResult), result))
+                return PosseRequestResult.NONE;
             return (PosseRequestResult)Enum.Parse(typeof(PosseRequestResult), result);
         }
     }

@@ -19,7 +19,7 @@ namespace Game.Tests
 			// the web helper hands an error over as an empty reply
 			Assert.Equal(PosseRequestResult.PLAYER_NOT_CONNECTED, posse.ParsePosseRequestResult(string.Empty));
 			Assert.Equal(PosseRequestResult.PLAYER_NOT_CONNECTED, posse.ParsePosseRequestResult(null));
-			Assert.Throws<ArgumentException>(() => posse.ParsePosseRequestResult("<html>500</html>"));
+			Assert.Equal(PosseRequestResult.NONE, posse.ParsePosseRequestResult("<html>500</html>"));
 		}
 
 		[Fact]
