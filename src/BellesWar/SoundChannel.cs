@@ -44,7 +44,7 @@ namespace BellesWar
 		public bool IsPlaying()
 		{
 			bool isPlaying = m_soundSource.isPlaying;
-			if( !isPlaying )
+			if( !isPlaying && !m_isPaused )
 			{
 				m_soundSource.clip = null;
 				m_soundClipId = -1;
