@@ -142,7 +142,7 @@ public class BirdController : MonoBehaviour
 	{
 		gameObject.SetActive(enabled);
 		animator.enabled = enabled;
-		if (enabled)
+		if (enabled && m_stateIDs != null)
 		{
 			m_idleLoops = -1;
 			m_flyInDelay = 0;
