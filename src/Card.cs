@@ -164,7 +164,7 @@ public class Card
 		{
 			GameObject cardUIGameObject = GameObject.Instantiate(Resources.Load(CARD_PREFAB_PATH)) as GameObject;
 			m_cardUI = cardUIGameObject.GetComponent<CardUI>() as CardUI;
-			m_cardUI.Init(this, position, CardUI.View.REVERSE, 0, deck , player);
+			m_cardUI.Init(this, position, CardUI.View.REVERSE, depth, deck , player);
 		}
 		else
 		{
