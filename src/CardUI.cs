@@ -170,7 +170,7 @@ public class CardUI : MonoBehaviour {
 		m_finalPosition = m_transform.position;
 		
 		m_finalAngle = m_transform.rotation.eulerAngles;
-		m_finalAngle.y = CARD_FACE_ANGLE;
+		m_finalAngle.y = view == View.FACE ? CARD_FACE_ANGLE : CARD_BACK_ANGLE;
 		
 		m_finalView = view;
 		m_animationDelay = animationDelay;
@@ -192,6 +192,7 @@ public class CardUI : MonoBehaviour {
 
 	public void UnloadAssets(){
 		Destroy(m_facePlane.renderer.material);
+		Destroy(m_reversePlane.renderer.material);
 	}
 	
 	private void UpdateTexture(){
