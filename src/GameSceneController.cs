@@ -606,6 +606,7 @@ public class GameSceneController : SceneControllerBase<GameSceneState> {
 			if(iterator.CheckCancel() || iterator.CheckTimeout()) {
 				// Leave without setting failure...
 				Debug.LogWarning ("DisconnectTryGamePlayed stopped: " + iterator.state);
+				www.Dispose();
 				yield break;
 			}
 
@@ -617,6 +618,8 @@ public class GameSceneController : SceneControllerBase<GameSceneState> {
 
 			iterator.SetFailure();
 		}
+
+		www.Dispose();
 	}
 
 
