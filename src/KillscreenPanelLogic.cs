@@ -19,8 +19,8 @@ public class KillscreenPanelLogic: PanelLogicBase
 		
 		//Add the player's score (conveted to marshal rating) 
 		int score = GlobalManager.instance.player.GetMarshalRating();		
-		float formattedScore = float.Parse(((ProfileManager)ProfileManager.instance).ConvertRatingToDecimalString(score,true));
-		scoreLabel.text = formattedScore.ToString();
+		string formattedScore = ((ProfileManager)ProfileManager.instance).ConvertRatingToDecimalString(score,true);
+		scoreLabel.text = formattedScore;
 		
 		//Register button events
 		//NOTE:Facebook
