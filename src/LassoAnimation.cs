@@ -16,6 +16,7 @@ public class LassoAnimation : WeaponAnimation {
 	private Card m_ownerStealCard;
 	private Card m_peerDrawCard;
 	private LassoAnimationState m_state = LassoAnimationState.INTRO;
+	private Material m_cardMaterial;
 
 	private static string _prefabPath = "Prefabs/WeaponAnimations/LassoAnimation";
 
@@ -70,6 +71,7 @@ public class LassoAnimation : WeaponAnimation {
 			GameObject facePlane = playedCard.cardUI.transform.Find("FacePlane").gameObject;
 			if(facePlane) {
 				Material mat = new Material(facePlane.renderer.material);
+				m_cardMaterial = mat;
 				mat.mainTextureScale = new Vector2(1.4f, 1.0f);
 				m_animator.transform.Find("BW_card").renderer.material = mat;
 			} else {
@@ -141,6 +143,10 @@ public class LassoAnimation : WeaponAnimation {
 	}
 
 	protected override void Cleanup() {
+		if(m_cardMaterial != null) {
+			Destroy(m_cardMaterial);
+			m_cardMaterial = null;
+		}
 		base.Cleanup();
 	}
 }
