@@ -111,8 +111,9 @@ public class LeaderboardManager : LeaderboardInterface {
 
     public void GetMyMarshalData(out int rank, out int rating) {
         if(AccountManager.instance.state == AccountStateEnum.AUTHORIZED) {
-            BoardCache cache = m_leaderboardCache[LeaderboardType.USER_MARSHAL_RATING];
-            LeaderboardItem item = cache.GetItemByAccountId(AgoraGames.Hydra.Client.Instance.MyAccount.Id);
+            BoardCache cache;
+            m_leaderboardCache.TryGetValue(LeaderboardType.USER_MARSHAL_RATING, out cache);
+            LeaderboardItem item = (cache == null) ? null : cache.GetItemByAccountId(AgoraGames.Hydra.Client.Instance.MyAccount.Id);
             rank = (item == null) ? 0 : item.rank;
             rating = (item == null) ? 0 : (int)item.score;
         } else {
@@ -123,8 +124,9 @@ public class LeaderboardManager : LeaderboardInterface {
 
     public void GetMyOverallData(out int rank, out int score) {
         if(AccountManager.instance.state == AccountStateEnum.AUTHORIZED) {
-            BoardCache cache = m_leaderboardCache[LeaderboardType.USER_HIGH_SCORE];
-            LeaderboardItem item = cache.GetItemByAccountId(AgoraGames.Hydra.Client.Instance.MyAccount.Id);
+            BoardCache cache;
+            m_leaderboardCache.TryGetValue(LeaderboardType.USER_HIGH_SCORE, out cache);
+            LeaderboardItem item = (cache == null) ? null : cache.GetItemByAccountId(AgoraGames.Hydra.Client.Instance.MyAccount.Id);
             rank = (item == null) ? 0 : item.rank;
             score = (item == null) ? 0 : (int)item.score;
         } else {
@@ -426,7 +428,7 @@ public class LeaderboardManager : LeaderboardInterface {
 			                "&Avatar={1}" +
 			                "&matchScore={2}" +
 			                "&HydraEmail={3}",
-			                gameResult, AccountManager.instance.avatarId, score.ToString(), AccountManager.instance.GetHydraEmail());
+			                gameResult, AccountManager.instance.avatarId, score.ToString(), WWW.EscapeURL(AccountManager.instance.GetHydraEmail()));
 
 			LeaderboardRequestHelper("AddGame", hydraUsername, hydraId, parameter, AddGameResponse, TimeoutMode.DISABLED);
 		}
@@ -725,7 +727,7 @@ public class LeaderboardManager : LeaderboardInterface {
 		if(AccountManager.isAccountAvailable)
 	  	{
 			string avatarId = AccountManager.instance.avatarId;
-			string parameter = string.Format("&Avatar={0}&HydraEmail={1}", avatarId,email);
+			string parameter = string.Format("&Avatar={0}&HydraEmail={1}", avatarId, WWW.EscapeURL(email));
 			LeaderboardRequestHelper("JoinLeaderboard", hydraUsername, hydraId, parameter, handler, TimeoutMode.DISABLED);
 		}
 	}
