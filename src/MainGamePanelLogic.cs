@@ -241,6 +241,9 @@ public class MainGamePanelLogic : Pelsatia.PanelLogicBase
 
         m_sceneController.handWaitState.UnregisterStateEvent(OnHandWaitStateEnd, StateEventType.END);
 
+        m_sceneController.betState.UnregisterStateEvent(OnStartupBetState, StateEventType.START);
+        m_sceneController.betState.UnregisterStateEvent(OnShutdownBetState, StateEventType.END);
+
         m_sceneController.deadManCheckState.UregisterDeadManCheckStateAction();
 
         DeadManController.instance.UnregisterDeadManActivateEvent(OnDeadManHandActivate);
@@ -253,11 +256,24 @@ public class MainGamePanelLogic : Pelsatia.PanelLogicBase
         this.Detach(ref m_tutorialPanelLeft, "BellsWarScene/TutorialPanelLeft", UIAnchor.Side.TopLeft);
         this.Detach(ref m_tutorialPanelRight, "BellsWarScene/TutorialPanelRight", UIAnchor.Side.TopRight);
 
-        this.Detach(ref m_deadManPromptPanel, "BellsWarScene/DeadManPromptPanel", UIAnchor.Side.Center);
+        this.Detach(ref m_deadManPromptPanel, "BellsWarScene/DeadManPlacardPanel", UIAnchor.Side.Center);
         this.Detach(ref m_weaponInputPanel, "BellsWarScene/WeaponInputPanel", UIAnchor.Side.BottomRight);
         this.Detach(ref m_deckInputPanel, "BellsWarScene/DeckInputPanel", UIAnchor.Side.Center);
         this.Detach(ref m_hudPanel, "BellsWarScene/HudPanel", UIAnchor.Side.Top);
         this.Detach(ref m_hudLeftPanel, "BellsWarScene/HudLeftPanel", UIAnchor.Side.TopLeft);
         this.Detach(ref m_hudRightPanel, "BellsWarScene/HudRightPanel", UIAnchor.Side.TopRight);
+
+        if(m_pauseButtonPanel != null)
+        {
+            this.Detach(ref m_pauseButtonPanel, "BellsWarScene/PauseButtonPanel", UIAnchor.Side.BottomLeft);
+        }
+        if(m_mpPausePanel != null)
+        {
+            this.Detach(ref m_mpPausePanel, "BellsWarScene/MultiPlayerPauseButtonPanel", UIAnchor.Side.Center);
+        }
+        if(m_bettingPanel != null)
+        {
+            this.Detach(ref m_bettingPanel, "BellsWarScene/BettingPanel", UIAnchor.Side.Center);
+        }
     }
 }
