@@ -121,6 +121,7 @@ public class MovieClipAudio : MonoBehaviour {
 
 		if(m_movieClip != null)
 		{
+			bool soundTriggered = false;
 			for(int i=0; i< m_totalSize; i++) {
 				if(m_movieClip.movieClip != null)
 				{
@@ -145,8 +146,7 @@ public class MovieClipAudio : MonoBehaviour {
 					                         m_clipAudioSources[i].audioSrc.pitch,
 							 				 m_clipAudioSources[i].m_isVoiceOver);
 
-						m_lastSoundTriggeredOnFrame = m_currentFrame;
-						break;
+						soundTriggered = true;
 					}
 					else
 					{
@@ -154,6 +154,10 @@ public class MovieClipAudio : MonoBehaviour {
 					}
 				}
 			} //for
+			if(soundTriggered)
+			{
+				m_lastSoundTriggeredOnFrame = m_currentFrame;
+			}
 		} //movieClip null
 
 	} //update
