@@ -207,7 +207,10 @@ public class NetworkHydra : NetworkBase, NetworkConnectInterface, NetworkStateIn
 		if (state == InvitationState.RESPOND)
 		{
 			match = m_invitedMatch;
-			m_invitedMatch.PlayerLeft -= onHostCanceledInvitation;
+			if (m_invitedMatch != null)
+			{
+				m_invitedMatch.PlayerLeft -= onHostCanceledInvitation;
+			}
 		}
 		else if (state == InvitationState.INVITE)
 		{
