@@ -174,7 +174,7 @@ public class NetworkNone : NetworkBase, NetworkConnectInterface, NetworkStateInt
 					break;
 				case Response.Method.REQUEST_MATCH:
 					m_connection = Connection.SERVER;
-					BroadcastStateMessage(response.message, response.parameters);
+					PostConnectionAction(response.action, response.parameters);
 					break;
 				}
 			}
