@@ -40,6 +40,7 @@ public class PageAchievementProgressBar : MonoBehaviour
     public void ShowProgressTime(System.DateTime progressStartTime, int targetTimeMinutes)
     {
         this.progressStartTime = progressStartTime;
+        oneHour = new System.TimeSpan(0, targetTimeMinutes, 0);
 
         showTimeLabel = true;
         timeLabel.gameObject.SetActive(true);
