@@ -202,6 +202,10 @@ public class PageTurnManager : MonoBehaviour {
 				
 				m_dragFingerID = -1;
 			}
+			else if(touch.phase == TouchPhase.Canceled && m_dragFingerID == touch.fingerId)
+			{
+				m_dragFingerID = -1;
+			}
 		}
 		
 		// the timer isn't based on a specific touch, so just time it when a drag is in progress
