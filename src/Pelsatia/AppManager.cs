@@ -871,6 +871,7 @@ public class AppManager : AppManagerBase< AppManager >
 						m_debug.LogError("LoadTextCdn " + textPath + " load stopped: " + iterator.state, DebugFilter.FILE_INFO);
                         parameters.SetError(iterator.CheckCancel() ? LoadResult.CANCELLED : LoadResult.TIMEOUT);
                         SetForceOffline();
+                        www.Dispose();
                         yield break;
                     }
                     
@@ -884,6 +885,7 @@ public class AppManager : AppManagerBase< AppManager >
 					m_debug.Log("LoadTextCdn " + textPath + " load succeeded", DebugFilter.FILE_INFO);
 					parameters.SetText(www.text);
 				}
+                www.Dispose();
             } else {
                 m_debug.Log("LoadTextCdn " + textPath + " skipped for no Internet", DebugFilter.FILE_INFO);
                 parameters.SetError(LoadResult.NO_NETWORK);
@@ -910,6 +912,7 @@ public class AppManager : AppManagerBase< AppManager >
                         m_debug.LogError("LoadBundleCdn bundle " + bundlePath + " load stopped: " + iterator.state, DebugFilter.FILE_INFO);
                         SetForceOffline();
                         parameters.SetError(iterator.CheckCancel() ? LoadResult.CANCELLED : LoadResult.TIMEOUT);
+                        www.Dispose();
                         yield break;
                     }
                     
@@ -924,6 +927,7 @@ public class AppManager : AppManagerBase< AppManager >
 					m_debug.Log("LoadBundleCdn bundle " + bundlePath + " load succeeded", DebugFilter.FILE_INFO);
 					parameters.SetBundle(www.assetBundle);
 				}
+                www.Dispose();
             } else {
                 m_debug.Log("LoadBundleCdn " + bundlePath + " skipped for no Internet", DebugFilter.FILE_INFO);
                 parameters.SetError(LoadResult.NO_NETWORK);
@@ -950,6 +954,7 @@ public class AppManager : AppManagerBase< AppManager >
                         m_debug.LogError("LoadBundleCacheCdn bundle " + bundlePath + " load stopped: " + iterator.state, DebugFilter.FILE_INFO);
                         SetForceOffline();
                         parameters.SetError(iterator.CheckCancel() ? LoadResult.CANCELLED : LoadResult.TIMEOUT);
+                        www.Dispose();
                         yield break;
                     }
                     
@@ -964,6 +969,7 @@ public class AppManager : AppManagerBase< AppManager >
 					m_debug.Log("LoadBundleCacheCdn bundle " + bundlePath + " load succeeded", DebugFilter.FILE_INFO);
 					parameters.SetBundle(www.assetBundle);
 				}
+                www.Dispose();
             } else {
                 m_debug.Log("LoadBundleCacheCdn " + bundlePath + " skipped for no Internet", DebugFilter.FILE_INFO);
                 parameters.SetError(LoadResult.NO_NETWORK);
