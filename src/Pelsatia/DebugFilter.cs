@@ -99,7 +99,7 @@ public class DebugFilter
 	public Exception Exception(string message, int stackDepth=0)
 	{
 		string fullMessage = FormatMessage(message, stackDepth);
-		if (Debug.isDebugBuild == true && level >= Level.ERRORS)
+		if (Debug.isDebugBuild == true && level >= Level.EXCEPTIONS)
 		{
 			WriteOutput(Level.EXCEPTIONS, fullMessage);
 		}
