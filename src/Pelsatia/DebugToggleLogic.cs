@@ -91,6 +91,7 @@ namespace Pelsatia {
             if (s_debugToggleObject != null)
             {
               GameObject debugToggle = NGUITools.AddChild(uiTargetObject, s_debugToggleObject);
+              s_debugToggleObject = debugToggle;
               NGUITools.SetActive(s_debugToggleObject, true);
               Debug.Log( "DebugToggle added" );
             }
