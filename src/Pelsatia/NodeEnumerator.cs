@@ -26,7 +26,7 @@ public class NodeEnumerator<T> : IEnumerator
 
 	public void Reset()
 	{
-		m_position = 0;
+		m_position = -1;
 	}
 
 	public bool Step(int steps = 1)
