@@ -922,7 +922,7 @@ namespace Pelsatia
         /// </summary>
         private void HandlePushReplace(string prefabPath, UIAnchor.Side anchor, bool deactivateMe, Parameters senderParams, EventHandler callback)
         {
-            if (!IsMatchingPanel(Peek(), null, prefabPath, anchor))
+            if ((m_panels.Count == 0) || !IsMatchingPanel(Peek(), null, prefabPath, anchor))
             {
                 HandlePush(prefabPath, anchor, deactivateMe, senderParams, callback);
             }
@@ -1703,6 +1703,12 @@ namespace Pelsatia
         /// <param name="prefabObject">The game object's prefab.</param>
         private GameObject NewPanel(GameObject parent, Object prefabObject)
         {
+            if (prefabObject == null)
+            {
+                m_debug.LogError("Could not create new panel. The prefab could not be loaded.");
+                return null;
+            }
+
             try
             {
                 GameObject prefab = BellesWar.HolidayManager.instance.GetPanel(prefabObject.name);
