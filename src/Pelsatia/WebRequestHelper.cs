@@ -34,8 +34,8 @@ namespace Pelsatia
             while (!www.isDone)
             {
                 // On timeout the download is disposed, the handler gets "TIME_OUT" and the
-                // iterator is asked to cancel. That cancel stops the later result branch from
-                // calling the handler a second time.
+                // iterator is asked to cancel. The routine then ends, so the later result branch
+                // cannot call the handler a second time.
                 if (iterator.CheckTimeout())
                 {
                     Debug.LogWarning("Posse Request: " + parameters.url + " has timed out");
@@ -45,6 +45,7 @@ namespace Pelsatia
                         parameters.handler("TIME_OUT");
                     }
                     iterator.RequestCancel();
+                    yield break;
                 }
                 yield return null;
             }
@@ -71,6 +72,7 @@ namespace Pelsatia
                     }
                 }
             }
+            www.Dispose();
         }
 
         public class BaseRequestParameters
