@@ -793,6 +793,7 @@ public class Player
 			{
 				Debug.LogError("Using primary when cooldown is not zero");
 			}
+			m_primaryCount--;
 			m_primaryCooldown = m_loadOut.primaryCooldown;
 
 			if (m_who == Who.PLAYER)
@@ -819,6 +820,7 @@ public class Player
 			{
 				Debug.LogError("Using secondary when cooldown is not zero");
 			}
+			m_secondaryCount--;
 			m_secondaryCooldown = m_loadOut.secondaryCooldown;
 
 			if (m_who == Who.PLAYER)
