@@ -19,7 +19,7 @@ public class PngSequenceAnimation : MonoBehaviour
 		{
 			// Instantiate the req'd animation instance
 			m_pngAnimation = NGUITools.AddChild(gameObject, m_pngAnimationPrefab).GetComponent<SpriteRenderer>();
-			m_pngAnimation.transform.position = transform.position;
+			if(m_pngAnimation != null) m_pngAnimation.transform.position = transform.position;
 			AppMonoManagerBase<AudioManager>.instance.Play(m_audioClipGroupName);
 
 			if(m_pngAnimation == null)
