@@ -115,6 +115,7 @@ public class PopDownPanel : PanelLogicBase
             m_animParms.Delay(delay);
         }
         HOTween.To(m_panelBar.transform, 1.0f, m_animParms);
+        m_animParms.Delay(0.0f);
 
 		m_timer = 0.0f; 
         m_isDown = false;
