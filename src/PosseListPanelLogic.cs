@@ -79,6 +79,8 @@ public class PosseListPanelLogic : PanelLogicBase
             });
             
             Debug.LogError("Not connected to Hydra; will not get posse.");
+            
+            return;
         }
         else
         {
