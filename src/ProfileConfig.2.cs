@@ -444,7 +444,7 @@ public class ProfileManager : ProfileGetInterface, ProfileSetInterface, ProfileI
 			return ".999";
 		}
 
-		string[] nums = ((float)System.Math.Round(dec, 3)).ToString("F3").Split(new char[] { '.' });
+		string[] nums = ((float)System.Math.Round(dec, 3)).ToString("F3", System.Globalization.CultureInfo.InvariantCulture).Split(new char[] { '.' });
 		string postDecimal = nums[1];
 		string preDecimal = nums[0];
 		string n1 = "0", n2 = "0", n3 = "0";
