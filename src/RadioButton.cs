@@ -47,7 +47,7 @@ public class RadioButton : MonoBehaviour
 			
 			foreach (UITexture radio in m_radioElements) 
 			{
-				radio.color = enable ? m_defaultColor : m_disabledColor;
+				radio.color = enable ? (m_isDown ? m_selectedColor : m_defaultColor) : m_disabledColor;
 			}
 			
 			// disable interaction
