@@ -19,6 +19,8 @@ public class ResultCardOverlay : MonoBehaviour
     GameObject m_playerSuitValue;
     Vector3 m_screenBottomLeft;
     Vector3 m_screenTopRight;
+    float m_playerStartX;
+    float m_opponentStartX;
 
     public void AnimateIn(Card.CardType opponentType, Card.Suit opponentSuit, int opponentValue, Card.CardType playerType, Card.Suit playerSuit, int playerValue)
     {
@@ -56,25 +58,10 @@ public class ResultCardOverlay : MonoBehaviour
         if (m_resultCards)
         {
             var playerPosition = m_playerSuitValue.transform.localPosition;
-            var isLandscape = IsLandscapeOrientation();
-            if(isLandscape)
-            {
-                playerPosition.x = m_screenBottomLeft.x * TV_RATIO;
-            }
-            else
-            {
-                playerPosition.x = m_screenBottomLeft.x;
-            }
+            playerPosition.x = m_playerStartX;
             HOTween.To(m_playerSuitValue.transform,ANIM_TIME, new TweenParms().Prop("localPosition", playerPosition));
             var opponentPosition = m_opponentSuitValue.transform.localPosition;
-            if(isLandscape)
-            {
-                opponentPosition.x = m_screenTopRight.x * TV_RATIO;
-            }
-            else
-            {
-                opponentPosition.x = m_screenTopRight.x;
-            }
+            opponentPosition.x = m_opponentStartX;
             HOTween.To(m_opponentSuitValue.transform,ANIM_TIME, new TweenParms().Prop("localPosition", opponentPosition));
         }
     }
@@ -89,6 +76,8 @@ public class ResultCardOverlay : MonoBehaviour
         m_resultCards = transform.Find("ResultCards").gameObject;
         m_opponentSuitValue = m_resultCards.transform.Find("SpriteOpponent").gameObject;
         m_playerSuitValue = m_resultCards.transform.Find("SpritePlayer").gameObject;
+        m_opponentStartX = m_opponentSuitValue.transform.localPosition.x;
+        m_playerStartX = m_playerSuitValue.transform.localPosition.x;
         m_opponentCardSuit = m_opponentSuitValue.transform.Find("OpponentSuitSprite").GetComponent<UITexture>();
         m_opponentCardValue = m_opponentSuitValue.transform.Find("OpponentValueSprite").GetComponent<UITexture>();
         m_playerCardSuit = m_playerSuitValue.transform.Find("PlayerSuitSprite").GetComponent<UITexture>();
