@@ -65,6 +65,7 @@ public class ResultScreenPanelBreaker : MonoBehaviour {
         ToggleBulletHoles -= HandleToggleBulletHoles;
         panelParent.rigidbody.angularVelocity = Vector3.zero;
         panelParent.rigidbody.velocity = Vector3.zero;
+        panelParent.rigidbody.isKinematic = true;
         Destroy(panelParent.hingeJoint);
         Destroy(m_mergeTexture);
         foreach (var piece in panelPieces)
