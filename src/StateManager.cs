@@ -67,6 +67,12 @@ public class StateManager<T> : NetworkStateObserver, StateInterface<T> where T :
 	private T m_syncPeerState;
 	private bool m_syncPeerAck;
 
+	/// <summary>
+	/// True while a synced change waits for RunUpdate to start the target script, even when the
+	/// target equals the current state.
+	/// </summary>
+	private bool m_syncPending;
+
 	private bool m_isPaused;
 
 	/// <summary>
@@ -180,6 +186,7 @@ public class StateManager<T> : NetworkStateObserver, StateInterface<T> where T :
         //Forcing breaks net onto AI.
 		m_syncAck = true;
 		m_syncPeerAck = true;
+		m_syncPending = false;
 
 		m_syncState = identifier;
 		m_syncParameters = null;
@@ -250,6 +257,8 @@ public class StateManager<T> : NetworkStateObserver, StateInterface<T> where T :
 			return;
 		}
 
+        m_syncPending = false;
+
         //Left pending ShutdownState pending removal
         if (m_stateScript != null)
         {
@@ -289,6 +298,7 @@ public class StateManager<T> : NetworkStateObserver, StateInterface<T> where T :
 			//Wait for reply before making change from new remote state.
 			m_syncAck = false;
 			m_syncPeerAck = false;
+			m_syncPending = true;
 
 			Parameters serializeState = new Parameters ();
 			serializeState.Add<T>("state", m_syncState);
@@ -350,6 +360,7 @@ public class StateManager<T> : NetworkStateObserver, StateInterface<T> where T :
 		m_syncParameters = null;
 		m_syncAck = true;
 		m_syncAckParameters = null;
+		m_syncPending = false;
 
 		m_syncPeerState = default(T);
 		m_syncPeerAck = true;
@@ -391,9 +402,10 @@ public class StateManager<T> : NetworkStateObserver, StateInterface<T> where T :
         if ( m_isPaused ) { return; }
 
 		//Start pending state pending shutdown and state sync
-		if ((m_state.Equals(m_syncState) == false) && (m_syncAck == true) && (m_syncPeerAck == true))
+		if ((m_state.Equals(m_syncState) == false || m_syncPending) && (m_syncAck == true) && (m_syncPeerAck == true))
 		{
             m_state = m_syncState;
+            m_syncPending = false;
 
 			StateError.SetStateText("StateWait: " + m_state);
 			StateBase<T> updatedState = GetBaseScript(m_state);
@@ -408,11 +420,11 @@ public class StateManager<T> : NetworkStateObserver, StateInterface<T> where T :
 
 		if ( m_errorState != null )
         {
-            m_errorState.RunUpdate( Time.deltaTime );
+            m_errorState.RunUpdate( deltaTime );
         }
         else if ( m_state.Equals( m_syncState ) && (m_stateScript != null) )
         {
-            m_stateScript.StateUpdate( Time.deltaTime );
+            m_stateScript.StateUpdate( deltaTime );
         }
     }
 
