@@ -283,7 +283,7 @@ public class StressTestSceneController : MonoBehaviour
 		float ppsAvg = 0f;
 		if(systems > 0)
 		{
-			ppsAvg = particles / systems;
+			ppsAvg = (float)particles / systems;
 		}
 		
 		m_lblParticles.text += string.Format("\n{0} pps", ppsAvg);
