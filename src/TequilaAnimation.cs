@@ -198,6 +198,9 @@ public class TequilaAnimation : WeaponAnimation {
 					} else if(j > 0) {
 						GameObject.Destroy(m_drunkCards[i, j]);
 					}
+					if(i == 0) {
+						GameObject.Destroy(m_drunkCardMaterials[j]);
+					}
 				}
 			}
 		}
