@@ -109,6 +109,11 @@ public class TutorialDisplayPanel : MonoBehaviour
 		m_voForDisplay = vo;
 		m_pitchFoVO = pitch;
 
+		if (m_activeArrow)
+		{
+			m_activeArrow.SetActive(false);
+		}
+
 		if (arrow != Arrows.None && arrow != Arrows.Max)
 		{
 			m_activeArrow = m_arrows[(int)arrow];
