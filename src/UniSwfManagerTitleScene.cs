@@ -5,6 +5,6 @@ public class UniSwfManagerTitleScene : UniSwfManager {
 	}
 
 	public void SetupSwf(GameSwfAnims animID, GameObject swfObj) {
-		AddSwf(GameSwfAnims.PAWN_STARS_LOGO, swfObj);
+		AddSwf(animID, swfObj);
 	}
 }
