@@ -108,9 +108,9 @@ public class WeaponInputPanelLogic : PanelLogicBase
 	}
 	
 	/// <summary>
-	/// The integer conversion leaves percent at 0 until cooldown reaches maxCooldown. Cooldown 3 of
-	/// 10 gives 0.3, truncated to 0, so the glow sprite is enabled and the image drawn white.
-	/// Cooldown 10 of 10 gives 1, which hides the glow and grays the image. A maxCooldown of 0
+	/// percent is the cooldown as a percentage of maxCooldown rounded up, so it is 0 only when
+	/// cooldown is 0; then the glow sprite is enabled and the image drawn white. Cooldown 3 of 10
+	/// gives 30, which hides the glow and grays the image. A maxCooldown of 0
 	/// keeps percent at 0.
 	/// </summary>
 	void OnRefreshPrimaryWeaponButton(Player.Who who, int count, int cooldown, int maxCooldown)
@@ -121,7 +121,7 @@ public class WeaponInputPanelLogic : PanelLogicBase
 			
 			if(maxCooldown > 0)
 			{
-				percent = (int)((float)cooldown / maxCooldown);
+				percent = Mathf.CeilToInt((float)cooldown * 100 / maxCooldown);
 			}
 			
 			if(percent == 0)
@@ -150,7 +150,7 @@ public class WeaponInputPanelLogic : PanelLogicBase
 			
 			if(maxCooldown > 0)
 			{
-				percent = (int)((float)cooldown / maxCooldown);
+				percent = Mathf.CeilToInt((float)cooldown * 100 / maxCooldown);
 			}
 			
 			if(percent == 0)
