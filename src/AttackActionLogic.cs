@@ -71,11 +71,11 @@ public class AttackActionLogic : WeaponActionLogic
 		{
 			if( Pelsatia.AppMonoManagerBase<GlobalManager>.instance.networkBase.connection == Connection.SERVER)
 			{
-				return WeaponResult.SUCCESS;
+				return m_owner.whoAmI == Player.Who.PLAYER ? WeaponResult.SUCCESS : WeaponResult.FAILURE;
 			}
 			else
 			{
-				return WeaponResult.FAILURE;
+				return m_owner.whoAmI == Player.Who.PLAYER ? WeaponResult.FAILURE : WeaponResult.SUCCESS;
 			}
 			
 		}
