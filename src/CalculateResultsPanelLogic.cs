@@ -316,7 +316,7 @@ public class CalculateResultsPanelLogic : PanelLogicBase
 			this.m_scalingParams[index].m_totalPtsTxtInitialScale = this.m_scalingParams[index].m_totalPtsTxtObject.transform.localScale;
 		}
 		int marshalRating = AppMonoManagerBase<GlobalManager>.instance.player.GetMarshalRating();
-		float ratingValue = float.Parse((ProfileManager.instance as ProfileManager).ConvertRatingToDecimalString(marshalRating, true));
+		float ratingValue = float.Parse((ProfileManager.instance as ProfileManager).ConvertRatingToDecimalString(marshalRating, true), System.Globalization.CultureInfo.InvariantCulture);
 		if (ratingValue >= 1f)
 		{
 			AppMonoManagerBase<PanelManager>.instance.Push("ResultsScene/KillScreenPanel", UIAnchor.Side.Center, true);
