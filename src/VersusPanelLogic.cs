@@ -179,6 +179,7 @@ public class VersusPanelLogic : Pelsatia.PanelLogicBase
 				Debug.LogError("Games played request failed!: " + www.error);
 			}
 		}
+		www.Dispose();
 	}
 	
 	#region Profile/Spite Initialization
