@@ -250,6 +250,7 @@ public class MPLobbyPanelLogic : PanelLogicBase
 				Debug.LogError("Request to get games played worldwide has failed with error: " + www.error);
 			}
 		}
+		www.Dispose();
 	}
 
 	void CheckConnecivity()
