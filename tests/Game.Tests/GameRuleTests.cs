@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Pelsatia;
 using UnityEngine;
@@ -109,8 +110,8 @@ namespace Game.Tests
 			Assert.Equal(0, winner.PileCount(Player.Pile.TAKE));
 		}
 
-		// A fired weapon is out for its loadout's cooldown, counted down once a hand; Dead Man's Hand resets
-		// the local player's cooldowns and tells the weapon buttons.
+		// A fired weapon uses up a shot and is out for its loadout's cooldown, counted down once a hand; Dead Man's
+		// Hand resets the local player's cooldowns and tells the weapon buttons.
 		[Fact]
 		public void AFiredWeaponWaitsOutItsCooldown()
 		{
@@ -120,8 +121,10 @@ namespace Game.Tests
 			player.BroadcastRefreshKnife += (who, count, cooldown, max) => { };
 			Assert.Equal(1, player.primaryCooldownMax);
 			Assert.True(player.primaryAvailable);
+			int shots = player.primaryCount;
 
 			player.DecrementAttack();
+			Assert.Equal(shots - 1, player.primaryCount);
 			Assert.False(player.primaryAvailable);
 			Assert.True(player.secondaryAvailable);
 			player.ProcessReuseAndCooldowns();
@@ -166,6 +169,12 @@ namespace Game.Tests
 			player.AddPrimaryActionCard(Card.CardType.BLACK, 1);
 			player.SetGameResult(PlayerGameResult.WIN);
 			Assert.Equal(5 + 8 + 20 + 25 + 15 / 2 + 2 / 2, player.GetMarshalRating());
+
+			// the rating reads with a period whatever the device's number format
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try { Assert.Equal("2.000", ((ProfileManager)ProfileManager.instance).ConvertRatingToDecimalString(540, true)); }
+			finally { CultureInfo.CurrentCulture = culture; }
 		}
 
 		// Against a pass any weapon succeeds; otherwise the faster succeeds; a tie offline goes to the local
