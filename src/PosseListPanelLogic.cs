@@ -111,7 +111,7 @@ public class PosseListPanelLogic : PanelLogicBase
 
             foreach(PosseManager.PosseData posse in  posseDataList)
             {	
-                if(posse.members.Count >= 10){
+                if(posse.members.Count >= PosseManager.MAX_MEMBERS){
                     continue;
                 }
                 acceptablePosseCount++;
