@@ -118,8 +118,8 @@ public class ResultsSceneController : SceneControllerBase<ResultsSceneState>
         // NO_WAR counts matches where the two players' warsTotal values sum to zero.
         if(player.warsTotal + m_opponent.player.warsTotal == 0)
         {
-            var num = ProfileManager.instance.IncrementInt(ProfileEnum.NO_WAR);
-            Debug.Log("Add No War: " + num);
+            var noWarCount = ProfileManager.instance.IncrementInt(ProfileEnum.NO_WAR);
+            Debug.Log("Add No War: " + noWarCount);
         }
 
         ProfileManager.instance.SetBool(ProfileEnum.FIRST_RUN, false);
@@ -137,7 +137,7 @@ public class ResultsSceneController : SceneControllerBase<ResultsSceneState>
     public void ReportWin()
     {
         Player player = GlobalManager.instance.player;
-        int num = ProfileManager.instance.IncrementInt(ProfileEnum.WINS);
+        int winCount = ProfileManager.instance.IncrementInt(ProfileEnum.WINS);
         AchievementManager.instance.AddWinTime();
         if (m_opponent.isMultiplayer)
         {
@@ -155,28 +155,28 @@ public class ResultsSceneController : SceneControllerBase<ResultsSceneState>
             // Offline wins first bump the counter named by the AI's own m_winProfileVar, so a
             // first win against one of the four characters below already counts.
             ProfileManager.instance.IncrementInt(m_opponent.ai.m_winProfileVar);
-            // num2 is how many of the four characters have been beaten at least once, 0 to 4; with
-            // wins recorded against two of them it is 2, and that value goes to LargerInt for
-            // BEAT_CHARACTERS.
-            int num2 = 0;
+            // charactersBeaten is how many of the four characters have been beaten at least once, 0
+            // to 4; with wins recorded against two of them it is 2, and that value goes to LargerInt
+            // for BEAT_CHARACTERS.
+            int charactersBeaten = 0;
             if (ProfileManager.instance.GetInt(ProfileEnum.WINS_YORK) > 0)
             {
-                num2++;
+                charactersBeaten++;
             }
             if (ProfileManager.instance.GetInt(ProfileEnum.WINS_MARSHAL) > 0)
             {
-                num2++;
+                charactersBeaten++;
             }
             if (ProfileManager.instance.GetInt(ProfileEnum.WINS_EVA) > 0)
             {
-                num2++;
+                charactersBeaten++;
             }
             if (ProfileManager.instance.GetInt(ProfileEnum.WINS_SALLY) > 0)
             {
-                num2++;
+                charactersBeaten++;
             }
-            ProfileManager.instance.LargerInt(ProfileEnum.BEAT_CHARACTERS, num2);
-            Debug.Log("Add Win Offline: " + num);
+            ProfileManager.instance.LargerInt(ProfileEnum.BEAT_CHARACTERS, charactersBeaten);
+            Debug.Log("Add Win Offline: " + winCount);
         }
         AnalyticsManager.instance.ReportWin(m_opponent.isMultiplayer, m_opponent.isAi, interfaces.core.GetPlays(), (WeaponPowerup)ProfileManager.instance.GetInt(ProfileEnum.POWER_UP_ITEM), player.primaryWeapon, player.primaryUsed, player.secondaryWeapon, player.secondaryUsed);
         // A win ends the losing streak; ReportLoss increments this counter and ReportTie leaves it
@@ -192,7 +192,7 @@ public class ResultsSceneController : SceneControllerBase<ResultsSceneState>
     {
         Player player = GlobalManager.instance.player;
         GameOpponent opponent = GlobalManager.instance.opponent;
-        int num = ProfileManager.instance.IncrementInt(ProfileEnum.LOSSES);
+        int lossCount = ProfileManager.instance.IncrementInt(ProfileEnum.LOSSES);
         if (opponent.isMultiplayer)
         {
             int onlineNum = ProfileManager.instance.IncrementInt(ProfileEnum.ONLINE_LOSSES);
@@ -207,7 +207,7 @@ public class ResultsSceneController : SceneControllerBase<ResultsSceneState>
         }
         else
         {
-            UnityEngine.Debug.Log("Add Loss Offline: " + num);
+            UnityEngine.Debug.Log("Add Loss Offline: " + lossCount);
         }
         AnalyticsManager.instance.ReportLoss(opponent.isMultiplayer, opponent.isAi, interfaces.core.GetPlays(), (WeaponPowerup)ProfileManager.instance.GetInt(ProfileEnum.POWER_UP_ITEM), player.primaryWeapon, player.primaryUsed, player.secondaryWeapon, player.secondaryUsed);
         ProfileManager.instance.IncrementInt(ProfileEnum.CONSECUTIVE_LOSSES);
@@ -217,7 +217,7 @@ public class ResultsSceneController : SceneControllerBase<ResultsSceneState>
     {
         Player player = GlobalManager.instance.player;
         GameOpponent opponent = GlobalManager.instance.opponent;
-        int num = ProfileManager.instance.IncrementInt(ProfileEnum.TIES);
+        int tieCount = ProfileManager.instance.IncrementInt(ProfileEnum.TIES);
         if (opponent.isMultiplayer)
         {
             int onlineNum = ProfileManager.instance.IncrementInt(ProfileEnum.ONLINE_TIES);
@@ -232,7 +232,7 @@ public class ResultsSceneController : SceneControllerBase<ResultsSceneState>
         }
         else
         {
-            UnityEngine.Debug.Log("Add Tie Offline: " + num);
+            UnityEngine.Debug.Log("Add Tie Offline: " + tieCount);
         }
         AnalyticsManager.instance.ReportTie(opponent.isMultiplayer, opponent.isAi, interfaces.core.GetPlays(), (WeaponPowerup)ProfileManager.instance.GetInt(ProfileEnum.POWER_UP_ITEM), player.primaryWeapon, player.primaryUsed, player.secondaryWeapon, player.secondaryUsed);
     }
