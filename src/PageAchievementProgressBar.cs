@@ -11,7 +11,7 @@ public class PageAchievementProgressBar : MonoBehaviour
     private System.DateTime progressStartTime;
 
     private bool showTimeLabel = false;
-    private System.TimeSpan oneHour = new System.TimeSpan(0, 60, 0);
+    private System.TimeSpan targetTime = new System.TimeSpan(0, 60, 0);
 
     void Awake()
     {
@@ -26,7 +26,7 @@ public class PageAchievementProgressBar : MonoBehaviour
         if (showTimeLabel)
         {
             System.TimeSpan prog = System.DateTime.UtcNow - progressStartTime;
-            System.TimeSpan remaining = System.TimeSpan.FromSeconds(oneHour.TotalSeconds - prog.TotalSeconds);
+            System.TimeSpan remaining = System.TimeSpan.FromSeconds(targetTime.TotalSeconds - prog.TotalSeconds);
             timeLabel.text = "Time Left " + string.Format("{0:D2}:{1:D2}", remaining.Minutes, remaining.Seconds);
         }
     }
@@ -40,7 +40,7 @@ public class PageAchievementProgressBar : MonoBehaviour
     public void ShowProgressTime(System.DateTime progressStartTime, int targetTimeMinutes)
     {
         this.progressStartTime = progressStartTime;
-        oneHour = new System.TimeSpan(0, targetTimeMinutes, 0);
+        targetTime = new System.TimeSpan(0, targetTimeMinutes, 0);
 
         showTimeLabel = true;
         timeLabel.gameObject.SetActive(true);
