@@ -125,8 +125,8 @@ public class GameResultState : StateBase<GameSceneState>
                 // Mismatched reports average all four scores and give the result to everyone. For
                 // example, with scores 10, 5, 6 and 9 the sum is 30, and integer division by 4
                 // gives 7 for each of the four.
-                int temp = (m_localPlayerScore + m_localOpponentScore + m_remotePlayerScore + m_remoteOpponentScore) / 4;
-                m_localPlayerScore = m_localOpponentScore = m_remotePlayerScore = m_remoteOpponentScore = temp;
+                int averageScore = (m_localPlayerScore + m_localOpponentScore + m_remotePlayerScore + m_remoteOpponentScore) / 4;
+                m_localPlayerScore = m_localOpponentScore = m_remotePlayerScore = m_remoteOpponentScore = averageScore;
             }
         }
         else if (m_localResult == Result.LOSE_CARDS || m_localResult == Result.LOSE_TIME)
@@ -148,8 +148,8 @@ public class GameResultState : StateBase<GameSceneState>
             {
                 Debug.LogWarning("GameResult mismatch: "+m_localResult+"/"+m_remoteResult);
                 m_localResult = m_remoteResult = Result.DRAW;
-                int temp = (m_localPlayerScore + m_localOpponentScore + m_remotePlayerScore + m_remoteOpponentScore) / 4;
-                m_localPlayerScore = m_localOpponentScore = m_remotePlayerScore = m_remoteOpponentScore = temp;
+                int averageScore = (m_localPlayerScore + m_localOpponentScore + m_remotePlayerScore + m_remoteOpponentScore) / 4;
+                m_localPlayerScore = m_localOpponentScore = m_remotePlayerScore = m_remoteOpponentScore = averageScore;
             }
         }
         else if (m_localResult == Result.DRAW && m_remoteResult == Result.DRAW)
@@ -162,8 +162,8 @@ public class GameResultState : StateBase<GameSceneState>
         {
             Debug.LogWarning("GameResult mismatch: "+m_localResult+"/"+m_remoteResult);
             m_localResult = m_remoteResult = Result.DRAW;
-            int temp = (m_localPlayerScore + m_localOpponentScore + m_remotePlayerScore + m_remoteOpponentScore) / 4;
-            m_localPlayerScore = m_localOpponentScore = m_remotePlayerScore = m_remoteOpponentScore = temp;
+            int averageScore = (m_localPlayerScore + m_localOpponentScore + m_remotePlayerScore + m_remoteOpponentScore) / 4;
+            m_localPlayerScore = m_localOpponentScore = m_remotePlayerScore = m_remoteOpponentScore = averageScore;
         }
 
         // The state object is reused between matches, so the phase flags must be cleared here or
