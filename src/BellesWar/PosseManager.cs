@@ -669,8 +669,8 @@ namespace BellesWar
                             else
                             {
                                 this.m_currentPosse = posseData;
-                                string text = AccountManager.instance.DecodeIdentityPosseName(Client.Instance.MyAccount.Identity, string.Empty);
-                                if (text != posseData.name)
+                                string identityPosseName = AccountManager.instance.DecodeIdentityPosseName(Client.Instance.MyAccount.Identity, string.Empty);
+                                if (identityPosseName != posseData.name)
                                 {
                                     AccountManager.instance.SetPosseName(posseData.name, null);
                                 }
@@ -714,19 +714,19 @@ namespace BellesWar
                 Debug.LogError("currentPosseData returned from StringToPosseData is null!");
                 return;
             }
-            bool flag = false;
+            bool alreadyListed = false;
             using (List<PosseManager.PosseData>.Enumerator enumerator = m_currentPosseList.GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
                     if (enumerator.Current.name == posseData.name)
                     {
-                        flag = true;
+                        alreadyListed = true;
                         break;
                     }
                 }
             }
-            if (!flag)
+            if (!alreadyListed)
                 m_currentPosseList.Add(posseData);
             m_currentIndex++;
             GeneratePossesFromFriends();
