@@ -143,8 +143,8 @@ public class CalculateResultsPanelLogic : PanelLogicBase
 	private void ShowOpponentProfile(string results)
 	{
 		Debug.Log("ResultsSceneController|Opponent Profile Loaded with message: " + results);
-		string text = (!string.IsNullOrEmpty(this.coreInterface.opponent.uniqueName)) ? this.coreInterface.opponent.uniqueName : this.coreInterface.opponent.name;
-		this.m_opponentName.text = text;
+		string opponentName = (!string.IsNullOrEmpty(this.coreInterface.opponent.uniqueName)) ? this.coreInterface.opponent.uniqueName : this.coreInterface.opponent.name;
+		this.m_opponentName.text = opponentName;
 		this.m_opponentName.MarkAsChanged();
 		this.m_opponentImage.mainTexture = AppManagerBase<AvatarManager>.instance.GetAvatarImageById(this.coreInterface.opponent.avatarId);
 		this.m_opponentImage.MarkAsChanged();

@@ -94,8 +94,8 @@ public class LoadingSceneController : MonoBehaviour
 			// multiple coroutines will wait for other promises; this is a correction for showing the total number of outstanding coroutine jobs
 			if (m_routines.nestedAdded > 0)
 			{
-				int num = m_routines.nestedAdded - m_routines.nestedRemaining;
-				m_progressText = "\n(" + num + " of " + m_routines.nestedAdded + ")";
+				int nestedDone = m_routines.nestedAdded - m_routines.nestedRemaining;
+				m_progressText = "\n(" + nestedDone + " of " + m_routines.nestedAdded + ")";
 			}
 			else
 			{

@@ -137,12 +137,12 @@ public abstract class WeaponAnimation : MonoBehaviour {
 		if(GameSceneController.gameSceneInstance != null) {
 			PointsManager pointsManager = GameSceneController.gameSceneInstance.pointsManager;
 
-			int num = resultIndex == GameResultIndex.NONE ? card.GetScore() : pointsManager.GetEventPoints(resultIndex);
+			int eventPoints = resultIndex == GameResultIndex.NONE ? card.GetScore() : pointsManager.GetEventPoints(resultIndex);
 
 			Vector3 position = card.cardUI.transform.position;
 			position.x += (from.whoAmI == Player.Who.PLAYER ? -50f : 50f);
 
-			GameObject obj = pointsManager.CreatePoints(num, position, callback, resultIndex);
+			GameObject obj = pointsManager.CreatePoints(eventPoints, position, callback, resultIndex);
 			Points points = obj.GetComponent<Points>();
 			CardConfig cardConfig = Pelsatia.AppManagerBase<Pelsatia.ConfigManager>.instance.m_cardData;
 			points.EnableUI(enableTime);

@@ -455,10 +455,10 @@ namespace BellesWar
 		private void LoadWinTimes()
 		{
 			m_winTimes.Clear();
-			string text = PlayerPrefs.GetString(WIN_TIMES_KEY);
-			if (!string.IsNullOrEmpty(text))
+			string savedWinTimes = PlayerPrefs.GetString(WIN_TIMES_KEY);
+			if (!string.IsNullOrEmpty(savedWinTimes))
 			{
-				foreach (string part in text.Split(WIN_TIMES_SEPARATOR))
+				foreach (string part in savedWinTimes.Split(WIN_TIMES_SEPARATOR))
 				{
 					long binary;
 					if (long.TryParse(part, out binary))
