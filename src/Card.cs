@@ -163,7 +163,7 @@ public class Card
 		if (m_cardUI == null)
 		{
 			GameObject cardUIGameObject = GameObject.Instantiate(Resources.Load(CARD_PREFAB_PATH)) as GameObject;
-			m_cardUI = cardUIGameObject.GetComponent<CardUI>() as CardUI;
+			m_cardUI = cardUIGameObject.GetComponent<CardUI>();
 			m_cardUI.Init(this, position, CardUI.View.REVERSE, depth, deck , player);
 		}
 		else

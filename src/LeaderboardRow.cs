@@ -85,7 +85,7 @@ public class LeaderboardRow : MonoBehaviour
 		// On its first frame the row removes any UIPanel it carries, and later frames do nothing.
 		if( m_init == false )
 		{
-			UIPanel myPanel = gameObject.GetComponent<UIPanel>() as UIPanel;
+			UIPanel myPanel = gameObject.GetComponent<UIPanel>();
 			if( myPanel )
 			{
 				Destroy( myPanel );
