@@ -68,8 +68,8 @@ public class AchievementHelper : MonoBehaviour
 				}
 			}
 			
-			GUILayout.EndVertical();
 			GUILayout.EndScrollView();
+			GUILayout.EndVertical();
 			GUILayout.EndArea();
 		}
 		else
