@@ -17,7 +17,7 @@ public class Credits : MonoBehaviour {
 	public TextAsset m_creditsXml;
 
 	private Font m_textFont;
-	private UIFont m_uiFont;
+	public UIFont m_uiFont;
 	private List<UILabel> m_textElements = new List<UILabel>();
 	private List<GameObject> m_creditsObjects = new List<GameObject>();
 
@@ -83,10 +83,6 @@ public class Credits : MonoBehaviour {
 		m_scrollSpeed = Pelsatia.AppManagerBase<Pelsatia.ConfigManager>.instance.m_creditData.m_scrollCreditSpeed;
 		m_scrollCreditSpacing = Pelsatia.AppManagerBase<Pelsatia.ConfigManager>.instance.m_creditData.m_scrollCreditSpacing;
 		m_scrollCreditPosition = Pelsatia.AppManagerBase<Pelsatia.ConfigManager>.instance.m_creditData.m_scrollCreditPosition;
-
-		Object[] fontList = Resources.FindObjectsOfTypeAll(typeof(UIFont));
-
-		m_uiFont = fontList[1] as UIFont;
 
 		LoadXml();
 
