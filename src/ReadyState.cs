@@ -52,18 +52,16 @@ public class ReadyState : StateBase<GameSceneState>
         int remoteBet = 0;
         remoteParameters.GetInt("betAmount", out remoteBet, 0);
 
+        // In MIN_BET games the lower bet is used, both for the listeners and for the purse
+        // deduction below.
+        if (CurrencyManager.instance.gameBetType == CurrencyManager.GameBetType.MIN_BET)
+        {
+            localBet = Mathf.Min(localBet, remoteBet);
+        }
+
         if (m_stateStartEvent != null)
         {
             Parameters parameters = new Parameters();
-
-            // In MIN_BET games the lower bet is used. This adjustment is made only inside the
-            // listener check, and the purse deduction below uses whatever localBet holds at that
-            // point.
-            if (CurrencyManager.instance.gameBetType == CurrencyManager.GameBetType.MIN_BET)
-            {
-                localBet = Mathf.Min(localBet, remoteBet);
-            }
-
             parameters.AddInt("betAmount", localBet);
             m_stateStartEvent(parameters);
         }
