@@ -8,7 +8,7 @@ using System.Collections.Generic;
 public class ResultPanelPiece : MonoBehaviour {
 
     public bool isBreakable = false;
-    public bool allHolesVisible { get; private set; }
+    public bool allHolesVisible { get; set; }
     private List<GameObject> m_holes;
 
     private void Start()

@@ -3,8 +3,8 @@
  * screenshot of the UI between two marker transforms. When the screenshot arrives it is pasted
  * into a copy of the reference texture and put on every piece, and the live UI panel is hidden. A
  * coroutine then shoots holes into the pieces until all are full, detaching breakable ones, and
- * fires BreakSequenceComplete. Cleanup restores the saved poses and the first piece's texture so
- * the sequence can run again.
+ * fires BreakSequenceComplete. Cleanup hides the holes and restores the saved poses and the first
+ * piece's texture so the sequence can run again.
  */
 using UnityEngine;
 using System.Collections;
@@ -71,6 +71,8 @@ public class ResultScreenPanelBreaker : MonoBehaviour {
         foreach (var piece in panelPieces)
         {
             Destroy(piece.rigidbody);
+            piece.EnableBulletHoles(false);
+            piece.allHolesVisible = false;
             piece.gameObject.renderer.material.SetTexture("_MainTex", m_initialTexture);
             piece.transform.parent = panelParent.transform;
             piece.transform.localPosition = m_panelPositions[piece.gameObject];
