@@ -395,7 +395,7 @@ public class LeaderboardManager : LeaderboardInterface {
 				cache = new BoardCache(id, (List<LeaderboardEntry>)null);
 			}
 			m_leaderboardLoad.Add(cache.id, cache);
-		} else {
+		} else if(!request.HasError()) {
             // marshal rating
 			Debug.LogError(entries.Count);
         }
